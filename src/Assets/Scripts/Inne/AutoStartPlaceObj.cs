@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class AutoStartPlaceObj : MonoBehaviour {
+	
+	
+	void Start () 
+	{
+		HelperClass.instance.CalcPosY(transform);
+	}
+	
+}

@@ -1,0 +1,41 @@
+using UnityEngine;
+
+public class GameStatusBonusStage : GameStatus
+{
+	protected override void EndGame()
+	{
+		CoinsManager.instance.DeactivateAllCoins();
+		Level.instance.UpdateStageStatus();
+		SecurePrefs.SetInt("JustUnlockedGems", 0);
+		JDAchievements.instance.EvFinishedStage();
+		TowersPoints = Mathf.RoundToInt(TowerManager.instance.GetAllTowersValue() * POINTS_PERCENT_TOWERS);
+		CoinsPoints = (int)(m_PrivateData.m_fCurrentMoney * 1f);
+		m_fLifePercent = (float)m_PrivateData.m_nCurrentLife / (float)Level.instance.initLife;
+		int num = Mathf.Clamp(m_nNumFinishedGame, 0, 3) + 1;
+		TowersPoints = Mathf.RoundToInt((float)TowersPoints * m_fLifePercent * (float)num);
+		CoinsPoints = Mathf.RoundToInt((float)CoinsPoints * m_fLifePercent * (float)num);
+		GemsPoints = 0;
+		MonstersPoints = Mathf.RoundToInt((float)MonstersPoints * m_fLifePercent * (float)num);
+		TimePoints = Mathf.RoundToInt((float)TimePoints * m_fLifePercent * (float)num);
+		HiScore = TotalPoints;
+		PowerUpManager.singleton.StopPowerEarthquake();
+		if ((bool)m_COJellyBot && m_PrivateData.m_nCurrentLife <= 0 && m_COJellyBot.TotalNumTries < Console.m_nMaxNumTries)
+		{
+			m_COJellyBot.EvEndGame();
+			return;
+		}
+		if ((bool)m_COJellyBot)
+		{
+			m_COJellyBot.PrevSpeed = LogicManager.speedUp;
+			m_COJellyBot.SetNextLevelName();
+		}
+		LogicManager.speedUp = 1;
+		CoinsManager.instance.EvEndGame();
+		Level.instance.COMainGemsPool.EvEndGame();
+		WaveManager.instance.EvEndGame();
+		TowerManager.instance.EvEndGame();
+		MonsterManager.instance.EvEndGame();
+		GUICamera.instance._CODialogEndGame.IsBonusStage = true;
+		GUICamera.instance.ShowEndGameMenu();
+	}
+}

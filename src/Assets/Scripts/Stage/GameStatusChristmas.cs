@@ -1,0 +1,68 @@
+using UnityEngine;
+
+public class GameStatusChristmas : GameStatus
+{
+	protected override void EndGame()
+	{
+		CoinsManager.instance.DeactivateAllCoins();
+		if (Console.GodMode)
+		{
+			m_PrivateData.m_nCurrentLife = Level.instance.initLife;
+		}
+		if (m_PrivateData.m_nCurrentLife > 0)
+		{
+			Level.instance.UpdateStageStatus();
+			SecurePrefs.SetInt("JustUnlockedGems", 0);
+			JDAchievements.instance.EvFinishedStage();
+			if (!m_bEasyModeEnabled)
+			{
+				TowersPoints = Mathf.RoundToInt(TowerManager.instance.GetAllTowersValue() * POINTS_PERCENT_TOWERS);
+				CoinsPoints = (int)(m_PrivateData.m_fCurrentMoney * 1f);
+				m_fLifePercent = (float)m_PrivateData.m_nCurrentLife / (float)Level.instance.initLife;
+				int num = Mathf.Clamp(m_nNumFinishedGame, 0, 3) + 1;
+				TowersPoints = Mathf.RoundToInt((float)TowersPoints * m_fLifePercent * (float)num);
+				CoinsPoints = Mathf.RoundToInt((float)CoinsPoints * m_fLifePercent * (float)num);
+				GemsPoints = Mathf.RoundToInt((float)GemsPoints * m_fLifePercent * (float)num);
+				MonstersPoints = Mathf.RoundToInt((float)MonstersPoints * m_fLifePercent * (float)num);
+				TimePoints = Mathf.RoundToInt((float)TimePoints * m_fLifePercent * (float)num);
+			}
+			else
+			{
+				TowersPoints = 0;
+				CoinsPoints = 0;
+				GemsPoints = 0;
+				MonstersPoints = 0;
+				TimePoints = 0;
+			}
+			HiScore = TotalPoints;
+		}
+		else
+		{
+			SoundManager.instance.PlaySound(SoundManager.ESoundID.STAGE_LOST);
+		}
+		int num2 = SecurePrefs.GetInt("id.JD.Monster.KilledScores", 0) + m_PrivateData.m_nMonstersKilled;
+		SecurePrefs.SetInt("id.JD.Monster.KilledScores", num2);
+		JDGameCenter.SubmitHighscore(num2, "id.JD.Monster.Killed");
+		int num3 = SecurePrefs.GetInt("id.JD.Collected.CoinsScores", 0) + m_PrivateData.m_nCollectedCoins;
+		SecurePrefs.SetInt("id.JD.Collected.CoinsScores", num3);
+		JDGameCenter.SubmitHighscore(num3, "id.JD.Collected.Coins");
+		PowerUpManager.singleton.StopPowerEarthquake();
+		if ((bool)m_COJellyBot && m_PrivateData.m_nCurrentLife <= 0 && m_COJellyBot.TotalNumTries < Console.m_nMaxNumTries)
+		{
+			m_COJellyBot.EvEndGame();
+			return;
+		}
+		if ((bool)m_COJellyBot)
+		{
+			m_COJellyBot.PrevSpeed = LogicManager.speedUp;
+			m_COJellyBot.SetNextLevelName();
+		}
+		LogicManager.speedUp = 1;
+		CoinsManager.instance.EvEndGame();
+		Level.instance.COMainGemsPool.EvEndGame();
+		WaveManager.instance.EvEndGame();
+		TowerManager.instance.EvEndGame();
+		MonsterManager.instance.EvEndGame();
+		GUICamera.instance.ShowEndGameMenu();
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+using Random = UnityEngine.Random;
+
+public class TowerLaser : Tower
+{
+
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class StageObj : MonoBehaviour
+{
+	public virtual void EvMouseLBClick()
+	{
+
+	}
+}
