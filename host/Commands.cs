@@ -1,0 +1,151 @@
+// The typed commands of the start: wait, tap, hold, drag, key, tilt, orient, gui, show, prefs, quit.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using UnityEngine;
+
+public static class Commands
+{
+	// Runs one command line; false when the program should stop.
+	public static bool Run(string line)
+	{
+		line = line.Trim();
+		if (line.Length == 0 || line.StartsWith("#")) return true;
+		int sp = line.IndexOf(' ');
+		string cmd = sp < 0 ? line : line.Substring(0, sp);
+		string arg = sp < 0 ? "" : line.Substring(sp + 1).Trim();
+		switch (cmd)
+		{
+		case "wait": StandInDriver.Run(Float(arg)); break;
+		case "tap": Press(arg, StandInDriver.FrameTime * 2); break;
+		case "hold":
+			{
+				int at = arg.LastIndexOf(' ');
+				Press(arg.Substring(0, at), Float(arg.Substring(at + 1)));
+				break;
+			}
+		case "drag": Drag(arg); break;
+		case "key":
+			StandInDriver.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true));
+			StandInDriver.Run(StandInDriver.FrameTime * 2);
+			break;
+		case "tilt":
+			{
+				float[] v = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(Float).ToArray();
+				StandInDriver.SetAcceleration(new Vector3(v[0], v[1], v[2]));
+				StandInDriver.Step();
+				break;
+			}
+		case "orient":
+			StandInDriver.SetDeviceOrientation((DeviceOrientation)Enum.Parse(typeof(DeviceOrientation), arg, true));
+			StandInDriver.Step();
+			break;
+		case "gui":
+			StandInDriver.ClickGui(arg);
+			StandInDriver.Run(StandInDriver.FrameTime * 2);
+			break;
+		case "show": Show(); break;
+		case "prefs": Prefs(); break;
+		case "quit": return false;
+		default: Console.WriteLine("unknown command: " + cmd); break;
+		}
+		return !StandInDriver.QuitRequested;
+	}
+
+	private static float Float(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+
+	//----------------------------
+	// The active object named NAME (or a path a/b/c), the last one made when several have the name.
+	public static GameObject Find(string name)
+	{
+		GameObject found = null;
+		foreach (GameObject go in UnityEngine.Object.FindObjectsOfType(typeof(GameObject)).Cast<GameObject>())
+		{
+			if (go.name == name || PathOf(go).EndsWith("/" + name) || PathOf(go) == name) found = go;
+		}
+		return found;
+	}
+	private static string PathOf(GameObject go)
+	{
+		string path = go.name;
+		for (Transform t = go.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
+		return path;
+	}
+
+	// The screen point of an object, through the camera that sees its layer (the one drawn last).
+	public static Vector2 ScreenPoint(GameObject go)
+	{
+		Camera best = null;
+		foreach (Camera cam in Camera.allCameras)
+			if ((cam.cullingMask & (1 << go.layer)) != 0) best = cam;
+		if (best == null) best = Camera.main;
+		Vector3 world = go.collider ? go.collider.bounds.center : go.transform.position;
+		Vector3 p = best.WorldToScreenPoint(world);
+		return new Vector2(p.x, p.y);
+	}
+
+	private static bool Target(string target, out Vector2 point)
+	{
+		string[] parts = target.Split(' ');
+		if (parts.Length == 2 && float.TryParse(parts[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float x)
+			&& float.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float y))
+		{
+			point = new Vector2(x, y);
+			return true;
+		}
+		GameObject go = Find(target);
+		point = go ? ScreenPoint(go) : Vector2.zero;
+		if (!go) Console.WriteLine("nothing named " + target);
+		return go;
+	}
+
+	private static void Press(string target, float seconds)
+	{
+		if (!Target(target, out Vector2 p)) return;
+		StandInDriver.SetMouse(p, true);
+		StandInDriver.Run(seconds);
+		StandInDriver.SetMouse(p, false);
+		StandInDriver.Run(StandInDriver.FrameTime * 2);
+	}
+
+	private static void Drag(string arg)
+	{
+		// NAME TARGET: names may hold spaces, so try each split until both ends are found.
+		string[] words = arg.Split(' ');
+		for (int i = 1; i < words.Length; i++)
+		{
+			string from = string.Join(" ", words.Take(i)), to = string.Join(" ", words.Skip(i));
+			if (!Find(from)) continue;
+			Vector2 a = ScreenPoint(Find(from));
+			if (!Target(to, out Vector2 b)) return;
+			StandInDriver.SetMouse(a, true);
+			StandInDriver.Run(StandInDriver.FrameTime * 2);
+			for (int s = 1; s <= 8; s++)
+			{
+				StandInDriver.SetMouse(Vector2.Lerp(a, b, s / 8f), true);
+				StandInDriver.Step();
+			}
+			StandInDriver.Run(StandInDriver.FrameTime * 2);
+			StandInDriver.SetMouse(b, false);
+			StandInDriver.Run(StandInDriver.FrameTime * 2);
+			return;
+		}
+		Console.WriteLine("nothing to drag in: " + arg);
+	}
+
+	//----------------------------
+	public static void Show()
+	{
+		Console.WriteLine("scene: " + StandInDriver.SceneName + "   screen " + Screen.width + "x" + Screen.height + " " + Screen.orientation);
+		foreach (TextMesh t in UnityEngine.Object.FindObjectsOfType(typeof(TextMesh)).Cast<TextMesh>())
+			if (!string.IsNullOrEmpty(t.text) && (!t.renderer || t.renderer.enabled)) Console.WriteLine("  text " + t.name + ": " + t.text.Replace("\n", " / "));
+		foreach (string s in StandInDriver.GuiTexts) Console.WriteLine("  gui: " + s);
+		foreach (string s in Scenes.Status()) Console.WriteLine("  " + s);
+	}
+
+	public static void Prefs()
+	{
+		foreach (KeyValuePair<string, object> kv in StandInDriver.Prefs()) Console.WriteLine("  " + kv.Key + " = " + kv.Value);
+	}
+}

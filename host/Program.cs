@@ -1,0 +1,19 @@
+// The start: builds the first scene and runs the game, one typed command a line (see README.md).
+using System;
+using UnityEngine;
+
+public static class Program
+{
+	public static int Main(string[] args)
+	{
+		Scenes.RegisterAll();
+		Scenes.LoadFirst();
+		string line;
+		while (!StandInDriver.QuitRequested && (line = Console.ReadLine()) != null)
+		{
+			if (!Commands.Run(line)) break;
+		}
+		StandInDriver.SendToAll("OnApplicationQuit", null);
+		return 0;
+	}
+}
