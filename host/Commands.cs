@@ -48,7 +48,7 @@ public static class Commands
 		case "show": Show(); break;
 		case "prefs": Prefs(); break;
 		case "quit": return false;
-		default: Console.WriteLine("unknown command: " + cmd); break;
+		default: StandInDriver.Print("unknown command: " + cmd); break;
 		}
 		return !StandInDriver.QuitRequested;
 	}
@@ -96,7 +96,7 @@ public static class Commands
 		}
 		GameObject go = Find(target);
 		point = go ? ScreenPoint(go) : Vector2.zero;
-		if (!go) Console.WriteLine("nothing named " + target);
+		if (!go) StandInDriver.Print("nothing named " + target);
 		return go;
 	}
 
@@ -131,21 +131,23 @@ public static class Commands
 			StandInDriver.Run(StandInDriver.FrameTime * 2);
 			return;
 		}
-		Console.WriteLine("nothing to drag in: " + arg);
+		StandInDriver.Print("nothing to drag in: " + arg);
 	}
 
 	//----------------------------
 	public static void Show()
 	{
-		Console.WriteLine("scene: " + StandInDriver.SceneName + "   screen " + Screen.width + "x" + Screen.height + " " + Screen.orientation);
+		StandInDriver.Print("scene: " + StandInDriver.SceneName + "   screen " + Screen.width + "x" + Screen.height + " " + Screen.orientation);
 		foreach (TextMesh t in UnityEngine.Object.FindObjectsOfType(typeof(TextMesh)).Cast<TextMesh>())
-			if (!string.IsNullOrEmpty(t.text) && (!t.renderer || t.renderer.enabled)) Console.WriteLine("  text " + t.name + ": " + t.text.Replace("\n", " / "));
-		foreach (string s in StandInDriver.GuiTexts) Console.WriteLine("  gui: " + s);
-		foreach (string s in Scenes.Status()) Console.WriteLine("  " + s);
+			if (!string.IsNullOrEmpty(t.text) && (!t.renderer || t.renderer.enabled)) StandInDriver.Print("  text " + t.name + ": " + t.text.Replace("\n", " / "));
+		foreach (GUITexture g in UnityEngine.Object.FindObjectsOfType(typeof(GUITexture)).Cast<GUITexture>())
+			if (g.enabled && g.texture) StandInDriver.Print("  image " + g.texture.name + " alpha " + g.color.a.ToString("0.00", CultureInfo.InvariantCulture));
+		foreach (string s in StandInDriver.GuiTexts) StandInDriver.Print("  gui: " + s);
+		foreach (string s in Scenes.Status()) StandInDriver.Print("  " + s);
 	}
 
 	public static void Prefs()
 	{
-		foreach (KeyValuePair<string, object> kv in StandInDriver.Prefs()) Console.WriteLine("  " + kv.Key + " = " + kv.Value);
+		foreach (KeyValuePair<string, object> kv in StandInDriver.Prefs()) StandInDriver.Print("  " + kv.Key + " = " + kv.Value);
 	}
 }

@@ -9,7 +9,7 @@ public static class Program
 		Scenes.RegisterAll();
 		Scenes.LoadFirst();
 		string line;
-		while (!StandInDriver.QuitRequested && (line = Console.ReadLine()) != null)
+		while (!StandInDriver.QuitRequested && (line = System.Console.ReadLine()) != null)
 		{
 			if (!Commands.Run(line)) break;
 		}

@@ -8,7 +8,13 @@ public static partial class Scenes
 
 	public static void RegisterAll()
 	{
+		RegisterBoot();
+		RegisterMenus();
+		RegisterStage();
 	}
+	static partial void RegisterMenus();
+	static partial void RegisterStage();
+	static partial void StageStatus(List<string> lines);
 
 	public static void LoadFirst()
 	{
@@ -19,6 +25,8 @@ public static partial class Scenes
 	// Lines that `show` adds about the running stage.
 	public static IEnumerable<string> Status()
 	{
-		yield break;
+		List<string> lines = new List<string>();
+		StageStatus(lines);
+		return lines;
 	}
 }

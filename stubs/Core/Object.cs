@@ -88,6 +88,9 @@ namespace UnityEngine
 					if (pair.Key is Transform || !(pair.Key is Component)) continue;
 					((Component)pair.Value).CopyFrom((Component)pair.Key, remap);
 				}
+				if (!copy.m_bPrefab)
+					foreach (Object o in map.Values)
+						if (o is Component c && !(c is Transform)) StandInDriver.OnComponentAdded(c);
 			}
 			return original is Component ? map[original] : copy;
 		}

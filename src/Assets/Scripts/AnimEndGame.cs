@@ -44,7 +44,7 @@ public class AnimEndGame : MonoBehaviour
 	// Update is called once per frame
 	void Update () {
 
-        if (Input.GetMouseButtonDown(0) && GUILoadingScreen2.instance.ScreenState ==GUILoadingScreen2.EState.ACTIVE && _BtnBackToMainMenu.gameObject.active)
+        if (Input.GetMouseButtonDown(0) && GUILoadingScreen2.instance.ScreenState ==GUILoadingScreen2.EScreenState.HIDE && _BtnBackToMainMenu.gameObject.active)
         {
             Ray r = Camera.mainCamera.ScreenPointToRay(Input.mousePosition);
             RaycastHit hit;            

@@ -534,7 +534,7 @@ public class DialogEndGame : TDialog
         _bIsWatingToConfirm = false;
         DialogConfirm.EventButtonPressed -= EvBtnRestartConfirmed;
         GUICamera.instance.HideDialogGeneral();
-        if (eButtonType == TDialog.EButtonType.BUTTON_LEFT)
+        if (eButtonType == TDialog.EButtonType.YES)
         {
             GameStatus.instance.EasyModeEnabled = true;
             WaveManager.instance.EnableEasyMode(-0.4f);

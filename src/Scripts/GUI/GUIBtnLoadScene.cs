@@ -9,7 +9,7 @@ public class GUIBtnLoadScene : MonoBehaviour
     {
         if(Input.GetMouseButtonDown(0))
         {
-            if(GUILoadingScreen2.instance.ScreenState != GUILoadingScreen2.LOADING_STATE.WAITING)
+            if(GUILoadingScreen2.instance.ScreenState != GUILoadingScreen2.EScreenState.HIDE)
                 return;
 
             Ray coRay = Camera.mainCamera.ScreenPointToRay(Input.mousePosition);

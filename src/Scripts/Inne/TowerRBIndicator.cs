@@ -1,6 +1,6 @@
 using UnityEngine;
 
-[RequireComponent(typeof(MoveOffsetAnim))]
+[RequireComponent(typeof(MoveMaterialOffset))]
 public class TowerRBIndicator : MonoBehaviour 
 {
     private enum EState
@@ -22,7 +22,7 @@ public class TowerRBIndicator : MonoBehaviour
     private float           m_fBlend                    = 0.0f;
     private Color           m_COCOlor;
     private Material        m_COMaterial;
-    private MoveOffsetAnim  m_COAnim;
+    private MoveMaterialOffset m_COAnim;
     private Transform       m_COTransformTowerRange;
 
     // Use this for initialization
@@ -30,7 +30,7 @@ public class TowerRBIndicator : MonoBehaviour
     {
         m_CORenderer                = this.GetComponent<MeshRenderer>();
         m_CORenderer.enabled        = false;
-        m_COAnim                    = this.GetComponent<MoveOffsetAnim>();
+        m_COAnim                    = this.GetComponent<MoveMaterialOffset>();
         m_COTransform               = this.transform;
     }
 	void Start () 

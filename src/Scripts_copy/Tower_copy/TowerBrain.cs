@@ -202,7 +202,7 @@ public class TowerBrain : StageObj
 
     private void UpdateStartThinking()
     {
-        if (m_COLastPressedButton.COScaleShake.State == UITweener.Style.Once)
+        if (m_COLastPressedButton.COScaleShake.State == ScaleShake.EState.EStateNotVisible)
         {
             m_COLastPressedButton.gameObject.SetActiveRecursively(true);
             m_COLastPressedButton.GOPrice.active = false;
@@ -271,8 +271,8 @@ public class TowerBrain : StageObj
             m_PrivateData.m_eBrainState = EBrainState.PRESSED;
             if (_ShowTutorial && _Tutorial != null && _Tutorial.active)
             {
-                ScaleToZero COScale = _Tutorial.AddComponent<ScaleToZero>();
-                COScale._EndAction = ScaleToZero.EAction.OBJECT_DEACTIVATE;
+                ScaleObjToZero COScale = _Tutorial.AddComponent<ScaleObjToZero>();
+                COScale._EndAction = ScaleObjToZero.EAction.OBJECT_DEACTIVATE;
                 _ShowTutorial = false;
             }
         }

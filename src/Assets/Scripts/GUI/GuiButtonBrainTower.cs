@@ -96,7 +96,7 @@ public class GuiButtonBrainTower : MonoBehaviour
 
     private void EvClick()
     {
-        if (!m_bWasPressed && GameStatus.instance.CurrentMoney >= m_fTowerCost && m_COScaleShake.getState() == ScaleShake.eHEAD_STATE.HEAD_STATE_SHOW)
+        if (!m_bWasPressed && GameStatus.instance.CurrentMoney >= m_fTowerCost && m_COScaleShake.getState() == ScaleShake.EState.EStateVisible)
         {
             GameStatus.instance.CurrentMoney -= m_fTowerCost;
 

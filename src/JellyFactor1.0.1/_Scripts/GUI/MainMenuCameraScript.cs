@@ -29,7 +29,7 @@ public class MainMenuCameraScript : MonoBehaviour
 	public GameObject _BtnAchievements;
 	public GameObject _BtnExitGame;
 
-	public DialogMoveFromTo _JellypediaLine;			//wysunicie linii jellypedii
+	public DialogMoveFromToLinear _JellypediaLine;			//wysunicie linii jellypedii
 	public AnimationCurve _AnimMove;					//krzywa zmiany animacji, do bloku ruchu pozycji kamery
 	public DialogManager _DialogManager;				//do blokowania dialogw
 

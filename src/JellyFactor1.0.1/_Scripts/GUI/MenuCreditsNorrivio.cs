@@ -9,7 +9,7 @@ public class MenuCreditsNorrivio : MonoBehaviour
 	public GameObject _ButtonGoBack;
 	public MainMenuCameraScript _CameraScrypt;
 	public ParticleEmitter _Emitter;				//obsuguje emitowanie czstek
-	public MoveTextureC _MoveTexture;				//obsuguje przemieszczanie tekstury (coby mi te teksty po niej jeszcze poszy)
+	public MoveMaterialOffset _MoveTexture;				//obsuguje przemieszczanie tekstury (coby mi te teksty po niej jeszcze poszy)
 
 	bool m_bDragObj;
 	bool m_bActive;

@@ -81,7 +81,7 @@ public class TowerBulletTesla : TowerBulletBase
     // Rysowanie
     public void DrawLogic()
     {
-        if (m_eBulletState == EBulletState.STATE_FLYING)
+        if (m_eBulletState == EBulletState.STATE_MOVING)
             BulletsSpriteManager.instance.DrawSpriteTRS(m_vPos, m_fAngle, ref m_vScale, m_fTimer / _LifeTime, _BulletSprites[m_nRangeIndex]._SpriteID + m_nCurrentAnim);
     }
 

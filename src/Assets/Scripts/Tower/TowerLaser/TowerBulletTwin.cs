@@ -279,7 +279,7 @@ public class TowerBulletTwin : TowerBulletBase
 
 	public void EmitFXDie()
 	{
-        if (_FxDie != FxManager.EFxId.FX_NONE)
+        if (_FxDie != FxManager.EFxId.NONE)
 			FxManager.instance.EmitFx(_FxDie, m_COTransform.position);
 	}
 
@@ -329,13 +329,13 @@ public class TowerBulletTwin : TowerBulletBase
                 HitMonster(monster, false);
             }
 
-            if (m_eBulletState == EBulletState.STATE_FLYING && m_fBulletActiveTime > 0)
+            if (m_eBulletState == EBulletState.STATE_MOVING && m_fBulletActiveTime > 0)
             {
                 m_COTransform.position = monster.Position;
           
                 InitExplosion();
             }
-            else if (m_eBulletState == EBulletState.STATE_FLYING)
+            else if (m_eBulletState == EBulletState.STATE_MOVING)
             {
                 m_bIsKilled = true;
            

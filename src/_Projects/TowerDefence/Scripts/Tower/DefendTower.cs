@@ -532,7 +532,7 @@ public class Tower : MonoBehaviour
     //shoot case next section is TowerExtention
     public void EmitFXShoot()
     {
-        if ( m_COCurrentWeapon._FxShootID != FxManager.EFxId.Empty &&
+        if ( m_COCurrentWeapon._FxShootID != FxManager.EFxId.NONE &&
             MonsterManager.instance.IstMonsterInRange( m_COTowerRange.Position, m_COTowerRange.Range, this) )  {
             
             FxManager.instance.EmitFx(m_COCurrentWeapon._FxShootID, m_COTransform.position + m_COCurrentWeapon._FxOffset);
@@ -542,7 +542,7 @@ public class Tower : MonoBehaviour
     public IEnumerator EmitFXShootWithWait()
     {
         yield return new WaitForSeconds(_WaitTimeToCreateShootFx);
-        if ( m_COCurrentWeapon._FxShootID != FxManager.EFxId.Empty &&
+        if ( m_COCurrentWeapon._FxShootID != FxManager.EFxId.NONE &&
                     MonsterManager.instance.IstMonsterInRange( m_COTowerRange.Position, m_COTowerRange.Range, this) )  {
                     
                     FxManager.instance.EmitFx(m_COCurrentWeapon._FxShootID, m_COTransform.position + m_COCurrentWeapon._FxOffset);
@@ -555,7 +555,7 @@ public class Tower : MonoBehaviour
     //shoot case next section is TowerExtention
     public void EmitFXShoot(Vector3 vPosition)
     {
-        if (m_COCurrentWeapon._FxShootID != FxManager.EFxId.Empty) {
+        if (m_COCurrentWeapon._FxShootID != FxManager.EFxId.NONE) {
             if (MonsterManager.instance.IstMonsterInRange(m_COTowerRange.Position, m_COTowerRange.Range, this)) {
                 FxManager.instance.EmitFx(m_COCurrentWeapon._FxShootID, vPosition);
             }
@@ -565,7 +565,7 @@ public class Tower : MonoBehaviour
     public IEnumerator EmitFXShootWithWait(Vector3 vPosition)
     {
         yield return new WaitForSeconds(_WaitTimeToCreateShootFx);
-        if (m_COCurrentWeapon._FxShootID != FxManager.EFxId.Empty) {
+        if (m_COCurrentWeapon._FxShootID != FxManager.EFxId.NONE) {
             if (MonsterManager.instance.IstMonsterInRange(m_COTowerRange.Position, m_COTowerRange.Range, this)) {
                 FxManager.instance.EmitFx(m_COCurrentWeapon._FxShootID, vPosition);
             }
