@@ -506,7 +506,7 @@ public class MonsterManager : MonoBehaviour {
 
     public void SaveGame()
     {
-        SecurePrefs.SetInt("NumOfMonsters", transform.GetChildCount());
+        SecurePrefs.SetInt("NumOfMonsters", m_vMonsterList.Count);
 
         for (int i = 0; i < m_vMonsterList.Count; ++i)
         {

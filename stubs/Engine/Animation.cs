@@ -229,6 +229,7 @@ namespace UnityEngine
 			{
 				bool inside = down ? e.time >= lo && e.time < hi : (e.time > lo || (inclusive && e.time == lo)) && e.time <= hi;
 				if (!inside) continue;
+				s.m_fTime = e.time;   // the clip is at the event when its function runs (a state paused there goes on from there)
 				Send(e);
 				if (!this || s.m_nStamp != stamp || s.m_Owner != this) return false;
 			}

@@ -278,7 +278,6 @@ public class Level : MonoBehaviour
 
 		CoinsManager.instance.SaveGame();
 		MonsterManager.instance.SaveGame();
-		SecurePrefs.SetInt("NumOfMonsters", MonsterManager.instance.NumMonsters);	// SaveGame counts its pooled children too
 		m_COMainGemsPool.SaveGame();
 		if (TowerBrain.instance != null)
 			TowerBrain.instance.Save();

@@ -356,7 +356,7 @@ public class Monster : MonoBehaviour
 			m_PrivateData.m_fLaserTimer -= fDeltaTime;
 			if (m_PrivateData.m_fLaserTimer <= 0.0f && m_PrivateData.m_eMonsterState != EMonsterState.HIT_BY_TESLA)
 			{
-				EnableTextureTesla(false);
+				EnableTextureTesla(false);		//	back to the slow / gems / normal texture
 			}
 		}
 	}
@@ -793,9 +793,9 @@ public class Monster : MonoBehaviour
 		{
 			return;
 		}
-		foreach (AnimationState state in m_COAnimation)
+		foreach (AnimationState coState in m_COAnimation)
 		{
-			state.speed = fSpeed;
+			coState.speed = fSpeed;
 		}
 	}
 
