@@ -596,7 +596,7 @@ public class MonsterManager : MonoBehaviour {
 
     public void EvEarthquake(float fPower)
     {
-        for (int i = 0; i < m_vMonsterList.Count; ++i)
+        for (int i = m_vMonsterList.Count - 1; i >= 0; --i)
         {
             m_vMonsterList[i].Hit(fPower);
         }
