@@ -7,7 +7,7 @@ public static class Program
 	public static int Main(string[] args)
 	{
 		Scenes.RegisterAll();
-		Scenes.LoadFirst();
+		Scenes.LoadFirst(args.Length > 0 ? args[0] : Scenes.First);
 		string line;
 		while (!StandInDriver.QuitRequested && (line = System.Console.ReadLine()) != null)
 		{

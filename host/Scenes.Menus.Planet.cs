@@ -74,7 +74,8 @@ public static partial class Scenes
 				p._Minimap = (Texture2D)Build.Tex("Minimap" + name);
 				p._Story = s.story ? Story("Story" + name, "New land: " + StagesNames.GetStageName(s.nr).Replace("\n", " ") + "!") : null;
 				p._IsTutorial = s.nr == 10;
-				p._DownloadURL = string.Empty;
+				p._IsDownloable = IsDownloadable(name);
+				p._DownloadURL = p._IsDownloable ? BundleUrl(name) : string.Empty;
 			});
 		}
 		foreach (var s in s_PlanetStages)

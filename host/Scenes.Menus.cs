@@ -99,12 +99,19 @@ public static partial class Scenes
 			d._BtnNo = no.GetComponentInChildren<MeshRenderer>();
 			d._StartTextMesh = Build.Text("StartText", download, Vector3.zero, d._TextStartDownload);
 			d._DownloadTextMesh = Build.Text("DownloadText", download, Vector3.zero);
-			d._Bundles = new DialogDownload.DownloadData[0];
+			d._Bundles = NewsBundles();
+			// it slides in from above the screen and back out (hidden at its Start), so that the texts it turns
+			// back on when it has hidden stay off the screen
+			d._DialogInOut = Build.Add<DialogMoveFromToLinear>(download, m =>
+			{
+				m._PositionFrom = new Vector3(0, 694, -50);
+				m._PositionTo = download.transform.position;
+				m._Anim = AnimationCurve.Linear(0, 0, 1, 1);
+			});
 		});
 		DialogManager manager = Build.Add<DialogManager>(Build.Go("DialogManager"), m => m._Dialogs = new TDialog[] { confirm.GetComponent<DialogConfirm>(), dlgNews, dlgDownload });
 		confirm.SetActiveRecursively(false);
 		news.SetActiveRecursively(false);
-		download.SetActiveRecursively(false);
 
 		// the title image fading over the menu when it comes straight from the title scene
 		GameObject fromTitle = Build.Go("FromTitleScreen");

@@ -11,15 +11,18 @@ public static partial class Scenes
 		RegisterBoot();
 		RegisterMenus();
 		RegisterStage();
+		RegisterDownloads();
 	}
 	static partial void RegisterMenus();
 	static partial void RegisterStage();
+	static partial void RegisterDownloads();
 	static partial void StageStatus(List<string> lines);
 
-	public static void LoadFirst()
+	// (or another first scene: the start's optional argument, e.g. Downloader)
+	public static void LoadFirst(string name = First)
 	{
-		if (StandInDriver.HasScene(First)) StandInDriver.LoadScene(First);
-		else StandInDriver.Print("no scene is built yet");
+		if (StandInDriver.HasScene(name)) StandInDriver.LoadScene(name);
+		else StandInDriver.Print("no scene " + name + " is built");
 	}
 
 	// Lines that `show` adds about the running stage.

@@ -14,6 +14,7 @@ namespace UnityEngine
 	{
 		private static readonly HttpClient s_Http = new HttpClient();
 		private readonly CancellationTokenSource m_Cancel = new CancellationTokenSource();
+		private readonly Task m_Task;
 		private volatile bool m_bDone;
 		private volatile float m_fProgress;
 		private byte[] m_Bytes;
@@ -25,7 +26,7 @@ namespace UnityEngine
 		{
 			this.url = url;
 			CancellationToken token = m_Cancel.Token;
-			Task.Run(async () =>
+			m_Task = Task.Run(async () =>
 			{
 				try
 				{
@@ -55,7 +56,9 @@ namespace UnityEngine
 		public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url, Caching.PathFor(url, version)); }
 
 		public string url { get; }
-		public bool isDone { get { return m_bDone; } }
+		// The stand-in's frames take no real time; so that a download spans the frames it would in Unity, asking
+		// whether it is done waits for it up to a frame's real time.
+		public bool isDone { get { if (!m_bDone) m_Task.Wait(TimeSpan.FromSeconds(StandInDriver.FrameTime)); return m_bDone; } }
 		public float progress { get { return m_fProgress; } }
 		public string error { get { return m_bDone ? m_strError : null; } }
 		public byte[] bytes { get { return m_bDone && m_Bytes != null ? m_Bytes : new byte[0]; } }

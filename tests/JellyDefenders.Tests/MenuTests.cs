@@ -17,10 +17,9 @@ public class MenuTests : Game
 		Do("tap DialogAbout/GoBack", "wait 2", "tap 4.Help", "wait 2", "tap NextImg", "wait 1");
 		Assert.Equal("(2/5)", Text("PageNumber"));
 		Do("tap DialogHelp/GoBack", "wait 2", "tap 10.News", "wait 0.5");
-		Assert.True(Shown("DialogNews"));
-		Do("tap DialogNews", "tap 6.IDcopyright");
-		Assert.False(Shown("DialogNews"));
-		Assert.True(Logged("Application.OpenURL http://www.studio.example/"));
+		Assert.Equal("Download the new stages?", Text("StartText"));   // news offers the stages not downloaded yet
+		Do("tap DialogDownload/NO", "wait 1", "tap 6.IDcopyright");
+		Assert.True(Logged("Application.OpenURL http://www.studio.example/"));   // the menu takes its buttons again
 		NoExceptions();
 	}
 
