@@ -17,8 +17,8 @@ public static partial class Prefabs
 		Towers[TowerRed] = () => Tower(TowerRed, typeof(Tower), ETowerType.TOWER_RED, ESoundID.TOWER_SHOOT_RED_SLOW, new[] { 70, 60, 90, 120 },
 			Weapon("Red L1", BulletShell("BulletRed", EFxId.RED_HIT), 3.0f, 6, 1.2f, EFxId.RED_FIRE),
 			Weapon("Red L2", BulletShell("BulletRed", EFxId.RED_LV2_HIT), 3.2f, 8, 1.3f, EFxId.RED_FIRE),
-			Weapon("Red L3", BulletLob("BulletRedLob", EFxId.RED_LV3_HIT), 3.2f, 14, 0.8f, EFxId.RED_FIRE, w => { w.BulletSpeed = 0.5f; w.BulletActiveTime = 0.3f; }),
-			Weapon("Red L4", BulletLob("BulletRedLob", EFxId.RED_LV4_HIT), 3.4f, 20, 0.9f, EFxId.RED_FIRE, w => { w.BulletSpeed = 0.5f; w.BulletActiveTime = 0.3f; }));
+			Weapon("Red L3", BulletLob("BulletRedLob", EFxId.RED_LV3_HIT), 3.2f, 14, 0.8f, EFxId.RED_FIRE, w => { w.BulletSpeed = 0.4f; w.BulletActiveTime = 0.3f; w.BulletScaleRadius = 2; }),
+			Weapon("Red L4", BulletLob("BulletRedLob", EFxId.RED_LV4_HIT), 3.4f, 20, 0.9f, EFxId.RED_FIRE, w => { w.BulletSpeed = 0.4f; w.BulletActiveTime = 0.3f; w.BulletScaleRadius = 2; }));
 		// red and blue: a spark, then a red and a blue shot together, then twin beams
 		Towers[TowerRedBlue] = () => Tower(TowerRedBlue, typeof(Tower), ETowerType.TOWER_RED_BLUE, ESoundID.TOWER_SHOOT_RED_BLUE, new[] { 100, 80, 110, 150 },
 			Weapon("RedBlue L1", Bullet<TowerBulletSingle>("BulletSingle"), 2.6f, 4, 1.2f, EFxId.RB_FIRE),
@@ -27,8 +27,8 @@ public static partial class Prefabs
 			Weapon("RedBlue L4", BulletRB(), 3.2f, 16, 1.0f, EFxId.RB_LV4_FIRE, w => w.BulletActiveTime = 0.3f));
 		// blue: very fast hits, a sniper shot from level 3
 		Towers[TowerBlue] = () => Tower(TowerBlue, typeof(Tower), ETowerType.TOWER_BLUE, ESoundID.TOWER_SHOOT_BLUE_V_FAST, new[] { 70, 60, 90, 120 },
-			Weapon("Blue L1", Bullet<TowerBulletInstantHit>("BulletBlue", b => b._FxID = EFxId.BLUE_HIT), 2.6f, 3, 2.0f, EFxId.BLUE_FIRE),
-			Weapon("Blue L2", Bullet<TowerBulletInstantHit>("BulletBlue", b => b._FxID = EFxId.BLUE_HIT), 2.8f, 4, 2.4f, EFxId.BLUE_LV2_FIRE),
+			Weapon("Blue L1", Bullet<TowerBulletInstantHit>("BulletBlue", b => b._FxID = EFxId.BLUE_HIT), 2.8f, 4, 2.0f, EFxId.BLUE_FIRE),
+			Weapon("Blue L2", Bullet<TowerBulletInstantHit>("BulletBlue", b => b._FxID = EFxId.BLUE_HIT), 3.0f, 5, 2.4f, EFxId.BLUE_LV2_FIRE),
 			Weapon("Blue L3", BulletSniper(), 3.6f, 12, 0.8f, EFxId.BLUE_LV3_FIRE, w => w.BulletSpeed = 4),
 			Weapon("Blue L4", BulletSniper(), 4.0f, 16, 0.8f, EFxId.BLUE_LV4_FIRE, w => w.BulletSpeed = 4));
 		// slow: a bursting shell that slows every jelly it touches
@@ -57,10 +57,10 @@ public static partial class Prefabs
 			Weapon("Twin L4", BulletTwin1(), 3.6f, 0.9f, 0.8f, EFxId.TWIN_FIRE, w => w.BulletActiveTime = 0.6f));
 		// general: doesn't shoot; the towers in its range get its range, firing speed, power and slow time multipliers
 		Towers[TowerGeneral] = () => Tower(TowerGeneral, typeof(TowerGeneral), ETowerType.TOWER_RED_BLUE, ESoundID.TOWER_SHOOT_RED_SLOW, new[] { 160, 120, 160, 200 },
-			Weapon("General L1", null, 2.6f, 1.15f, 1.15f, EFxId.NONE, w => Buffs(w, 1.15f)),
-			Weapon("General L2", null, 2.8f, 1.2f, 1.2f, EFxId.NONE, w => Buffs(w, 1.2f)),
-			Weapon("General L3", null, 3.0f, 1.25f, 1.25f, EFxId.NONE, w => Buffs(w, 1.25f)),
-			Weapon("General L4", null, 3.2f, 1.3f, 1.3f, EFxId.NONE, w => Buffs(w, 1.3f)));
+			Weapon("General L1", null, 3.4f, 1.15f, 1.15f, EFxId.NONE, w => Buffs(w, 1.15f)),
+			Weapon("General L2", null, 3.6f, 1.2f, 1.2f, EFxId.NONE, w => Buffs(w, 1.2f)),
+			Weapon("General L3", null, 3.8f, 1.25f, 1.25f, EFxId.NONE, w => Buffs(w, 1.25f)),
+			Weapon("General L4", null, 4.0f, 1.3f, 1.3f, EFxId.NONE, w => Buffs(w, 1.3f)));
 		// drop coins: after every destroyed wave spits coins worth its power (a share) of the money
 		Towers[TowerDropCoins] = () => Tower(TowerDropCoins, typeof(TowerDropCoins), ETowerType.TOWER_RED_BLUE, ESoundID.STAGE_COIN_DROP, new[] { 120, 90, 120, 160 },
 			Weapon("DropCoins L1", null, 2.0f, 0.05f, 1, EFxId.NONE),
@@ -84,10 +84,10 @@ public static partial class Prefabs
 			Rigidbody body = go.AddComponent<Rigidbody>();
 			body.isKinematic = true;
 			body.useGravity = false;
-			go.AddComponent<SphereCollider>().radius = 0.3f;
+			go.AddComponent<SphereCollider>().radius = 0.35f;		// also ends the overlap with a place (OnTriggerExit)
 			GameObject detection = Build.Go("ObjectDetectionRng", go, Vector3.zero, 0);
 			SphereCollider trigger = detection.AddComponent<SphereCollider>();
-			trigger.radius = 0.4f;
+			trigger.radius = 0.3f;
 			trigger.isTrigger = true;
 			detection.AddComponent<ObjectDetectionRng>();
 			TowerRange active = Range("RangeActive", go, new Color(0.3f, 1, 0.3f, 0.5f));

@@ -62,7 +62,7 @@ public class TowerBulletTwin : TowerBulletBase
         m_COTransform = transform;
         InitExplosion();
 
-        LogicManager.EventLogicUpdate += LogicUpdate;
+        base.Awake();
 
     }
     

@@ -205,7 +205,7 @@ public class TowerBulletTwin1 : TowerBulletBase
             // W PĘTLI SPRAWDZAM MONSTERY TRAFIONE LASEREM
             for (int i = 0; i < m_vColliders.Count; i++)
             {
-                if( m_vColliders[i].m_COObj.MonsterType == Monster.EMonsterType.MONSTER_NORMAL)
+                if( m_vColliders[i].m_COObj.MonsterType != Monster.EMonsterType.MONSTER_NORMAL)
                 {
                     if (m_vHitObjList.Contains(m_vColliders[i].m_COObj))
                     {

@@ -71,6 +71,7 @@ public class TowerBulletSniper : TowerBulletBase
 
     public override float InitBullet(TowerWeapon weapon, Monster monster, Tower tower)
 	{
+		m_COTransform = transform;
 		m_COParentTower = tower;
 		m_vDestPos = monster.Position;
 		

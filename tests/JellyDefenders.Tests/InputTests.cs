@@ -1,0 +1,22 @@
+// J27: the stage camera follows the device's orientation (CameraData), turning the screen.
+using UnityEngine;
+using Xunit;
+
+public class InputTests : Game
+{
+	[Fact]
+	public void TurningTheDeviceTurnsTheStageScreenAndBack()
+	{
+		Scenes.LoadFirst();
+		Do("wait 8");
+		SecurePrefs.SetString("LoadingStageName", "Stage1.1");
+		StandInDriver.LoadScene("LoadingScreen");
+		Do("wait 6", "orient LandscapeRight", "show");
+		Assert.Equal(ScreenOrientation.LandscapeRight, Screen.orientation);
+		Assert.True(Logged("screen 480x320 LandscapeRight"));
+		Do("orient Portrait");
+		Assert.Equal(ScreenOrientation.Portrait, Screen.orientation);
+		Assert.Equal(320, Screen.width);
+		NoExceptions();
+	}
+}
