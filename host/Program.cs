@@ -13,7 +13,9 @@ public static class Program
 		{
 			if (!Commands.Run(line)) break;
 		}
+		// as the app quits: OnApplicationQuit to every script, then every object is destroyed (OnDestroy saves some counts)
 		StandInDriver.SendToAll("OnApplicationQuit", null);
+		StandInDriver.Reset();
 		return 0;
 	}
 }

@@ -59,7 +59,7 @@ public static partial class Scenes
 		DialogTutorial dlgTutorial = TutorialDialog(gui);
 		GameObject timer = Build.Quad("DialogTimer", gui, new Vector3(0, 200, 6), new Vector2(100, 30));
 		TextMesh timerText = Build.Text("Time", timer, new Vector3(0, 0, -0.5f));
-		DialogTimer dlgTimer = Build.Add<DialogTimer>(timer, d => d._TextMesh = timerText);
+		DialogTimer dlgTimer = Build.Add<DialogTimer>(timer, d => { d._TextMesh = timerText; d._Buttons = new Collider[0]; });
 		timer.SetActiveRecursively(false);
 		GameObject general = Build.Quad("DialogGeneral", gui, new Vector3(0, 120, 5), new Vector2(280, 100));
 		TextMesh generalText = Build.Text("Text", general, new Vector3(0, 0, -0.5f));
@@ -82,6 +82,7 @@ public static partial class Scenes
 			d._SfxButtonPressed = Build.Audio(confirm, "BtnConfirm");
 		});
 		confirm.SetActiveRecursively(false);
+		AchievementDialog(gui);
 		DialogManager dialogs = Build.Add<DialogManager>(Build.Go("DialogManager", gui), m =>
 		{
 			m._Dialogs = new TDialog[] { dlgPause, dlgEnd, dlgTutorial, dlgTimer, dlgGeneral, dlgConfirm };

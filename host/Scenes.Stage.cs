@@ -43,6 +43,7 @@ public static partial class Scenes
 		Build.Add<TowerManager>(Build.Go("TowerManager"));
 		Build.Add<GameInput>(Build.Go("GameInput"));
 		Build.Add<JDAchievements>(Build.Go("JDAchievements"));
+		StageConsole();
 		Prefabs.AddPowerUpParts(Build.Add<PowerUpManager>(Build.Go("PowerUpManager")));
 		GameObject status = Build.Go("GameStatus");
 		status.AddComponent(s.Status);
@@ -76,7 +77,7 @@ public static partial class Scenes
 		{
 			StageWave w = s.Waves[i];
 			GameObject monster = Prefabs.Monster(w.Monster == Monster.EMonsterType.MONSTER_BLUE ? "MonsterBlue" : "MonsterRed", w.Monster, w.Speed, w.Armor);
-			Build.Add<Wave>(Build.Go("Wave" + (i + 1), waves, enter.transform.GetChild(0).position), c =>
+			AddWave(s, Build.Go("Wave" + (i + 1), waves, enter.transform.GetChild(0).position), c =>
 			{
 				c.MonstersToSpawn = monster;
 				c.NumMonstersToSpawn = w.Count;
@@ -96,7 +97,7 @@ public static partial class Scenes
 		}
 		TextMesh left = Build.Text("WavesLeft", null, new Vector3(-2.8f, 0.5f, 4.6f));
 		left.transform.rotation = Quaternion.Euler(90, 0, 0);
-		Build.Add<TextWavesNum>(left.gameObject, t => t._TextNumWaves = left);
+		WavesText(s, left);
 
 		// the tower places: triggers a dragged tower is dropped on
 		GameObject places = Build.Go("TowerPlaces");
@@ -126,6 +127,7 @@ public static partial class Scenes
 			l.defaultWavePathOut = leave.gameObject;
 			l.GOMainGemsPool = pool;
 		});
+		StageVariant(s);
 	}
 
 	// The pool of gems (the stage's lives) with the money floating in it and the end-of-stage effects.

@@ -45,10 +45,11 @@ public static class Stages
 		(32, "Tower Tesla"), (41, "Tower General"), (42, "Tower Laser"), (51, "Tower Twin"),
 	};
 
-	// The power-ups a stage's odd waves carry: the ones unlocked by then, in turn.
+	// The power-ups carried by a stage's waves between its first and its last: the ones unlocked by then, in turn from
+	// the newest (so each is met in the stage that unlocks it, while monsters are still coming to use it on).
 	private static readonly (int from, string powerUp)[] s_PowerUps =
 	{
-		(21, Prefabs.PUEarthquake), (21, Prefabs.PUMoneyRain), (22, Prefabs.PUUpgradeAll), (23, Prefabs.PUMeteors),
+		(21, Prefabs.PUMoneyRain), (21, Prefabs.PUEarthquake), (22, Prefabs.PUUpgradeAll), (23, Prefabs.PUMeteors),
 		(41, Prefabs.PUTornado), (41, Prefabs.PUSlowCloud), (51, Prefabs.PUCrasher), (61, Prefabs.PUStorm),
 	};
 
@@ -56,6 +57,7 @@ public static class Stages
 	{
 		Dictionary<int, string>.Enumerator e = StagesNames.GetStageFileNamesEnumerator();
 		while (e.MoveNext()) All[e.Current.Value] = Plain(e.Current.Key, e.Current.Value);
+		StageVariants.Apply(All);
 	}
 
 	// Two paths from the daddy at the top, through the pool in the middle, out at the bottom; places beside them.
@@ -78,7 +80,7 @@ public static class Stages
 				Speed = 0.8f + 0.02f * k,
 				Armor = 10f + 3f * k,
 				Boss = i == numWaves - 1 && campaign && nr % 10 == 3,
-				PowerUp = i % 2 == 1 && powerUps.Count > 0 ? powerUps[(k + i / 2) % powerUps.Count] : null,
+				PowerUp = i > 0 && i < numWaves - 1 && powerUps.Count > 0 ? powerUps[powerUps.Count - 1 - (i - 1) % powerUps.Count] : null,
 			};
 		}
 		List<string> towers = new List<string>();

@@ -336,6 +336,7 @@ namespace UnityEngine
 			s_nDefer = 0; s_nPrefab = 0;
 			PlayerPrefs.Save(); PlayerPrefs.Forget();
 			Time.s_fTime = Time.s_fDelta = Time.s_fReal = 0; Time.s_fScale = 1; Time.s_nFrame = 0;
+			Random.seed = 1234;
 			s_bWantMouse = s_bHadMouse = false; s_PendingKeys.Clear(); s_ReleaseKeys.Clear();
 			Input.s_Keys.Clear(); Input.s_Touches.Clear();
 			Input.s_vAcceleration = new Vector3(0, -1, 0); Input.s_eOrientation = DeviceOrientation.Portrait;

@@ -339,10 +339,9 @@ public class Console : MonoBehaviour
 	}
 	public void LoadBotData()
 	{
-		enableBot.text = "Disable Bot";
-		_EnableBot = true;
 			// bot settings
 			_EnableBot = Convert.ToBoolean(SecurePrefs.GetInt("_EnableBot",0));
+			enableBot.text = _EnableBot ? "Disable Bot" : "Enable Bot";
 			_GodMode = Convert.ToBoolean(SecurePrefs.GetInt("_GodMode",0));
 			GodMode = _GodMode;
 			_CasualMode = Convert.ToBoolean(SecurePrefs.GetInt("_CasualMode",0));

@@ -456,7 +456,7 @@ public class DialogEndGame : TDialog
                     _FailIcon.SetActiveRecursively(false);
                 }
                 if (GameStatus.instance.COJellyBot != null)
-                    ButtonPressed("ButtonNext");
+                    EvBtnNextPressed();
             }
             else
             {

@@ -24,6 +24,7 @@ public class JellyBot2 : MonoBehaviour
 	private TowerPlace m_COPendingPlace;
 	private Dictionary<int, int> m_vNumRestartStage = new Dictionary<int, int>();
 	private List<int> m_vNumPerfects = new List<int>();
+	private List<PowerUpStage> m_vPowerUps = new List<PowerUpStage>();	// dropped (started) power-ups to catch
 
 	public int CurrNumTries
 	{
@@ -71,6 +72,7 @@ public class JellyBot2 : MonoBehaviour
 		LogicManager.EventLogicUpdate += LogicUpdate;
 		GameStatus.EventWaveDestroid += EvWaveDestroid;
 		GameStatus.EventMonsterReachedEndPath += EvMonsterReachedEndPath;
+		PowerUpStage.EventPowerUpCreated += EvPowerUpCreated;
 	}
 
 	//----------------------------------------------------------------
@@ -93,6 +95,7 @@ public class JellyBot2 : MonoBehaviour
 		LogicManager.EventLogicUpdate -= LogicUpdate;
 		GameStatus.EventWaveDestroid -= EvWaveDestroid;
 		GameStatus.EventMonsterReachedEndPath -= EvMonsterReachedEndPath;
+		PowerUpStage.EventPowerUpCreated -= EvPowerUpCreated;
 		if (m_COPendingTower)
 		{
 			m_COPendingTower.KillYourself();
@@ -168,15 +171,14 @@ public class JellyBot2 : MonoBehaviour
 		{
 			return;
 		}
-		Transform coPowerUps = CoinsManager.instance._PowerUpsParent.transform;
-		for (int i = coPowerUps.childCount - 1; i >= 0; --i)
+		for (int i = 0; i < m_vPowerUps.Count; i++)
 		{
-			PowerUpStage coPowerUp = coPowerUps.GetChild(i).GetComponent<PowerUpStage>();
-			if (coPowerUp && coPowerUp.collider)
+			if (m_vPowerUps[i] && m_vPowerUps[i].collider)
 			{
-				coPowerUp.EvMouseLBClick();
+				m_vPowerUps[i].EvMouseLBClick();
 			}
 		}
+		m_vPowerUps.Clear();
 		PowerUpStage coCashed = TSingleton<PowerUpManager>.singleton.GetCashedPowerUp();
 		if (coCashed)
 		{
@@ -374,6 +376,16 @@ public class JellyBot2 : MonoBehaviour
 		if (_SellTowers || Console.SellWeakestTower)
 		{
 			SellTowers();
+		}
+	}
+
+	//----------------------------------------------------------------
+	// a power-up can be caught once it has dropped (its Start)
+	private void EvPowerUpCreated(PowerUpStage coPowerUp)
+	{
+		if (Console.UsePowerUps)
+		{
+			m_vPowerUps.Add(coPowerUp);
 		}
 	}
 

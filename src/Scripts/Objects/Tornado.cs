@@ -142,6 +142,10 @@ public class Tornado : MonoBehaviour
             m_vDeltaAccelerometr.z = -m_vDeltaAccelerometr.x;
             m_vDeltaAccelerometr.x =  m_vDeltaAccelerometr.y;
         }
+        else
+        {
+            m_vDeltaAccelerometr.z = m_vDeltaAccelerometr.y;
+        }
         m_vDestPos += ( m_vDeltaAccelerometr * ( _AccelerometrSpeed * LogicManager.deltaTime ) );
         m_vDestPos.x = Mathf.Clamp( m_vDestPos.x, m_vLeftTopLevelBound.x, m_vRightBottomLevelBound.x ); 
         m_vDestPos.z = Mathf.Clamp( m_vDestPos.z, m_vRightBottomLevelBound.z, m_vLeftTopLevelBound.z ); 

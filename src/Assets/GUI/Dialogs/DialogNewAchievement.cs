@@ -15,6 +15,7 @@ public class DialogNewAchievement : TDialog
 	public override void Awake()
 	{
 		base.Awake();
+		JDAchievements.EventAchievementAwarded += EvAchAwarded;
 	}
 
 	void Update ()
@@ -79,6 +80,7 @@ public class DialogNewAchievement : TDialog
 	public override void OnDestroy ()
 	{
 		base.OnDestroy();
+		JDAchievements.EventAchievementAwarded -= EvAchAwarded;
 	}
 	
 	[ContextMenu("Init")]

@@ -703,7 +703,6 @@ public class GameStatus : MonoBehaviour
 	{
 		Level.instance.UpdateStageStatus();
 		GemHiscore = 0;
-		HiScore = TotalPoints;
 		Level.instance.StageState = Level.EGameState.END_GAME;
 		m_PrivateData.m_fTimeToDrawEndMenu = 0f;
 		PowerUpManager.singleton.StopPowerEarthquake();

@@ -65,7 +65,7 @@ public class WaveEndless : Wave
         temp.UpdateEntering(fDeltaTime);
     }
 
-    public virtual void InitNumMonsterInWaves()
+    public override void InitNumMonsterInWaves()
     {
         m_PrivateData.m_nTotalMonstersToSpawn = 0;
         for (int i = 0; i < _ExtraWaves.Length; ++i)
