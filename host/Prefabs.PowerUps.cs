@@ -76,7 +76,7 @@ public static partial class Prefabs
 			AnimationClip dead = Build.Clip("Dead", 0.5f);
 			dead.wrapMode = WrapMode.ClampForever;
 			Build.Anim(go, true, run, dead);
-			Build.Add<MonsterCrasher>(go, c => { c._SplineSpeed = 150; c._Health = 200; });
+			Build.Add<MonsterCrasher>(go, c => { c._SplineSpeed = 150; c._Health = 200; });	// Awake divides the speed by 100: 1.5 units a second
 		});
 	}
 }

@@ -14,30 +14,8 @@ public class ExtrasTests : Game, IDisposable
 		Dispose();
 	}
 
-	// Boots, then starts STAGE as the planet does (its name, then the loading screen); with waves: Stage1.1's
-	// layout with those waves under that name.
-	private void Play(string stage, params StageWave[] waves)
-	{
-		if (waves.Length > 0)
-		{
-			StageData s = Stages.All["Stage1.1"];
-			StageData own = new StageData { Name = stage, Money = s.Money, Towers = s.Towers, Paths = s.Paths, Places = s.Places, Waves = waves };
-			StandInDriver.RegisterScene(stage, () => Scenes.BuildStage(own));
-		}
-		if (StandInDriver.SceneName == "")
-		{
-			Scenes.LoadFirst();
-			Do("wait 8");
-		}
-		SecurePrefs.SetString("LoadingStageName", stage);
-		StandInDriver.LoadScene("LoadingScreen");
-		Assert.True(Until(() => Level.instance && Level.instance.StageState == Level.EGameState.MODE_NORMAL, 10));
-	}
-	private bool Until(Func<bool> done, float seconds)
-	{
-		for (float t = 0; t < seconds && !done(); t += 0.25f) Do("wait 0.25");
-		return done();
-	}
+	// STAGE, or Stage1.1's layout with those waves under that name
+	private void Play(string stage, params StageWave[] waves) { Play(stage, waves.Length > 0 ? Layout("Stage1.1", stage, waves) : null); }
 	private static bool Ended() { return GUICamera.instance && GUICamera.instance.IsEndGameMenuVisible(); }
 	private static StageWave Few(int count) { return new StageWave { Count = count, Armor = 5 }; }
 

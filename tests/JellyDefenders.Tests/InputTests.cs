@@ -7,11 +7,8 @@ public class InputTests : Game
 	[Fact]
 	public void TurningTheDeviceTurnsTheStageScreenAndBack()
 	{
-		Scenes.LoadFirst();
-		Do("wait 8");
-		SecurePrefs.SetString("LoadingStageName", "Stage1.1");
-		StandInDriver.LoadScene("LoadingScreen");
-		Do("wait 6", "orient LandscapeRight", "show");
+		Play("Stage1.1");
+		Do("orient LandscapeRight", "show");
 		Assert.Equal(ScreenOrientation.LandscapeRight, Screen.orientation);
 		Assert.True(Logged("screen 480x320 LandscapeRight"));
 		Do("orient Portrait");

@@ -11,24 +11,9 @@ public class PowerUpTests : Game
 	// A stage loaded as the planet starts it: the table's own, or Stage1.1's layout with a wave carrying KIND.
 	private void Play(string stage, string kind = null, float speed = 1)
 	{
-		if (kind != null)
-		{
-			StageData s = Stages.All[stage];
-			StageData own = new StageData { Name = s.Name, Money = s.Money, Towers = s.Towers, Paths = s.Paths, Places = s.Places,
-				Waves = new[] { new StageWave { Count = 4, Speed = speed, PowerUp = kind }, new StageWave { Wait = 100 } } };	// the stage goes on
-			StandInDriver.RegisterScene(s.Name, () => Scenes.BuildStage(own));
-		}
-		Scenes.LoadFirst();
-		Do("wait 8");
-		SecurePrefs.SetString("LoadingStageName", stage);
-		StandInDriver.LoadScene("LoadingScreen");
-		Assert.True(Until(() => Level.instance && Level.instance.StageState == Level.EGameState.MODE_NORMAL, 10));
+		Play(stage, kind == null ? null : Layout(stage, stage, new StageWave { Count = 4, Speed = speed, PowerUp = kind }, new StageWave { Wait = 100 }));	// the stage goes on
 	}
-	private bool Until(Func<bool> done, float seconds)
-	{
-		for (float t = 0; t < seconds && !done(); t += 0.1f) Do("wait 0.1");
-		return done();
-	}
+	private bool Until(Func<bool> done, float seconds) { return Until(done, seconds, 0.1f); }
 	private static Monster[] Monsters() { return UnityEngine.Object.FindObjectsOfType(typeof(Monster)).Cast<Monster>().Where(m => m.gameObject.active && m.DestArmor > 0).ToArray(); }
 	private static GUIButtonPowerUp Button() { return GUICamera.instance.GetComponentsInChildren<GUIButtonPowerUp>(true)[0]; }
 
@@ -66,8 +51,9 @@ public class PowerUpTests : Game
 		Assert.True(Button().gameObject.active);
 		Assert.Equal(powerUp.GetComponent<PowerUpStage>(), Button().ActivePowerUp);
 
-		Do("drag GUIButtonPowerUp 280 90", "wait 1");		// too short a drag: the icon goes back
-		Assert.True(Button().gameObject.active);
+		Do("drag GUIButtonPowerUp 280 90", "wait 0.5");		// too short a drag: the icon goes back, with its hint
+		Assert.True(Button().gameObject.active && Button()._Hint.active);
+		Do("wait 0.5");
 		Monster[] monsters = Monsters();
 		float[] armor = monsters.Select(m => m.DestArmor).ToArray();
 		Do("drag GUIButtonPowerUp 200 90");
@@ -75,6 +61,14 @@ public class PowerUpTests : Game
 			if (monsters[i].gameObject.active) Assert.Equal(Mathf.Max(0, armor[i] - 15), monsters[i].DestArmor, 3);	// unless it left the stage meanwhile
 		Assert.False(powerUp);
 		Assert.False(Button().gameObject.active);
+		NoExceptions();
+	}
+
+	[Fact]
+	public void TheEarthquakeKillsTheMonstersWeakerThanItsPower()
+	{
+		Use(Prefabs.PUEarthquake);		// Stage1.1's jellies have 11.7 armour, the quake hits with 15
+		Assert.Empty(Monsters());
 		NoExceptions();
 	}
 
@@ -239,21 +233,5 @@ public class PowerUpTests : Game
 		Do("tap " + name, "wait 0.5", "drag GUIButtonPowerUp 200 90");
 		Assert.All(towers, t => Assert.Equal(1, t.TowerUpgrade));
 		NoExceptions();
-	}
-
-	[Fact]
-	public void ExploreLost()
-	{
-		Play("Stage2.2");
-		Assert.True(Until(() => Monsters().Any(m => m.GOPowerUp && m.GOPowerUp.name == "PowerUpEarthquake"), 60));
-		Monsters().First(m => m.GOPowerUp).Hit(1000);
-		Do("wait 1", "key Escape", "wait 2", "tap ButtonResume");
-		for (int i = 0; i < 20; i++)
-		{
-			GameObject p = Commands.Find("PowerUpEarthquake(Clone)");
-			Log.Add("## " + i + " " + (p ? p.active + " " + p.renderer.enabled + " " + p.transform.localScale + " " + Level.instance.StageState : "none"));
-			Do("wait 1");
-		}
-		System.IO.File.WriteAllLines("/tmp/pu/log.txt", Log.Concat(StandInDriver.Exceptions.Select(e => e.ToString())));
 	}
 }

@@ -9,28 +9,7 @@ using Xunit;
 public class StageTests : Game
 {
 	// As the planet does: the stage's name, then the loading screen. With waves: Stage1.1's layout with those waves.
-	private void Play(params StageWave[] waves)
-	{
-		if (waves.Length > 0)
-		{
-			StageData s = Stages.All["Stage1.1"];
-			StageData own = new StageData { Name = s.Name, Money = s.Money, Towers = s.Towers, Paths = s.Paths, Places = s.Places, Waves = waves };
-			StandInDriver.RegisterScene(s.Name, () => Scenes.BuildStage(own));
-		}
-		if (StandInDriver.SceneName == "")
-		{
-			Scenes.LoadFirst();
-			Do("wait 8");
-		}
-		SecurePrefs.SetString("LoadingStageName", "Stage1.1");
-		StandInDriver.LoadScene("LoadingScreen");
-		Assert.True(Until(() => Level.instance && Level.instance.StageState == Level.EGameState.MODE_NORMAL, 10));
-	}
-	private bool Until(Func<bool> done, float seconds)
-	{
-		for (float t = 0; t < seconds && !done(); t += 0.25f) Do("wait 0.25");
-		return done();
-	}
+	private void Play(params StageWave[] waves) { Play("Stage1.1", waves.Length > 0 ? Layout("Stage1.1", "Stage1.1", waves) : null); }
 	private bool Ended() { return Until(() => GUICamera.instance.IsEndGameMenuVisible(), 120); }
 	private static string Text(string name) { return Commands.Find(name).GetComponent<TextMesh>().text; }
 	private static StageWave Few(int count, float speed = 1) { return new StageWave { Count = count, Speed = speed }; }

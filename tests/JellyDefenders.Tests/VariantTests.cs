@@ -7,24 +7,6 @@ using Xunit;
 
 public class VariantTests : Game
 {
-	// As the planet does: the stage's name, then the loading screen. With own: that stage under the name.
-	private void Play(string stage, StageData own = null)
-	{
-		if (own != null) StandInDriver.RegisterScene(stage, () => Scenes.BuildStage(own));
-		if (StandInDriver.SceneName == "")
-		{
-			Scenes.LoadFirst();
-			Do("wait 8");
-		}
-		SecurePrefs.SetString("LoadingStageName", stage);
-		StandInDriver.LoadScene("LoadingScreen");
-		Assert.True(Until(() => Level.instance && Level.instance.StageState == Level.EGameState.MODE_NORMAL, 10));
-	}
-	private bool Until(Func<bool> done, float seconds)
-	{
-		for (float t = 0; t < seconds && !done(); t += 0.25f) Do("wait 0.25");
-		return done();
-	}
 	private static string Text(string name) { GameObject go = Commands.Find(name); return go ? go.GetComponent<TextMesh>().text : null; }
 	private static string Message() { return Text("DialogGeneral/Text"); }
 	private void Next(int times = 1) { for (int i = 0; i < times; i++) Do("tap DialogGeneral", "wait 0.5"); }
