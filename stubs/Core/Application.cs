@@ -16,19 +16,13 @@ namespace UnityEngine
 		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
 		public static bool isLoadingLevel { get { return StandInDriver.IsLoading; } }
-		public static string loadedLevelName { get { return StandInDriver.s_strLevelName; } }
-		public static int targetFrameRate { get; set; } = 30;
-		public static bool runInBackground { get; set; }
 		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 		// The device's app bundle: <data folder>/Game.app/Data, so that the app's Documents folder is <data folder>/Documents.
 		public static string dataPath { get { return Path.Combine(StandInDriver.DataFolder, "Game.app", "Data"); } }
-		public static string persistentDataPath { get { return Path.Combine(StandInDriver.DataFolder, "Documents"); } }
-		public static string temporaryCachePath { get { return Path.Combine(StandInDriver.DataFolder, "Caches"); } }
 
 		public static void LoadLevel(string name) { StandInDriver.RequestLoad(name, false); }
 		public static AsyncOperation LoadLevelAsync(string name) { return StandInDriver.RequestLoad(name, false); }
 		public static AsyncOperation LoadLevelAdditiveAsync(string name) { return StandInDriver.RequestLoad(name, true); }
-		public static void LoadLevelAdditive(string name) { StandInDriver.RequestLoad(name, true); }
 		public static void Quit() { StandInDriver.Print("Application.Quit"); StandInDriver.QuitRequested = true; }
 		public static void OpenURL(string url) { StandInDriver.Print("Application.OpenURL " + url); }
 	}
@@ -48,11 +42,8 @@ namespace UnityEngine
 				return s_Values;
 			}
 		}
-		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { return Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
-		public static float GetFloat(string key) { return GetFloat(key, 0); }
 		public static float GetFloat(string key, float defaultValue) { return Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
-		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { return Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
 		public static void SetInt(string key, int value) { Set(key, value); }
 		public static void SetFloat(string key, float value) { Set(key, value); }

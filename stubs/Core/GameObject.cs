@@ -25,11 +25,8 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get { return m_Transform; } }
-		public GameObject gameObject { get { return this; } }
 		public int layer { get; set; }
 		public string tag { get; set; } = "Untagged";
-		public bool CompareTag(string t) { return tag == t; }
-		public bool isStatic { get; set; }
 
 		// Unity 3: `active` is the object's own flag; children keep theirs (SetActiveRecursively sets them all).
 		public bool active
@@ -44,14 +41,11 @@ namespace UnityEngine
 				else StandInDriver.OnDeactivated(this);
 			}
 		}
-		public bool activeSelf { get { return m_bActive; } }
-		public bool activeInHierarchy { get { return m_bActive; } }
 		public void SetActiveRecursively(bool state)
 		{
 			active = state;
 			foreach (Transform child in transform.m_Children.ToArray()) child.gameObject.SetActiveRecursively(state);
 		}
-		public void SetActive(bool state) { active = state; }
 
 		//----------------------------
 		internal Component AddComponentRaw(Type type)
@@ -71,15 +65,6 @@ namespace UnityEngine
 			return c;
 		}
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
-		public Component AddComponent(string className)
-		{
-			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-			{
-				Type t = a.GetType(className);
-				if (t != null) return AddComponent(t);
-			}
-			return null;
-		}
 
 		public Component GetComponent(Type type)
 		{
@@ -87,18 +72,12 @@ namespace UnityEngine
 			return null;
 		}
 		public T GetComponent<T>() where T : Component { return GetComponent(typeof(T)) as T; }
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in m_Components) if (c && c.GetType().Name == type) return c;
-			return null;
-		}
 		public Component[] GetComponents(Type type)
 		{
 			List<Component> l = new List<Component>();
 			foreach (Component c in m_Components) if (c && type.IsInstanceOfType(c)) l.Add(c);
 			return l.ToArray();
 		}
-		public T[] GetComponents<T>() where T : Component { return Array.ConvertAll(GetComponents(typeof(T)), c => (T)c); }
 
 		public Component GetComponentInChildren(Type type)
 		{
@@ -137,7 +116,6 @@ namespace UnityEngine
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
 		public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
-		public GUITexture guiTexture { get { return GetComponent<GUITexture>(); } }
 
 		//----------------------------
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
@@ -151,15 +129,6 @@ namespace UnityEngine
 					if (c is MonoBehaviour mb && mb && Messages.Call(mb, methodName, value, true)) received = true;
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver! (" + name + ")");
-		}
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object value) { BroadcastMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
-		{
-			SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-			foreach (Transform child in transform.m_Children.ToArray())
-				child.gameObject.BroadcastMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
 		}
 		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
@@ -188,8 +157,6 @@ namespace UnityEngine
 			foreach (GameObject go in s_All) if (go && go.m_bActive && go.tag == tag) return go;
 			return null;
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-		public static GameObject[] FindGameObjectsWithTag(string tag) { return s_All.FindAll(go => go && go.m_bActive && go.tag == tag).ToArray(); }
 	}
 
 	public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }

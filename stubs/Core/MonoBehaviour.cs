@@ -13,21 +13,8 @@ namespace UnityEngine
 		public static void print(object message) { Debug.Log(message); }
 
 		public void Invoke(string methodName, float time) { StandInDriver.AddInvoke(this, methodName, time, -1); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { StandInDriver.AddInvoke(this, methodName, time, repeatRate); }
-		public void CancelInvoke() { StandInDriver.CancelInvoke(this, null); }
-		public void CancelInvoke(string methodName) { StandInDriver.CancelInvoke(this, methodName); }
-		public bool IsInvoking(string methodName) { return StandInDriver.IsInvoking(this, methodName); }
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return StandInDriver.StartCoroutine(this, routine); }
-		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-		public Coroutine StartCoroutine(string methodName, object value)
-		{
-			MethodInfo m = Messages.Find(GetType(), methodName);
-			object r = m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null);
-			return StartCoroutine((IEnumerator)r);
-		}
-		public void StopCoroutine(string methodName) { StandInDriver.StopCoroutines(this, methodName); }
-		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.m_bDone = true; }
 		public void StopAllCoroutines() { StandInDriver.StopCoroutines(this, null); }
 	}
 
@@ -37,8 +24,6 @@ namespace UnityEngine
 		internal float m_fSeconds;
 		public WaitForSeconds(float seconds) { m_fSeconds = seconds; }
 	}
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour m_Owner;
@@ -53,9 +38,6 @@ namespace UnityEngine
 	{
 		internal bool m_bDone;
 		public bool isDone { get { return m_bDone; } }
-		public float progress { get { return m_bDone ? 1 : 0; } }
-		public int priority { get; set; }
-		public bool allowSceneActivation { get; set; } = true;
 	}
 
 	// Unity's messages: methods found by name on the script's type, public or not.

@@ -37,7 +37,6 @@ namespace UnityEngine
 			if (obj is Transform) { Debug.LogError("Destroying the transform component is not permitted."); return; }
 			StandInDriver.QueueDestroy(obj, Time.time + t);
 		}
-		public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) StandInDriver.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object obj)
 		{
 			GameObject go = obj as GameObject ?? (obj as Component)?.gameObject;
@@ -60,7 +59,6 @@ namespace UnityEngine
 			}
 			return result.ToArray();
 		}
-		public static T FindObjectOfType<T>() where T : Object { return FindObjectOfType(typeof(T)) as T; }
 		public static T[] FindObjectsOfType<T>() where T : Object { return Array.ConvertAll(FindObjectsOfType(typeof(T)), o => (T)o); }
 
 		//----------------------------

@@ -9,14 +9,10 @@ namespace UnityEngine
 		internal static float s_fDelta, s_fTime, s_fReal, s_fScale = 1;
 		internal static int s_nFrame;
 		public static float deltaTime { get { return s_fDelta; } }
-		public static float smoothDeltaTime { get { return s_fDelta; } }
 		public static float time { get { return s_fTime; } }
-		public static float timeSinceLevelLoad { get { return s_fTime - StandInDriver.s_fLevelLoadTime; } }
-		public static float realtimeSinceStartup { get { return s_fReal; } }
 		public static int frameCount { get { return s_nFrame; } }
 		public static float timeScale { get { return s_fScale; } set { s_fScale = Mathf.Max(0, value); } }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float maximumDeltaTime { get; set; } = 0.3333f;
 	}
 
 	public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
@@ -31,7 +27,6 @@ namespace UnityEngine
 		private static ScreenOrientation s_eOrientation = ScreenOrientation.Portrait;
 		public static int width { get { return s_nWidth; } }
 		public static int height { get { return s_nHeight; } }
-		public static float dpi { get { return 163; } }
 		// Turning between portrait and landscape swaps the screen's width and height, as on the device.
 		public static ScreenOrientation orientation
 		{
@@ -47,13 +42,9 @@ namespace UnityEngine
 				}
 			}
 		}
-		public static bool autorotateToPortrait { get; set; } = true;
-		public static bool autorotateToPortraitUpsideDown { get; set; } = true;
 		public static bool autorotateToLandscapeLeft { get; set; } = true;
 		public static bool autorotateToLandscapeRight { get; set; } = true;
 		public static bool fullScreen { get; set; } = true;
-		public static bool showCursor { get; set; } = true;
-		public static void SetResolution(int w, int h, bool full) { s_nWidth = w; s_nHeight = h; fullScreen = full; }
 	}
 
 	public struct Touch
@@ -89,15 +80,11 @@ namespace UnityEngine
 		public static bool GetMouseButton(int b) { return s_bMouse[b]; }
 		public static bool GetMouseButtonDown(int b) { return s_bMouseDown[b]; }
 		public static bool GetMouseButtonUp(int b) { return s_bMouseUp[b]; }
-		public static bool GetKey(KeyCode k) { return s_Keys.Contains(k); }
 		public static bool GetKeyDown(KeyCode k) { return s_KeysDown.Contains(k); }
 		public static bool GetKeyUp(KeyCode k) { return s_KeysUp.Contains(k); }
-		public static bool anyKey { get { return s_Keys.Count > 0 || s_bMouse[0]; } }
-		public static bool anyKeyDown { get { return s_KeysDown.Count > 0 || s_bMouseDown[0]; } }
 		public static int touchCount { get { return s_Touches.Count; } }
 		public static Touch[] touches { get { return s_Touches.ToArray(); } }
 		public static Touch GetTouch(int index) { return s_Touches[index]; }
-		public static bool multiTouchEnabled { get; set; } = true;
 		public static Vector3 acceleration { get { return s_vAcceleration; } }
 		public static DeviceOrientation deviceOrientation { get { return s_eOrientation; } }
 	}
@@ -120,19 +107,10 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static bool isDebugBuild { get { return true; } }
 		public static void Log(object message) { StandInDriver.Print(Text(message)); }
 		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { StandInDriver.Print("Warning: " + Text(message)); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { StandInDriver.Print("Error: " + Text(message)); }
-		public static void LogError(object message, Object context) { LogError(message); }
-		public static void LogException(Exception e) { LogError(e.ToString()); }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-		public static void Break() { }
 		private static string Text(object message) { return message == null ? "Null" : message.ToString(); }
 	}
 
@@ -142,8 +120,6 @@ namespace UnityEngine
 	{
 		internal Type m_Type0, m_Type1, m_Type2;
 		public RequireComponent(Type t) { m_Type0 = t; }
-		public RequireComponent(Type t, Type t2) { m_Type0 = t; m_Type1 = t2; }
-		public RequireComponent(Type t, Type t2, Type t3) { m_Type0 = t; m_Type1 = t2; m_Type2 = t3; }
 	}
 	[AttributeUsage(AttributeTargets.Method)] public sealed class ContextMenu : Attribute { public ContextMenu(string name) { } }
 	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }

@@ -100,7 +100,6 @@ namespace UnityEngine
 			s.clip = clip;
 			s.wrapMode = clip.wrapMode;
 		}
-		public AnimationClip GetClip(string name) { AnimationState s = this[name]; return s != null ? s.clip : null; }
 		public int GetClipCount() { return m_States.Count; }
 
 		public bool Play() { return Play(PlayMode.StopSameLayer); }
@@ -124,7 +123,6 @@ namespace UnityEngine
 		}
 		public void CrossFade(string animation) { Play(animation); }
 		public void CrossFade(string animation, float fadeLength) { Play(animation); }
-		public void CrossFade(string animation, float fadeLength, PlayMode mode) { Play(animation, mode); }
 
 		public void Stop() { AutoPlay(); foreach (AnimationState s in m_States) s.Stop(); }
 		public void Stop(string name) { AutoPlay(); this[name]?.Stop(); }

@@ -35,7 +35,6 @@ namespace UnityEngine
 		public float pitch { get; set; } = 1f;
 		public bool loop { get; set; }
 		public bool playOnAwake { get; set; } = true;
-		public bool mute { get; set; }
 		public float time { get { return m_fTime; } set { m_fTime = Math.Max(0f, Math.Min(value, m_Clip != null ? m_Clip.length : 0f)); } }
 		public bool isPlaying { get { AutoPlay(); return m_bPlaying && !m_bPaused; } }
 

@@ -16,11 +16,9 @@ namespace UnityEngine
 	public class GUIContent
 	{
 		public GUIContent() : this("", "") { }
-		public GUIContent(string text) : this(text, "") { }
 		public GUIContent(string text, string tooltip) { this.text = text; this.tooltip = tooltip; }
 		public string text { get; set; }
 		public string tooltip { get; set; }
-		public Texture image { get; set; }
 	}
 
 	public static class GUI

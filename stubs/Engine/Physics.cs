@@ -21,8 +21,6 @@ namespace UnityEngine
 		public Vector3 point { get; internal set; }
 		public Vector3 normal { get; internal set; }
 		public float distance { get; internal set; }
-		public Transform transform { get { return collider ? collider.transform : null; } }
-		public Rigidbody rigidbody { get { return collider ? collider.attachedRigidbody : null; } }
 	}
 
 	public class Collider : Component
@@ -191,11 +189,9 @@ namespace UnityEngine
 
 	public sealed class Rigidbody : Component
 	{
-		public Vector3 velocity { get; set; }
 		public Vector3 angularVelocity { get; set; }
 		public bool isKinematic { get; set; }
 		public bool useGravity { get; set; } = true;
-		public float mass { get; set; } = 1f;
 	}
 
 	public static class Physics
@@ -209,8 +205,6 @@ namespace UnityEngine
 			hitInfo = hits.Length > 0 ? hits[0] : default(RaycastHit);
 			return hits.Length > 0;
 		}
-		public static RaycastHit[] RaycastAll(Ray ray) { return RaycastAll(ray, Mathf.Infinity, DefaultRaycastLayers); }
-		public static RaycastHit[] RaycastAll(Ray ray, float distance) { return RaycastAll(ray, distance, DefaultRaycastLayers); }
 		// Against enabled colliders (triggers too, as in Unity 3) on active objects; nearest first.
 		public static RaycastHit[] RaycastAll(Ray ray, float distance, int layerMask)
 		{

@@ -64,13 +64,6 @@ namespace UnityEngine
 		public void SetTextureOffset(string propertyName, Vector2 offset) { m_Offsets[propertyName] = offset; }
 		public Vector2 GetTextureScale(string propertyName) { return m_Scales.TryGetValue(propertyName, out Vector2 v) ? v : Vector2.one; }
 		public void SetTextureScale(string propertyName, Vector2 scale) { m_Scales[propertyName] = scale; }
-		public float GetFloat(string propertyName) { return m_Floats.TryGetValue(propertyName, out float f) ? f : 0f; }
-		public void SetFloat(string propertyName, float value) { m_Floats[propertyName] = value; }
-		public bool HasProperty(string propertyName)
-		{
-			return m_Colors.ContainsKey(propertyName) || m_Textures.ContainsKey(propertyName) || m_Offsets.ContainsKey(propertyName)
-				|| m_Scales.ContainsKey(propertyName) || m_Floats.ContainsKey(propertyName);
-		}
 	}
 
 	public sealed class Mesh : Object
@@ -85,9 +78,7 @@ namespace UnityEngine
 		public Vector3[] vertices { get { return Copy(m_Vertices); } set { m_Vertices = Copy(value); } }
 		public Vector3[] normals { get { return Copy(m_Normals); } set { m_Normals = Copy(value); } }
 		public Vector2[] uv { get { return Copy(m_Uv); } set { m_Uv = Copy(value); } }
-		public Vector2[] uv2 { get { return Copy(m_Uv2); } set { m_Uv2 = Copy(value); } }
 		public Color[] colors { get { return Copy(m_Colors); } set { m_Colors = Copy(value); } }
-		public int vertexCount { get { return m_Vertices.Length; } }
 		public Bounds bounds { get; set; }
 
 		public int[] triangles
@@ -110,7 +101,6 @@ namespace UnityEngine
 			m_SubMeshes[submesh] = Copy(triangles);
 			RecalculateBounds();
 		}
-		public int[] GetTriangles(int submesh) { return Copy(m_SubMeshes[submesh]); }
 
 		public void Clear()
 		{
@@ -124,21 +114,6 @@ namespace UnityEngine
 			Bounds b = new Bounds(m_Vertices[0], Vector3.zero);
 			foreach (Vector3 v in m_Vertices) b.Encapsulate(v);
 			bounds = b;
-		}
-		// Area-weighted face normals summed at each vertex.
-		public void RecalculateNormals()
-		{
-			Vector3[] n = new Vector3[m_Vertices.Length];
-			foreach (int[] tris in m_SubMeshes)
-				for (int i = 0; i + 2 < tris.Length; i += 3)
-				{
-					int a = tris[i], b = tris[i + 1], c = tris[i + 2];
-					if (a >= n.Length || b >= n.Length || c >= n.Length) continue;
-					Vector3 f = Vector3.Cross(m_Vertices[b] - m_Vertices[a], m_Vertices[c] - m_Vertices[a]);
-					n[a] += f; n[b] += f; n[c] += f;
-				}
-			for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
-			m_Normals = n;
 		}
 		public void Optimize() { }
 
@@ -178,7 +153,6 @@ namespace UnityEngine
 		private bool[] m_Owned = new bool[0];
 
 		public bool enabled { get; set; } = true;
-		public bool isVisible { get { return enabled && m_GameObject != null && m_GameObject.m_bActive; } }
 
 		public Material sharedMaterial
 		{
@@ -254,7 +228,6 @@ namespace UnityEngine
 	{
 		private List<Vector3> m_Positions = new List<Vector3>();
 		internal float m_fStartWidth = 1f, m_fEndWidth = 1f;
-		public bool useWorldSpace { get; set; } = true;
 		public void SetVertexCount(int count)
 		{
 			while (m_Positions.Count > count) m_Positions.RemoveAt(m_Positions.Count - 1);
@@ -305,19 +278,15 @@ namespace UnityEngine
 
 		public bool enabled { get; set; } = true;
 		public bool emit { get; set; } = true;
-		public float minSize { get; set; } = 0.1f;
-		public float maxSize { get; set; } = 0.1f;
 		public float minEnergy { get; set; } = 3f;
 		public float maxEnergy { get; set; } = 3f;
 		public float minEmission { get; set; } = 50f;
 		public float maxEmission { get; set; } = 50f;
-		public int particleCount { get { return m_Energies.Count; } }
 
 		private float Between(float a, float b) { return a + (float)s_Random.NextDouble() * (b - a); }
 		public void Emit() { Emit((int)Math.Round(Between(minEmission, maxEmission))); }
 		public void Emit(int count) { for (int i = 0; i < count; i++) Add(Between(minEnergy, maxEnergy)); }
 		public void Emit(Vector3 pos, Vector3 velocity, float size, float energy, Color color) { Add(energy); }
-		public void ClearParticles() { m_Energies.Clear(); }
 		private void Add(float energy) { if (energy > 0) { m_Energies.Add(energy); m_bEmitted = true; } }
 
 		internal override void CopyFrom(Component source, Func<object, object> remap)

@@ -62,7 +62,6 @@ namespace UnityEngine
 		public float progress { get { return m_fProgress; } }
 		public string error { get { return m_bDone ? m_strError : null; } }
 		public byte[] bytes { get { return m_bDone && m_Bytes != null ? m_Bytes : new byte[0]; } }
-		public string text { get { return Encoding.UTF8.GetString(bytes).TrimStart('\uFEFF'); } }
 		public AssetBundle assetBundle
 		{
 			get
@@ -109,8 +108,6 @@ namespace UnityEngine
 	{
 		private readonly byte[] m_Bytes;
 		internal AssetBundle(byte[] bytes) { m_Bytes = bytes; }
-		internal byte[] Bytes { get { return m_Bytes; } }
-		internal string Text { get { return Encoding.UTF8.GetString(m_Bytes).TrimStart('\uFEFF'); } }
 		// An unloaded bundle is destroyed (it compares equal to null).
 		public void Unload(bool unloadAllLoadedObjects) { m_bDestroyed = true; }
 	}
@@ -123,10 +120,5 @@ namespace UnityEngine
 			return Path.Combine(Folder, Convert.ToHexString(SHA1.HashData(Encoding.UTF8.GetBytes(url))).ToLowerInvariant() + "_" + version);
 		}
 		public static bool IsVersionCached(string url, int version) { return File.Exists(PathFor(url, version)); }
-		public static bool CleanCache()
-		{
-			if (Directory.Exists(Folder)) Directory.Delete(Folder, true);
-			return true;
-		}
 	}
 }

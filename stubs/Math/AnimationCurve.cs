@@ -9,7 +9,6 @@ namespace UnityEngine
 	{
 		float m_Time, m_Value, m_InTangent, m_OutTangent;
 
-		public Keyframe(float time, float value) { m_Time = time; m_Value = value; m_InTangent = 0f; m_OutTangent = 0f; }
 		public Keyframe(float time, float value, float inTangent, float outTangent)
 		{
 			m_Time = time; m_Value = value; m_InTangent = inTangent; m_OutTangent = outTangent;
@@ -19,7 +18,6 @@ namespace UnityEngine
 		public float value { get { return m_Value; } set { m_Value = value; } }
 		public float inTangent { get { return m_InTangent; } set { m_InTangent = value; } }
 		public float outTangent { get { return m_OutTangent; } set { m_OutTangent = value; } }
-		public int tangentMode { get; set; }
 	}
 
 	[Serializable]
@@ -39,7 +37,6 @@ namespace UnityEngine
 				Sort();
 			}
 		}
-		public Keyframe this[int index] { get { return m_Keys[index]; } }
 		public int length { get { return m_Keys.Count; } }
 
 		void Sort()
@@ -51,43 +48,6 @@ namespace UnityEngine
 			Array.Sort(order, (a, b) => { int c = sorted[a].time.CompareTo(sorted[b].time); return c != 0 ? c : a.CompareTo(b); });
 			for (int i = 0; i < order.Length; i++) m_Keys[i] = sorted[order[i]];
 		}
-
-		// Adds a key with a smooth tangent; returns its index, or -1 if a key already sits at that time.
-		public int AddKey(float time, float value)
-		{
-			Keyframe k = new Keyframe(time, value);
-			int i = Insert(k);
-			if (i < 0) return i;
-			float slope = 0f;
-			if (i > 0 && i < m_Keys.Count - 1)
-			{
-				Keyframe p = m_Keys[i - 1], n = m_Keys[i + 1];
-				slope = (n.value - p.value) / (n.time - p.time);
-			}
-			k.inTangent = k.outTangent = slope;
-			m_Keys[i] = k;
-			return i;
-		}
-		public int AddKey(Keyframe key) { return Insert(key); }
-
-		int Insert(Keyframe key)
-		{
-			int i = 0;
-			while (i < m_Keys.Count && m_Keys[i].time < key.time) i++;
-			if (i < m_Keys.Count && m_Keys[i].time == key.time) return -1;
-			m_Keys.Insert(i, key);
-			return i;
-		}
-		public int MoveKey(int index, Keyframe key)
-		{
-			Keyframe old = m_Keys[index];
-			m_Keys.RemoveAt(index);
-			int i = Insert(key);
-			if (i >= 0) return i;
-			m_Keys.Insert(index, old);
-			return index;
-		}
-		public void RemoveKey(int index) { m_Keys.RemoveAt(index); }
 
 		public float Evaluate(float time)
 		{
