@@ -139,11 +139,22 @@ public static class Commands
 	{
 		StandInDriver.Print("scene: " + StandInDriver.SceneName + "   screen " + Screen.width + "x" + Screen.height + " " + Screen.orientation);
 		foreach (TextMesh t in UnityEngine.Object.FindObjectsOfType(typeof(TextMesh)).Cast<TextMesh>())
-			if (!string.IsNullOrEmpty(t.text) && (!t.renderer || t.renderer.enabled)) StandInDriver.Print("  text " + t.name + ": " + t.text.Replace("\n", " / "));
+			if (!string.IsNullOrEmpty(t.text) && (!t.renderer || t.renderer.enabled) && OnScreen(t.gameObject)) StandInDriver.Print("  text " + t.name + ": " + t.text.Replace("\n", " / "));
 		foreach (GUITexture g in UnityEngine.Object.FindObjectsOfType(typeof(GUITexture)).Cast<GUITexture>())
 			if (g.enabled && g.texture) StandInDriver.Print("  image " + g.texture.name + " alpha " + g.color.a.ToString("0.00", CultureInfo.InvariantCulture));
 		foreach (string s in StandInDriver.GuiTexts) StandInDriver.Print("  gui: " + s);
 		foreach (string s in Scenes.Status()) StandInDriver.Print("  " + s);
+	}
+
+	// Seen by a camera that draws its layer, inside that camera's view.
+	private static bool OnScreen(GameObject go)
+	{
+		foreach (Camera cam in Camera.allCameras)
+		{
+			Vector3 v = cam.WorldToViewportPoint(go.transform.position);
+			if ((cam.cullingMask & (1 << go.layer)) != 0 && v.z > 0 && v.x >= 0 && v.x <= 1 && v.y >= 0 && v.y <= 1) return true;
+		}
+		return false;
 	}
 
 	public static void Prefs()
