@@ -78,17 +78,7 @@ public static partial class Scenes
 
 		// the credits, active once the photo is taken: they scroll by themselves, and the way back shows after a while
 		GameObject dialog = Build.Go("EndGameDialog", null, new Vector3(0, 0, -10));
-		dialog.AddComponent<BoxCollider>().size = new Vector3(300, 340, 1);
-		GameObject credits = Build.Quad("CreditsText", dialog, Vector3.zero, new Vector2(300, 340), false, true);
-		Build.Text("Lines", credits, new Vector3(0, 0, -1), "Jelly Defenders\nProgramming, art, music:\nthe Jelly Defenders team\nThanks for playing!");
-		KineticScroll scroll = Build.Add<KineticScroll>(dialog, k =>
-		{
-			k.Target = credits.transform;
-			k.MaxScroll = 600;
-			k.Friction = 3;
-			k.Sensetivity = 480;
-			k.ReturnSpeed = 5;
-		});
+		KineticScroll scroll = CreditsScroll(dialog, new Vector2(300, 340));
 		Build.Add<EndGameCredits>(dialog, c => c.AutoScrollSpeed = 30);
 		GameObject confirm = ConfirmDialog(new Vector3(0, -150, -50), "Start a new game? Hi-scores and achievements are kept.");
 		DialogManager manager = Build.Add<DialogManager>(Build.Go("DialogManager"), m => m._Dialogs = new TDialog[] { confirm.GetComponent<DialogConfirm>() });

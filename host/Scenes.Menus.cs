@@ -49,19 +49,9 @@ public static partial class Scenes
 		GameObject aboutBack = Button("GoBack", dlgAbout, new Vector3(-110, 200, 0), new Vector2(80, 34), "Back");
 		Build.Audio(aboutBack, "SfxButtonPress");
 		GameObject credits = Build.Go("Credits", dlgAbout, new Vector3(0, -20, 0));
-		credits.AddComponent<BoxCollider>().size = new Vector3(300, 380, 1);
-		GameObject creditsText = Build.Quad("CreditsText", credits, Vector3.zero, new Vector2(300, 380), false, true);
-		Build.Text("Lines", creditsText, new Vector3(0, 0, -1), "Jelly Defenders\nProgramming, art, music:\nthe Jelly Defenders team\nThanks for playing!");
+		KineticScroll creditsScroll = CreditsScroll(credits, new Vector2(300, 380));
 		ParticleEmitter creditsStars = Build.Add<ParticleEmitter>(Build.Go("CreditsStars", credits));
 		GameObject creditsBgr = Build.Quad("CreditsBackground", credits, new Vector3(0, 0, 5), new Vector2(320, 480));
-		KineticScroll creditsScroll = Build.Add<KineticScroll>(credits, k =>
-		{
-			k.Target = creditsText.transform;
-			k.MaxScroll = 600;
-			k.Friction = 3;
-			k.Sensetivity = 480;
-			k.ReturnSpeed = 5;
-		});
 
 		GameObject dlgHelp = Build.Go("DialogHelp", null, help);
 		dlgHelp.AddComponent<BoxCollider>().size = new Vector3(300, 360, 1);
@@ -212,6 +202,22 @@ public static partial class Scenes
 			d._SfxButtonPressed = Build.Audio(go, "SfxButtonPress");
 		});
 		return go;
+	}
+
+	// The credits: a text on a quad that KineticScroll drags inside HOLDER (the menu's About page, the finale).
+	private static KineticScroll CreditsScroll(GameObject holder, Vector2 size)
+	{
+		holder.AddComponent<BoxCollider>().size = new Vector3(size.x, size.y, 1);
+		GameObject text = Build.Quad("CreditsText", holder, Vector3.zero, size, false, true);
+		Build.Text("Lines", text, new Vector3(0, 0, -1), "Jelly Defenders\nProgramming, art, music:\nthe Jelly Defenders team\nThanks for playing!");
+		return Build.Add<KineticScroll>(holder, k =>
+		{
+			k.Target = text.transform;
+			k.MaxScroll = 600;
+			k.Friction = 3;
+			k.Sensetivity = 480;
+			k.ReturnSpeed = 5;
+		});
 	}
 
 	// Keeps the 320-pixel-wide layout on screen whatever the aspect (height/width) of the screen.

@@ -5,22 +5,9 @@ public class DialogBounceScaleInOut : DialogScaleInOut
 {
 	public AnimationCurve _BounceAnim;
 	
-	protected override void UpdateScaleIn()
+	protected override void SetScale(float fScale)
 	{
-		m_fTimer += Time.deltaTime;
-		if(m_fTimer < _FadeInOutTime)
-		{
-			SetScale(_BounceAnim.Evaluate(m_fTimer / _FadeInOutTime));
-		}
-		else
-		{
-			m_fTimer = _FadeInOutTime;
-			SetScale(1.0f);
-			m_eState = EState.ACTIVE;
-			if(_EvShowingEnd != null)
-			{
-				_EvShowingEnd();
-			}
-		}
+		// while scaling in (not at its end, which sets the full scale) the curve shapes the scale
+		base.SetScale(m_eState == EState.SCALE_IN && m_fTimer < _FadeInOutTime ? _BounceAnim.Evaluate(fScale) : fScale);
 	}
 }
