@@ -34,7 +34,9 @@ public static partial class Scenes
 		GameObject root = Build.Go("PlanetRoot", null, new Vector3(0, 30, 0));
 		GameObject planet = Build.Go("Planet", root);
 		planet.AddComponent<SphereCollider>().radius = PlanetRadius;
-		planet.AddComponent<Rigidbody>().useGravity = false;
+		Rigidbody body = planet.AddComponent<Rigidbody>();
+		body.useGravity = false;
+		body.angularDrag = 1.5f;		// a flick turns it for a moment
 		Build.Audio(planet, "SfxPlanetSpin");
 		DragRotateC drag = Build.Add<DragRotateC>(planet);
 		GameObject diploglob = Build.Quad("Diploglob", planet, Vector3.zero, new Vector2(2 * PlanetRadius, 2 * PlanetRadius));

@@ -261,6 +261,7 @@ namespace UnityEngine
 			Animation.StepAll(Time.s_fDelta);
 			AudioSource.StepAll(Time.s_fDelta);
 			ParticleEmitter.StepAll(Time.s_fDelta);
+			Rigidbody.StepAll(Time.s_fDelta);
 			Physics.StepTriggers();
 			CallAll("LateUpdate");
 

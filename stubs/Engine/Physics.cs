@@ -189,9 +189,29 @@ namespace UnityEngine
 
 	public sealed class Rigidbody : Component
 	{
+		internal static readonly List<Rigidbody> s_All = new List<Rigidbody>();
+
+		public Rigidbody() { s_All.Add(this); }
+
 		public Vector3 angularVelocity { get; set; }
+		public float angularDrag { get; set; } = 0.05f;
 		public bool isKinematic { get; set; }
 		public bool useGravity { get; set; } = true;
+
+		// Called once a frame: each free body on an active object turns by its angular velocity and is slowed by
+		// its angular drag; below Unity's sleep threshold (0.14 rad/s) it comes to rest.
+		internal static void StepAll(float dt)
+		{
+			s_All.RemoveAll(r => !r);
+			foreach (Rigidbody r in s_All)
+			{
+				if (r.isKinematic || !r.m_GameObject.m_bActive || r.m_GameObject.m_bPrefab) continue;
+				Vector3 w = r.angularVelocity;
+				if (w.magnitude < 0.14f) { r.angularVelocity = Vector3.zero; continue; }
+				r.transform.rotation = Quaternion.AngleAxis(w.magnitude * dt * Mathf.Rad2Deg, w.normalized) * r.transform.rotation;
+				r.angularVelocity = w * Math.Max(0f, 1f - r.angularDrag * dt);
+			}
+		}
 	}
 
 	public static class Physics

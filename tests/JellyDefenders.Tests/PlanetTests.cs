@@ -96,7 +96,13 @@ public class PlanetTests : Game
 		ToThePlanet();
 		Quaternion before = Commands.Find("Planet").transform.rotation;
 		Do("drag Planet 250 240");
-		Assert.True(Quaternion.Angle(before, Commands.Find("Planet").transform.rotation) > 10);
+		Quaternion released = Commands.Find("Planet").transform.rotation;
+		Assert.True(Quaternion.Angle(before, released) > 10);
+		Do("wait 3");
+		Quaternion rest = Commands.Find("Planet").transform.rotation;
+		Assert.True(Quaternion.Angle(released, rest) > 10);		// the flick turns it on, then it comes to rest
+		Do("wait 1");
+		Assert.Equal(rest, Commands.Find("Planet").transform.rotation);
 		Do("tap ButtonNextStage", "wait 1");
 		Assert.Equal("Mountain\nSettlement", Text("StageName"));
 		Do("tap ButtonPrevStage", "wait 1");
