@@ -123,9 +123,11 @@ public class StageTests : Game
 		Do("tap ButtonReset", "wait 0.5", "tap YES", "wait 0.5");
 		Assert.Equal(Level.EGameState.MODE_NORMAL, Level.instance.StageState);
 		Assert.Equal(0, MonsterManager.instance.NumMonsters);
-		Do("tap GUIButtonPause", "tap ButtonQuit", "wait 0.5", "tap YES", "wait 5");
-		Assert.Equal("Planeta", StandInDriver.SceneName);
+		Do("tap GUIButtonPause", "tap ButtonQuit", "wait 0.5", "tap YES", "wait 0.5");
+		StandInDriver.SendToAll("OnApplicationQuit", null);		// the app closed in the quit's fade: the stage stays quit
 		Assert.Equal(0, SecurePrefs.GetInt("IsSaveGame", 0));
+		Do("wait 5");
+		Assert.Equal("Planeta", StandInDriver.SceneName);
 		NoExceptions();
 	}
 
@@ -231,8 +233,11 @@ public class StageTests : Game
 		SecurePrefs.SetInt("SavedHiscoresNum", 0);		// JDGameCenter's cache lives on in this process's statics
 		StandInDriver.Reset();
 		Scenes.LoadFirst();
-		Do("wait 8", "tap 1.Start Game");
-		Assert.True(Until(() => Level.instance && Level.instance.StageState == Level.EGameState.MODE_NORMAL, 15));
+		Do("wait 8", "tap 1.Start Game", "wait 3");
+		Assert.Equal(Level.EGameState.MODE_PAUSED, Level.instance.StageState);
+		StandInDriver.SendToAll("OnApplicationQuit", null);		// the app closed in the resume's fade: still saved
+		Assert.Equal(1, SecurePrefs.GetInt("IsSaveGame", 0));
+		Assert.True(Until(() => Level.instance.StageState == Level.EGameState.MODE_NORMAL, 15));
 		Assert.Equal(before.Select(l => l.Replace("MODE_NORMAL", "")), Scenes.Status().Select(l => l.Replace("MODE_NORMAL", "")));
 		Vector3[] after = Monsters().Select(m => m.Position).OrderBy(p => p.z).ToArray();
 		Assert.Equal(monsters.Length, after.Length);

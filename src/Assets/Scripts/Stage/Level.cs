@@ -10,7 +10,7 @@ public class Level : MonoBehaviour
 	{
 		MODE_NORMAL,
 		PAUSE,
-		MODE_PAUSED,	// loaded, not started yet (loading screen, camera zoom)
+		MODE_PAUSED,	// loaded, not started yet (loading screen, camera zoom), or quit (its fade)
 		TUTORIAL,
 		END_GAME
 	}
@@ -76,12 +76,14 @@ public class Level : MonoBehaviour
 
 		DialogPauseMenu.EventBtnResumePressed	+= EvDlgPauseBtnResumePressed;
 		DialogPauseMenu.EventBtnRestartPressed	+= EvRestartStage;
+		DialogPauseMenu.EventBtnQuitPressed		+= EvDlgPauseBtnQuitPressed;
 	}
 	//----------------------------
 	void OnDestroy()
 	{
 		DialogPauseMenu.EventBtnResumePressed	-= EvDlgPauseBtnResumePressed;
 		DialogPauseMenu.EventBtnRestartPressed	-= EvRestartStage;
+		DialogPauseMenu.EventBtnQuitPressed		-= EvDlgPauseBtnQuitPressed;
 	}
 	//----------------------------
 	// The stage is saved when the game is interrupted, and the save is dropped when it goes on.
@@ -107,8 +109,10 @@ public class Level : MonoBehaviour
 			GameStatus.instance.EvCameraZoomOutEnd();
 	}
 	//----------------------------
+	// The stage is in play: a resumed save is dropped now (quitting the app before this keeps it).
 	public void EvCameraZoomOutEnded()
 	{
+		SecurePrefs.SetInt("IsSaveGame", 0);
 		if (m_eStageState == EGameState.MODE_PAUSED)
 			m_eStageState = EGameState.MODE_NORMAL;
 		WaveManager.instance.StartWaves();
@@ -125,6 +129,12 @@ public class Level : MonoBehaviour
 	void EvDlgPauseBtnResumePressed()
 	{
 		EnablePauseMenu(false);
+	}
+	//----------------------------
+	// A stage the player quit is not saved again.
+	void EvDlgPauseBtnQuitPressed()
+	{
+		m_eStageState = EGameState.MODE_PAUSED;
 	}
 	//----------------------------
 	public void CreateTowerToDrag(GameObject goTower, Vector2 vScreenPos)
@@ -253,8 +263,6 @@ public class Level : MonoBehaviour
 		GUICamera.instance.Load();
 		if (MonsterManager.instance.NumMonsters > 0)
 			TowerManager.instance.SetTowersWakeUp();
-
-		SecurePrefs.SetInt("IsSaveGame", 0);
 	}
 	//----------------------------
 	private void SaveGame()
