@@ -16,7 +16,7 @@ namespace UnityEngine
 		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
 		public static bool isLoadingLevel { get { return StandInDriver.IsLoading; } }
-		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+		public static NetworkReachability internetReachability { get; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 		// The device's app bundle: <data folder>/Game.app/Data, so that the app's Documents folder is <data folder>/Documents.
 		public static string dataPath { get { return Path.Combine(StandInDriver.DataFolder, "Game.app", "Data"); } }
 

@@ -297,7 +297,6 @@ namespace UnityEngine
 		public static void PressKey(KeyCode key) { s_PendingKeys.Add(key); }
 		public static void SetAcceleration(Vector3 a) { Input.s_vAcceleration = a; }
 		public static void SetDeviceOrientation(DeviceOrientation o) { Input.s_eOrientation = o; }
-		public static void SetScreenSize(int width, int height) { Screen.s_nWidth = width; Screen.s_nHeight = height; }
 		public static void ClickGui(string label) { GUI.PendingClick = label; }
 		public static IEnumerable<KeyValuePair<string, object>> Prefs() { return PlayerPrefs.All(); }
 		public static IList<string> GuiTexts { get { return GUI.FrameTexts; } }

@@ -174,11 +174,6 @@ namespace UnityEngine
 			}
 			set { sharedMaterial = value; m_Owned[0] = true; }
 		}
-		public Material[] materials
-		{
-			get { for (int i = 0; i < m_Materials.Length; i++) Own(i); return (Material[])m_Materials.Clone(); }
-			set { sharedMaterials = value; for (int i = 0; i < m_Owned.Length; i++) m_Owned[i] = true; }
-		}
 		private Material Own(int i)
 		{
 			if (!m_Owned[i])

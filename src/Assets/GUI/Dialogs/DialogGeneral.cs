@@ -18,12 +18,9 @@ public class DialogGeneral : TDialog
 	public TextMesh _Text = null;
 	public GameObject[] _TypeIcons = new GameObject[0];		// one per EMessageType, in its order (entries may be empty)
 	
-	private EMessageType m_eMessageType = EMessageType.NONE;
-	
 	//----------------------------
 	public void SetText(string strText, EMessageType eMsgType)
 	{
-		m_eMessageType = eMsgType;
 		_Text.text = strText;
 		IsModal = eMsgType == EMessageType.MESSAGE || eMsgType == EMessageType.TASK_COMPLETED;
 		for(int i = 0; i < _TypeIcons.Length; ++i)

@@ -6,8 +6,6 @@ public class GUIDialog3DScript : MonoBehaviour
 	public delegate void ButtonClickedHandler(GUIDialog3DScript dialog);
 	public event ButtonClickedHandler ButtonClicked;
 	
-	public Camera _Camera = null;				// camera that sees the menu (Camera.main when empty)
-	
 	private Collider m_COButtonDown = null;
 	private Transform m_COPressedButton = null;
 	
@@ -41,7 +39,7 @@ public class GUIDialog3DScript : MonoBehaviour
 	//----------------------------
 	Collider GetButtonAt(Vector3 vPos)
 	{
-		Ray coRay = (_Camera ? _Camera : Camera.main).ScreenPointToRay(vPos);
+		Ray coRay = Camera.main.ScreenPointToRay(vPos);
 		Collider[] tButtons = GetComponentsInChildren<Collider>();
 		Collider coNearest = null;
 		float fDist = Mathf.Infinity;
