@@ -178,21 +178,23 @@ public static partial class Scenes
 		Build.Add<FxManager>(Build.Go("FxManager"), m => m._Fxs = fxs.ToArray());
 	}
 
-	// The batched sprites (shadows of coins and monsters, bullets): an atlas of 8x4 cells.
+	// The batched sprites (shadows of coins and monsters, bullets): each an atlas of 8x4 cells.
 	private static void SpriteManagers()
 	{
-		GameObject sprites = Build.Go("SpriteManager");
-		sprites.AddComponent<MeshFilter>();
-		sprites.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Transparent/Diffuse")) { name = "Sprites", mainTexture = Build.Tex("Sprites") };
-		SpriteManager.Sprite[] cells = new SpriteManager.Sprite[32];
-		for (int i = 0; i < cells.Length; i++) cells[i] = new SpriteManager.Sprite { UvStart = new Vector2(i % 8 / 8f, i / 8 / 4f), UvSize = new Vector2(1 / 8f, 1 / 4f) };
-		Build.Add<SpriteManager>(sprites, m => { m.sprajty = cells; m.SpritesNumber = 100; m.Zaczepienie = SpriteManager.eZaczepienie.Center; });
-
-		GameObject bullets = Build.Go("BulletsSpriteManager");
-		bullets.AddComponent<MeshFilter>();
-		bullets.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Transparent/Diffuse")) { name = "Bullets", mainTexture = Build.Tex("Bullets") };
-		BulletsSpriteManager.Sprite[] bulletCells = new BulletsSpriteManager.Sprite[32];
-		for (int i = 0; i < bulletCells.Length; i++) bulletCells[i] = new BulletsSpriteManager.Sprite { UvStart = new Vector2(i % 8 / 8f, i / 8 / 4f), UvSize = new Vector2(1 / 8f, 1 / 4f) };
-		Build.Add<BulletsSpriteManager>(bullets, m => { m.sprajty = bulletCells; m.SpritesNumber = 100; m.Zaczepienie = BulletsSpriteManager.eZaczepienie.Center; });
+		Build.Add<SpriteManager>(Atlas("SpriteManager", "Sprites"), m => { m.sprajty = Cells((uv, size) => new SpriteManager.Sprite { UvStart = uv, UvSize = size }); m.SpritesNumber = 100; m.Zaczepienie = SpriteManager.eZaczepienie.Center; });
+		Build.Add<BulletsSpriteManager>(Atlas("BulletsSpriteManager", "Bullets"), m => { m.sprajty = Cells((uv, size) => new BulletsSpriteManager.Sprite { UvStart = uv, UvSize = size }); m.SpritesNumber = 100; m.Zaczepienie = BulletsSpriteManager.eZaczepienie.Center; });
+	}
+	private static GameObject Atlas(string name, string texture)
+	{
+		GameObject go = Build.Go(name);
+		go.AddComponent<MeshFilter>();
+		go.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Transparent/Diffuse")) { name = texture, mainTexture = Build.Tex(texture) };
+		return go;
+	}
+	private static T[] Cells<T>(System.Func<Vector2, Vector2, T> cell)
+	{
+		T[] cells = new T[32];
+		for (int i = 0; i < cells.Length; i++) cells[i] = cell(new Vector2(i % 8 / 8f, i / 8 / 4f), new Vector2(1 / 8f, 1 / 4f));
+		return cells;
 	}
 }

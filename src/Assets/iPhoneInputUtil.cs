@@ -4,8 +4,8 @@ using System.Collections.Generic;
 // Gives a collider the touch that began on it and follows that finger (Input.touches, or the mouse when there are none).
 public static class iPhoneInputUtil
 {
-	private static int s_nFrame = -1;
-	private static List<int> s_vTakenFingers = new List<int>();		// fingers given to a collider this frame
+	private static int ms_nFrame = -1;
+	private static List<int> ms_vTakenFingers = new List<int>();		// fingers given to a collider this frame
 	
 	//----------------------------
 	// the held touch updated for this frame (returned once more with Ended/Canceled), else a new touch begun on the collider, else null
@@ -21,10 +21,10 @@ public static class iPhoneInputUtil
 			coTouch.Deassign();
 		}
 		
-		if(s_nFrame != Time.frameCount)
+		if(ms_nFrame != Time.frameCount)
 		{
-			s_nFrame = Time.frameCount;
-			s_vTakenFingers.Clear();
+			ms_nFrame = Time.frameCount;
+			ms_vTakenFingers.Clear();
 		}
 		Touch[] tTouches = Input.touches;
 		for(int i = 0; i < tTouches.Length; ++i)
@@ -83,7 +83,7 @@ public static class iPhoneInputUtil
 	//----------------------------
 	static bool TryTake(Collider coCollider, Camera coCamera, int nFingerId, Vector2 vPos)
 	{
-		if(!coCollider || s_vTakenFingers.Contains(nFingerId))
+		if(!coCollider || ms_vTakenFingers.Contains(nFingerId))
 		{
 			return false;
 		}
@@ -93,7 +93,7 @@ public static class iPhoneInputUtil
 		{
 			return false;
 		}
-		s_vTakenFingers.Add(nFingerId);
+		ms_vTakenFingers.Add(nFingerId);
 		return true;
 	}
 }

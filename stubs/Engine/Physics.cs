@@ -23,7 +23,7 @@ namespace UnityEngine
 		public float distance { get; internal set; }
 	}
 
-	public class Collider : Component
+	public abstract class Collider : Component
 	{
 		internal static readonly List<Collider> s_All = new List<Collider>();
 
@@ -101,25 +101,25 @@ namespace UnityEngine
 
 		internal static Vector3 Abs(Vector3 v) { return new Vector3(Math.Abs(v.x), Math.Abs(v.y), Math.Abs(v.z)); }
 		internal static Mesh MeshOf(Component c) { MeshFilter f = c.GetComponent<MeshFilter>(); return f ? f.sharedMesh : null; }
+
+		// As Unity does when the collider is added, an unset sphere or box fits the object's mesh.
+		private bool m_bSized;
+		internal void Fit()
+		{
+			if (m_bSized) return;
+			m_bSized = true;
+			Mesh m = MeshOf(this);
+			if (m) FitTo(m.bounds);
+		}
+		internal abstract void FitTo(Bounds b);
 	}
 
 	public sealed class SphereCollider : Collider
 	{
 		private Vector3 m_vCenter;
 		private float m_fRadius = 0.5f;
-		private bool m_bSized;
 
-		// As Unity does when the collider is added, an unset sphere encloses the object's mesh.
-		private void Fit()
-		{
-			if (m_bSized) return;
-			m_bSized = true;
-			Mesh m = MeshOf(this);
-			if (!m) return;
-			Bounds b = m.bounds;
-			m_vCenter = b.center;
-			m_fRadius = Math.Max(b.extents.x, Math.Max(b.extents.y, b.extents.z));
-		}
+		internal override void FitTo(Bounds b) { m_vCenter = b.center; m_fRadius = Math.Max(b.extents.x, Math.Max(b.extents.y, b.extents.z)); }
 		public Vector3 center { get { Fit(); return m_vCenter; } set { Fit(); m_vCenter = value; } }
 		public float radius { get { Fit(); return m_fRadius; } set { Fit(); m_fRadius = value; } }
 
@@ -147,17 +147,8 @@ namespace UnityEngine
 	{
 		private Vector3 m_vCenter;
 		private Vector3 m_vSize = Vector3.one;
-		private bool m_bSized;
 
-		private void Fit()
-		{
-			if (m_bSized) return;
-			m_bSized = true;
-			Mesh m = MeshOf(this);
-			if (!m) return;
-			m_vCenter = m.bounds.center;
-			m_vSize = m.bounds.size;
-		}
+		internal override void FitTo(Bounds b) { m_vCenter = b.center; m_vSize = b.size; }
 		public Vector3 center { get { Fit(); return m_vCenter; } set { Fit(); m_vCenter = value; } }
 		public Vector3 size { get { Fit(); return m_vSize; } set { Fit(); m_vSize = value; } }
 

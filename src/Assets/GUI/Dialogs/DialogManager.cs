@@ -72,57 +72,39 @@ public class DialogManager : MonoBehaviour
 	{
 		Camera coCamera = _Camera ? _Camera : Camera.main;
 		Ray coRay = coCamera.ScreenPointToRay(vPos);
-		TDialog[] tOpened = m_vOpened.ToArray();
-		for(int i = tOpened.Length - 1; i >= 0; --i)
+		return SendToOpened(coDialog =>
 		{
-			if(!tOpened[i])
-			{
-				continue;
-			}
-			bool bHit = tOpened[i].IsActive && IsButtonHit(tOpened[i], coRay);
-			tOpened[i].EvMouseButtonDown(vPos, coCamera);
-			if(bHit || tOpened[i].IsModal)
-			{
-				return true;
-			}
-		}
-		return false;
+			bool bHit = coDialog.IsActive && IsButtonHit(coDialog, coRay);
+			coDialog.EvMouseButtonDown(vPos, coCamera);
+			return bHit;
+		});
 	}
 	
 	//----------------------------
 	public void EvMouseButton(Vector3 vPos)
 	{
-		TDialog[] tOpened = m_vOpened.ToArray();
-		for(int i = tOpened.Length - 1; i >= 0; --i)
-		{
-			if(!tOpened[i])
-			{
-				continue;
-			}
-			tOpened[i].EvMouseButton(vPos);
-			if(tOpened[i].IsModal)
-			{
-				break;
-			}
-		}
+		SendToOpened(coDialog => { coDialog.EvMouseButton(vPos); return false; });
 	}
 	
 	//----------------------------
 	public void EvMouseButtonUp(Vector3 vPos)
 	{
+		SendToOpened(coDialog => { coDialog.EvMouseButtonUp(vPos); return false; });
+	}
+	
+	//----------------------------
+	// fEvent to the open dialogs, the last opened first, until it returns true or a dialog is modal; true when it stopped
+	bool SendToOpened(System.Func<TDialog, bool> fEvent)
+	{
 		TDialog[] tOpened = m_vOpened.ToArray();
 		for(int i = tOpened.Length - 1; i >= 0; --i)
 		{
-			if(!tOpened[i])
+			if(tOpened[i] && (fEvent(tOpened[i]) || tOpened[i].IsModal))
 			{
-				continue;
-			}
-			tOpened[i].EvMouseButtonUp(vPos);
-			if(tOpened[i].IsModal)
-			{
-				break;
+				return true;
 			}
 		}
+		return false;
 	}
 	
 	//----------------------------

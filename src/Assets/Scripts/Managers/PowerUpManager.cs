@@ -272,12 +272,10 @@ public class PowerUpManager : TSingleton<PowerUpManager>
 	//----------------------------------------------------------------
 	private void UpdateMoneyRain()
 	{
-		m_fMoneyRainTimer -= LogicManager.deltaTime;
-		if (m_fMoneyRainTimer > 0f)
+		if (!TimerRanOut(ref m_fMoneyRainTimer, m_fMoneyRainDelay))
 		{
 			return;
 		}
-		m_fMoneyRainTimer = m_fMoneyRainDelay;
 		Vector3 vLeftTop = Level.instance.LeftTopScreenBound;
 		Vector3 vRightBottom = Level.instance.RightBottomScreenBound;
 		if (!m_MoneyRainData._WholeStage)
@@ -285,7 +283,7 @@ public class PowerUpManager : TSingleton<PowerUpManager>
 			vLeftTop = m_MoneyRainData._LeftTopRect;
 			vRightBottom = m_MoneyRainData._RightBottomRect;
 		}
-		Vector3 vPos = new Vector3(Random.Range(vLeftTop.x, vRightBottom.x), 0f, Random.Range(vRightBottom.z, vLeftTop.z));
+		Vector3 vPos = RandomPoint(vLeftTop, vRightBottom);
 		Coin coCoin = CoinsManager.instance.CreateCoin(HelperClass.instance.CalcPosY(vPos)).GetComponent<Coin>();
 		coCoin.SetMoney(CoinsManager.instance._CoinValue);
 		coCoin.SetFallingOutScreen(Level.instance.LeftTopScreenBound);
@@ -299,24 +297,14 @@ public class PowerUpManager : TSingleton<PowerUpManager>
 	//----------------------------------------------------------------
 	private void UpdateMeteorShower()
 	{
-		m_fMeteorTimer -= LogicManager.deltaTime;
-		if (m_fMeteorTimer > 0f)
+		if (!TimerRanOut(ref m_fMeteorTimer, m_fMeteorDelay))
 		{
 			return;
 		}
-		m_fMeteorTimer = m_fMeteorDelay;
 		Vector3 vLeftTop = Level.instance.LeftTopScreenBound;
 		Vector3 vRightBottom = Level.instance.RightBottomScreenBound;
 		Monster coMonster = MonsterManager.instance.GetRandMonster();
-		Vector3 vTarget;
-		if (coMonster)
-		{
-			vTarget = coMonster.Position;
-		}
-		else
-		{
-			vTarget = new Vector3(Random.Range(vLeftTop.x, vRightBottom.x), 0f, Random.Range(vRightBottom.z, vLeftTop.z));
-		}
+		Vector3 vTarget = coMonster ? coMonster.Position : RandomPoint(vLeftTop, vRightBottom);
 		Vector2 vSpread = Random.insideUnitCircle * m_MeteorData._ShootRange;
 		vTarget.x += vSpread.x;
 		vTarget.z += vSpread.y;
@@ -328,6 +316,26 @@ public class PowerUpManager : TSingleton<PowerUpManager>
 		{
 			RaiseEnded(PowerUpStage.EPowerUp.METEOR_SHOWER);
 		}
+	}
+
+	//----------------------------------------------------------------
+	// Counts fTimer down; true when it runs out, and it starts again at fDelay
+	private static bool TimerRanOut(ref float fTimer, float fDelay)
+	{
+		fTimer -= LogicManager.deltaTime;
+		if (fTimer > 0f)
+		{
+			return false;
+		}
+		fTimer = fDelay;
+		return true;
+	}
+
+	//----------------------------------------------------------------
+	// A random point of the ground between the two corners
+	private static Vector3 RandomPoint(Vector3 vLeftTop, Vector3 vRightBottom)
+	{
+		return new Vector3(Random.Range(vLeftTop.x, vRightBottom.x), 0f, Random.Range(vRightBottom.z, vLeftTop.z));
 	}
 
 	//----------------------------------------------------------------
