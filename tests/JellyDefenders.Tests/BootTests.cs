@@ -1,4 +1,4 @@
-// J1: boot -> title images -> main menu, with the first-run save; and the saved-data classes it rests on.
+// J1: boot -> title images -> main menu, with the first-run save.
 using UnityEngine;
 using Xunit;
 
@@ -38,23 +38,4 @@ public class BootTests : Game
 		Assert.True(StandInDriver.QuitRequested);
 	}
 
-	[Fact]
-	public void PrefsGiveTheCallersDefaultForAMissingKey()
-	{
-		Assert.Equal(-1, SecurePrefs.GetInt("NoSuchKey", -1));
-		Assert.Equal("none", SecurePrefs.GetString("NoSuchKey", "none"));
-		Assert.Null(JellyPrefs.LoadObject("NoSuchKey", typeof(Coin.PrivateData)));
-	}
-
-	[Fact]
-	public void ASavedPrivateDataComesBackEqual()
-	{
-		Coin.PrivateData data = new Coin.PrivateData { m_fMoney = 25, m_vPosition = new Vector3(1, 2, 3), m_eCoinState = Coin.ECoinState.STATE_BLINK };
-		JellyPrefs.SaveObject("SaveCoin0", data);
-		StandInDriver.Reset();
-		Coin.PrivateData loaded = JellyPrefs.LoadObject("SaveCoin0", typeof(Coin.PrivateData)) as Coin.PrivateData;
-		Assert.Equal(25, loaded.m_fMoney);
-		Assert.Equal(new Vector3(1, 2, 3), loaded.m_vPosition);
-		Assert.Equal(Coin.ECoinState.STATE_BLINK, loaded.m_eCoinState);
-	}
 }

@@ -97,12 +97,12 @@ public class MenuTests : Game
 		NoExceptions();
 	}
 
-	// What the last stage does when it is won: on to the finale, until its credits run.
+	// The last stage won (one wave), then its Next: on to the finale, until its credits run.
 	private void Finale()
 	{
-		SecurePrefs.SetString("LoadingStageName", "EndGame");
-		GUILoadingScreen2.instance.ActivateFadeIn();
-		Do("wait 8");
+		Play("Stage6.3", Layout("Stage6.3", "Stage6.3", new StageWave()));
+		Assert.True(Until(() => GUICamera.instance.IsEndGameMenuVisible(), 60));
+		Do("wait 8", "tap ButtonNext", "wait 8");
 		Assert.Equal("EndGame", StandInDriver.SceneName);
 		Assert.False(Commands.Find("ButtonBackToMainMenu"));   // the photo is not taken yet
 		Do("wait 10");

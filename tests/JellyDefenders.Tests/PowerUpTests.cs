@@ -26,14 +26,9 @@ public class PowerUpTests : Game
 		Do("wait 1.5");
 		return name;
 	}
-	private void Use(string kind)
-	{
-		Play("Stage1.1", kind);
-		Do("tap " + Drop(), "wait 0.5", "drag GUIButtonPowerUp 200 90");
-	}
 
 	[Fact]
-	public void APowerUpIsCaughtByATapAndUsedByDraggingItsIcon_TheEarthquakeHurtsEveryMonster()
+	public void APowerUpIsCaughtByATapAndUsedByDraggingItsIcon_TheEarthquakeHurtsEveryMonster_KillsTheWeakerOnes()
 	{
 		Play("Stage2.1");
 		List<PowerUpStage.EPowerUp> caught = new List<PowerUpStage.EPowerUp>();
@@ -54,21 +49,16 @@ public class PowerUpTests : Game
 		Do("drag GUIButtonPowerUp 280 90", "wait 0.5");		// too short a drag: the icon goes back, with its hint
 		Assert.True(Button().gameObject.active && Button()._Hint.active);
 		Do("wait 0.5");
+		Monster weak = Monsters()[0];
+		weak.Hit(weak.DestArmor - 5);		// weaker than the quake's 15: it dies
 		Monster[] monsters = Monsters();
 		float[] armor = monsters.Select(m => m.DestArmor).ToArray();
 		Do("drag GUIButtonPowerUp 200 90");
 		for (int i = 0; i < monsters.Length; i++)
 			if (monsters[i].gameObject.active) Assert.Equal(Mathf.Max(0, armor[i] - 15), monsters[i].DestArmor, 3);	// unless it left the stage meanwhile
+		Assert.DoesNotContain(weak, Monsters());
 		Assert.False(powerUp);
 		Assert.False(Button().gameObject.active);
-		NoExceptions();
-	}
-
-	[Fact]
-	public void TheEarthquakeKillsTheMonstersWeakerThanItsPower()
-	{
-		Use(Prefabs.PUEarthquake);		// Stage1.1's jellies have 11.7 armour, the quake hits with 15
-		Assert.Empty(Monsters());
 		NoExceptions();
 	}
 

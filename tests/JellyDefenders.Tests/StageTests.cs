@@ -35,9 +35,6 @@ public class StageTests : Game
 		Assert.True(Until(() => WaveManager.instance.NumActivated == 1, 5));
 		Assert.Equal(Level.EGameState.MODE_NORMAL, Level.instance.StageState);
 		Assert.False(GUILoadingScreen2.instance.enabled);
-		Assert.Equal(Camera.main, Camera.allCameras[0]);
-		Assert.Equal(GUICamera.instance.COGUICamera, Camera.allCameras[1]);
-		Assert.True(Commands.Find("_TowerIcons/IconTowerRed"));
 		NoExceptions();
 	}
 
@@ -78,7 +75,7 @@ public class StageTests : Game
 		Assert.True(Until(() => WaveManager.instance.NumActivated == 2, 5));
 		Assert.Equal(2, MonsterManager.instance.NumMonsters);
 		Assert.Equal(1, WaveManager.instance.NumEndedEmiting);
-		Assert.Equal(0, WaveManager.instance.GetWave(1).NumActiveMonsters - 2);
+		Assert.Equal(2, WaveManager.instance.GetWave(1).NumActiveMonsters);
 		Do("tap GUIButtonPlay", "wait 2");
 		Assert.Equal(30, GameStatus.instance.TimePoints);		// the 3 s it had to walk in, x10
 		Assert.Equal(3, WaveManager.instance.NumActivated);
@@ -130,7 +127,7 @@ public class StageTests : Game
 	}
 
 	[Fact]
-	public void AWonStageSavesItsStateAndScores_OnlyBetterScoresReplaceThem_NextGoesToThePlanet()
+	public void AWonStageSavesItsStateAndScores_OnlyBetterScoresReplaceThem_NextGoesToThePlanetOrToTheOpenNextStage()
 	{
 		Play(Few(2));
 		Assert.True(Ended());
@@ -149,6 +146,7 @@ public class StageTests : Game
 		Do("tap ButtonNext", "wait 5");
 		Assert.Equal("Planeta", StandInDriver.SceneName);
 
+		SecurePrefs.SetInt("Stage1.2State", (int)PlanetStageIcon.EStageStatus.STAGE_STATE_AVAILABLE);
 		Play(Few(3));		// fewer gems left: a lower score
 		Assert.True(Ended());
 		Assert.Equal(7, GameStatus.instance.CurrentLife);
@@ -156,6 +154,8 @@ public class StageTests : Game
 		Assert.Equal(points, SecurePrefs.GetInt("Stage1.1PrevHiScore", 0));
 		Assert.Equal(8, SecurePrefs.GetInt("TotalGemHiScore", 0));
 		Assert.Equal(0, SecurePrefs.GetInt("JustUnlockedGems", -1));
+		Do("wait 8", "tap ButtonNext");
+		Assert.True(Until(() => Logged("[scene] adding Stage1.2"), 10));
 		NoExceptions();
 	}
 

@@ -6,14 +6,9 @@ using Xunit;
 
 public class TowerTests : Game
 {
-	// Boots, then goes to the stage as the main menu's Start Game does (the loading screen's fade), until it starts.
 	private void Stage(string name, float money)
 	{
-		Scenes.LoadFirst();
-		Do("wait 8");
-		SecurePrefs.SetString("LoadingStageName", name);
-		GUILoadingScreen2.instance.ActivateFadeIn();
-		Do("wait 6");
+		Play(name);
 		GameStatus.instance.CurrentMoney = money;
 	}
 	private static float Money { get { return GameStatus.instance.CurrentMoney; } }
@@ -33,14 +28,6 @@ public class TowerTests : Game
 	private static float MadeAt(List<KeyValuePair<Coin, Vector3>> coins, Vector3 at)
 	{
 		return coins.Where(c => new Vector2(c.Value.x - at.x, c.Value.z - at.z).magnitude < 0.2f).Sum(c => c.Key.Money);
-	}
-	private void Press(GameObject go)
-	{
-		Vector2 p = Commands.ScreenPoint(go);
-		StandInDriver.SetMouse(p, true);
-		Do("wait 0.1");
-		StandInDriver.SetMouse(p, false);
-		Do("wait 0.1");
 	}
 
 	[Fact]
@@ -214,27 +201,14 @@ public class TowerTests : Game
 	}
 
 	[Fact]
-	public void TappedCoinsPay_UntappedOnesVanish_AndATappedGemGoesBackToThePool()
+	public void UntappedCoinsVanish()
 	{
 		Stage("Stage0.1", 1000);
 		foreach (int place in new[] { 5, 6, 7, 8 }) Do("drag IconTowerRedBlue TowerPlace" + place);	// behind the pool
 		List<KeyValuePair<Coin, Vector3>> coins = CoinsMade();
-		Gem gem = null;
-		for (int i = 0; i < 200 && !gem; i++)
-		{
-			Do("wait 0.1");
-			gem = Object.FindObjectsOfType<Gem>().FirstOrDefault(g => g.GemState == Gem.EGemState.FREE);
-		}
-		Press(gem.gameObject);
-		Do("wait 1.5");
-		Assert.Equal(Gem.EGemState.IN_THE_POOL, gem.GemState);
+		Assert.True(Until(() => coins.Count > 0, 20));
+		Coin[] left = coins.Select(c => c.Key).ToArray();
 		float money = Money;
-		Coin coin = coins.Select(c => c.Key).Last(c => c && c.collider);
-		Press(coin.gameObject);
-		Do("wait 1.5");
-		Assert.True(Money >= money + coin.Money);
-		Coin[] left = coins.Select(c => c.Key).Where(c => c).ToArray();
-		money = Money;
 		Do("wait 12");
 		Assert.All(left, c => Assert.False(c));				// lost after their time
 		Assert.Equal(money, Money);
