@@ -45,6 +45,15 @@ public static class Build
 		return t;
 	}
 
+	// A text placed in pixels on a quad scaled to its size: its position and scale undo the quad's.
+	public static TextMesh TextOn(string name, GameObject quad, Vector3 pixelPos, string text = "")
+	{
+		Vector3 s = quad.transform.localScale;
+		TextMesh t = Text(name, quad, new Vector3(pixelPos.x / s.x, pixelPos.y / s.y, pixelPos.z), text);
+		t.transform.localScale = new Vector3(1 / s.x, 1 / s.y, 1);
+		return t;
+	}
+
 	public static Camera Camera(string name, GameObject parent, Vector3 pos, float orthoSize, float depth, int cullingMask, string tag = null)
 	{
 		GameObject go = Go(name, parent, pos, -1, tag);
@@ -74,6 +83,11 @@ public static class Build
 		AnimationClip clip = new AnimationClip { name = name, length = length, wrapMode = WrapMode.Once };
 		foreach ((float time, string function) in events) clip.AddEvent(new AnimationEvent { time = time, functionName = function });
 		return clip;
+	}
+	// A clip's curve for the scale of the object at PATH ("" = the animated one), the same on each axis.
+	public static void Scale(AnimationClip clip, string path, AnimationCurve curve)
+	{
+		foreach (string axis in new[] { "x", "y", "z" }) clip.SetCurve(path, typeof(Transform), "localScale." + axis, curve);
 	}
 	public static Animation Anim(GameObject go, bool playAutomatically, params AnimationClip[] clips)
 	{

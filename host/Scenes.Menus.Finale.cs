@@ -72,7 +72,10 @@ public static partial class Scenes
 		for (int i = 0; i < monsters.Length; i++) monsters[i] = Build.Quad("Monster" + (i + 1), null, new Vector3(-60 + 60 * i, 40, 5), new Vector2(30, 30));
 		ParticleEmitter steam = Build.Add<ParticleEmitter>(Build.Go("PlanetSteam", planet), e => e.emit = false);
 		GameObject guiBgr = Build.Quad("GUIBackground", null, new Vector3(0, 0, -5), new Vector2(320, 480));
-		GameObject congrats = Build.Go("TextCongrats", null, new Vector3(0, 180, -6));
+		// the congratulations: scaled away until the photo flash bounces them in (then out as the picture darkens)
+		GameObject anim = Build.Go("AnimEndGame");
+		GameObject congrats = Build.Go("TextCongrats", anim, new Vector3(0, 180, -6));
+		congrats.transform.localScale = Vector3.zero;
 		Build.Text("Text", congrats, Vector3.zero, "Congratulations! The planet is safe.");
 		ParticleEmitter fxCongrats = Build.Add<ParticleEmitter>(Build.Go("FXCongrats", congrats), e => e.emit = false);
 
@@ -96,11 +99,10 @@ public static partial class Scenes
 
 		// the finale's animation: the fleet arrives, the planet shakes off its monsters and steams; the photo
 		// flash then shows the congratulations, darkens the picture and starts the credits
-		GameObject anim = Build.Go("AnimEndGame");
 		GameObject sounds = Build.Go("EndGameSounds");
-		Build.Anim(anim, true,
-			Build.Clip("EndGame", 9, (3, "EvShipsArrived"), (4, "EvStartShaking"), (5, "EvEnableMonsters"), (7, "EvShakingOver"), (9, "EvEndAnimation")),
-			Build.Clip("PhotoFlash", 3, (1, "EvCongratsBoingEnd"), (2, "EvEndCongrats"), (3, "EvEndDarkening")));
+		AnimationClip flash = Build.Clip("PhotoFlash", 3, (1, "EvCongratsBoingEnd"), (2, "EvEndCongrats"), (3, "EvEndDarkening"));
+		Build.Scale(flash, "TextCongrats", new AnimationCurve(new Keyframe(0, 0, 0, 0), new Keyframe(0.7f, 1.2f, 0, 0), new Keyframe(1, 1, 0, 0), new Keyframe(2, 1, 0, 0), new Keyframe(2.5f, 0, 0, 0)));
+		Build.Anim(anim, true, Build.Clip("EndGame", 9, (3, "EvShipsArrived"), (4, "EvStartShaking"), (5, "EvEnableMonsters"), (7, "EvShakingOver"), (9, "EvEndAnimation")), flash);
 		Build.Add<AnimEndGame>(anim, a =>
 		{
 			a._PhotoSound = Build.Audio(sounds, "SfxPhoto");

@@ -163,8 +163,13 @@ public static partial class Scenes
 	// The panel under the planet: the selected stage's name, hi-score and rank, or why it is locked, and its start button.
 	private static StartStageButton StartStagePanel(Vector3 pos)
 	{
+		// hidden until a stage is selected: its clips scale it in and out
 		GameObject panel = Build.Go("StartStageButton", null, pos);
-		Build.Anim(panel, false, Build.Clip("ButStartStageFadeIn", 0.3f, (0.3f, "EvEndAnimationFadeIn")), Build.Clip("ButStartStageFadeOut", 0.3f, (0.3f, "EvEndAnimationFadeOut")));
+		panel.transform.localScale = Vector3.zero;
+		AnimationClip fadeIn = Build.Clip("ButStartStageFadeIn", 0.3f, (0.3f, "EvEndAnimationFadeIn")), fadeOut = Build.Clip("ButStartStageFadeOut", 0.3f, (0.3f, "EvEndAnimationFadeOut"));
+		Build.Scale(fadeIn, "", AnimationCurve.Linear(0, 0, 0.3f, 1));
+		Build.Scale(fadeOut, "", AnimationCurve.Linear(0, 1, 0.3f, 0));
+		Build.Anim(panel, false, fadeIn, fadeOut);
 		GameObject play = Button("ButtonStartStage", panel, new Vector3(0, -40, 0), new Vector2(120, 36), "Play");
 		play.tag = "PlanetButton";
 		GameObject blink = Build.Quad("Blink", play, new Vector3(0, 0, -0.5f), new Vector2(130, 44));

@@ -19,10 +19,12 @@ namespace UnityEngine
 		public Object objectReferenceParameter;
 	}
 
-	// Clips are scene data: the start makes them blank, with a length, a wrap mode and the events the code waits for.
+	// Clips are scene data: the start makes them blank, with a length, a wrap mode and the events the code waits for
+	// (and, where the code relies on a clip to show or hide something, Transform curves).
 	public sealed class AnimationClip : Object
 	{
 		internal readonly List<AnimationEvent> m_Events = new List<AnimationEvent>();
+		private readonly List<(string path, string property, AnimationCurve curve)> m_Curves = new List<(string, string, AnimationCurve)>();
 
 		public float length { get; set; }
 		public WrapMode wrapMode { get; set; }
@@ -37,6 +39,24 @@ namespace UnityEngine
 			int i = m_Events.Count;
 			while (i > 0 && m_Events[i - 1].time > evt.time) i--;
 			m_Events.Insert(i, evt);
+		}
+		// Transform curves only: "localPosition.x" ... "localScale.z" of the object at relativePath ("" = the animated one).
+		public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve)
+		{
+			if (type == typeof(Transform)) m_Curves.Add((relativePath, propertyName, curve));
+		}
+		internal void Sample(Transform root, float time)
+		{
+			foreach ((string path, string property, AnimationCurve curve) in m_Curves)
+			{
+				Transform t = path == "" ? root : root.Find(path);
+				if (t == null) continue;
+				int axis = property[property.Length - 1] - 'x';
+				bool scale = property.StartsWith("localScale");
+				Vector3 v = scale ? t.localScale : t.localPosition;
+				v[axis] = curve.Evaluate(time);
+				if (scale) t.localScale = v; else t.localPosition = v;
+			}
 		}
 	}
 
@@ -162,7 +182,10 @@ namespace UnityEngine
 				foreach (AnimationState s in a.m_States.ToArray())
 				{
 					if (!a) break;
-					if (s.m_bEnabled && s.m_Owner == a) a.Advance(s, dt);
+					if (!s.m_bEnabled || s.m_Owner != a) continue;
+					a.Advance(s, dt);
+					// the pose at the state's time; a clip that has run to its end keeps its last pose
+					if (a && s.clip != null) s.clip.Sample(a.transform, s.m_bEnabled ? s.m_fTime : s.length);
 				}
 			}
 		}
