@@ -32,10 +32,10 @@ public static partial class Scenes
 		Camera cam = Build.Camera("LoadingCamera", root, new Vector3(0, 0, -10), 240, 10, 1 << Build.LayerLoading);
 		GameObject screen = Build.Quad("Screen", root, Vector3.zero, new Vector2(320, 480));
 		GameObject background = Build.Quad("Background", screen, new Vector3(0, 0, 1), Vector2.one);
-		GameObject bar = Build.Quad("ProgressBar", screen, new Vector3(0, -180, -1), new Vector2(1, 1));
-		bar.transform.localScale = new Vector3(0.7f, 0.05f, 1);
+		// the bar in the screen's units (the screen is a quad scaled to 320x480): 224x24 at y -180
+		GameObject bar = Build.Quad("ProgressBar", screen, new Vector3(0, -180 / 480f, -1), new Vector2(0.7f, 0.05f));
 		Build.Quad("ProgressBarFill", bar, new Vector3(0, 0, -0.1f), Vector2.one);
-		TextMesh tip = Build.Text("GameTip", screen, new Vector3(0, -210, -1));
+		TextMesh tip = Build.TextOn("GameTip", screen, new Vector3(0, -210, -1));
 		Build.Add<GUILoadingScreen2>(root, l =>
 		{
 			l._Screen = screen;

@@ -29,7 +29,8 @@ public static partial class Scenes
 	// until an award; it shows that award's page a while, then the next one waiting.
 	private static void AchievementDialog(GameObject gui)
 	{
-		GameObject go = Build.Quad("DialogNewAchievement", gui, new Vector3(0, 150, 2), new Vector2(260, 70));
+		GameObject go = Build.Go("DialogNewAchievement", gui, new Vector3(0, 150, 2));
+		Build.Quad("Image", go, new Vector3(0, 0, 0.5f), new Vector2(260, 70));
 		Build.Text("Title", go, new Vector3(0, 20, -0.5f), "New achievement!");
 		GameObject pages = Build.Go("Pages", go, new Vector3(0, -10, -0.5f));
 		GameObject[] achievements = new GameObject[s_Achievements.Length];

@@ -61,13 +61,16 @@ public static partial class Scenes
 		TextMesh timerText = Build.Text("Time", timer, new Vector3(0, 0, -0.5f));
 		DialogTimer dlgTimer = Build.Add<DialogTimer>(timer, d => { d._TextMesh = timerText; d._Buttons = new Collider[0]; });
 		timer.SetActiveRecursively(false);
-		GameObject general = Build.Quad("DialogGeneral", gui, new Vector3(0, 120, 5), new Vector2(280, 100));
+		GameObject general = Build.Go("DialogGeneral", gui, new Vector3(0, 120, 5));
+		Build.Quad("Image", general, new Vector3(0, 0, 0.5f), new Vector2(280, 100));
 		TextMesh generalText = Build.Text("Text", general, new Vector3(0, 0, -0.5f));
 		GameObject[] types = { null, Build.Quad("IconMessage", general, new Vector3(-120, 30, -0.5f), new Vector2(24, 24)),
 			Build.Quad("IconTaskToDo", general, new Vector3(-120, 30, -0.5f), new Vector2(24, 24)), Build.Quad("IconTaskCompleted", general, new Vector3(-120, 30, -0.5f), new Vector2(24, 24)) };
+		// faded in and out (hidden on awake): a message set as it hides shows while it fades out
 		DialogGeneral dlgGeneral = Build.Add<DialogGeneral>(general, d => { d._Text = generalText; d._TypeIcons = types; });
-		general.SetActiveRecursively(false);
-		GameObject confirm = Build.Quad("DialogConfirm", gui, new Vector3(0, 0, 3), new Vector2(240, 140));
+		dlgGeneral._DialogInOut = Build.Add<DialogFadeInOut>(general);
+		GameObject confirm = Build.Go("DialogConfirm", gui, new Vector3(0, 0, 3));
+		Build.Quad("Image", confirm, new Vector3(0, 0, 0.5f), new Vector2(240, 140));
 		TextMesh confirmText = Build.Text("Text", confirm, new Vector3(0, 30, -0.5f));
 		Collider yes = Build.Quad("YES", confirm, new Vector3(-55, -35, -0.5f), new Vector2(80, 40), false, true).collider;
 		Build.Text("Label", yes.gameObject, new Vector3(0, 0, -0.5f), "Yes");
@@ -167,7 +170,7 @@ public static partial class Scenes
 	{
 		GameObject select = Build.Go("GUIMenuTowerSelect", gui, new Vector3(0, 0, 20));
 		GameObject upgrade = Button("GUIButtonUpgrade", select, new Vector3(0, 40, 0), new Vector2(40, 40));
-		TextMesh upgradePrice = Build.Text("Price", upgrade, new Vector3(0, -25, -0.5f));
+		TextMesh upgradePrice = Build.TextOn("Price", upgrade, new Vector3(0, -25, -0.5f));
 		GameObject upgradeOff = Build.Quad("NotActive", upgrade, new Vector3(0, 0, 0.5f), Vector2.one);
 		GUIButtonUpgrade btnUpgrade = Build.Add<GUIButtonUpgrade>(upgrade, b =>
 		{
@@ -177,7 +180,7 @@ public static partial class Scenes
 			b._ScaleShake = Build.Add<DialogScaleInOut>(upgrade, d => d._HideOnAwake = false);
 		});
 		GameObject sell = Button("GuiButtonSell", select, new Vector3(0, -40, 0), new Vector2(40, 40));
-		TextMesh sellPrice = Build.Text("Price", sell, new Vector3(0, -25, -0.5f));
+		TextMesh sellPrice = Build.TextOn("Price", sell, new Vector3(0, -25, -0.5f));
 		GameObject sellProgress = Build.Quad("Progress", sell, new Vector3(0, 0, 0.5f), Vector2.one);
 		ProgressRing ring = ProgressRing("ProgressRing", sell);
 		GameObject sellFx = Prefabs.Fx("FXTowerSell");
@@ -249,7 +252,8 @@ public static partial class Scenes
 	// full screen (the last button: the game drops it where there is no full screen to switch).
 	private static DialogPauseMenu PauseMenu(GameObject gui)
 	{
-		GameObject go = Build.Quad("DialogPauseMenu", gui, new Vector3(0, 0, 5), new Vector2(240, 300));
+		GameObject go = Build.Go("DialogPauseMenu", gui, new Vector3(0, 0, 5));
+		Build.Quad("Image", go, new Vector3(0, 0, 0.5f), new Vector2(240, 300));
 		Collider Btn(string name, float y, string label)
 		{
 			GameObject b = Build.Quad(name, go, new Vector3(0, y, -0.5f), new Vector2(160, 44), false, true);

@@ -77,6 +77,13 @@ public static partial class Scenes
 		GameObject news = Build.Go("DialogNews", null, new Vector3(0, 214, -50));
 		Build.Text("NewsText", news, Vector3.zero, "News: new stages wait on the planet!");
 		DialogNews dlgNews = Build.Add<DialogNews>(news, d => d._Buttons = new Collider[0]);
+		// it slides in from above the screen and back out, as the download dialog does (hidden at its Start)
+		dlgNews._DialogInOut = Build.Add<DialogMoveFromToLinear>(news, m =>
+		{
+			m._PositionFrom = new Vector3(0, 694, -50);
+			m._PositionTo = news.transform.position;
+			m._Anim = AnimationCurve.Linear(0, 0, 1, 1);
+		});
 		GameObject download = Build.Go("DialogDownload", null, new Vector3(0, 214, -50));
 		GameObject yes = Button("YES", download, new Vector3(-120, -30, 0), new Vector2(60, 30), "Yes");
 		GameObject no = Button("NO", download, new Vector3(120, -30, 0), new Vector2(60, 30), "No");
@@ -101,7 +108,6 @@ public static partial class Scenes
 		});
 		DialogManager manager = Build.Add<DialogManager>(Build.Go("DialogManager"), m => m._Dialogs = new TDialog[] { confirm.GetComponent<DialogConfirm>(), dlgNews, dlgDownload });
 		confirm.SetActiveRecursively(false);
-		news.SetActiveRecursively(false);
 
 		// the title image fading over the menu when it comes straight from the title scene
 		GameObject fromTitle = Build.Go("FromTitleScreen");

@@ -44,6 +44,11 @@ public class DialogFadeInOut : DialogInOut
 			{
 				m_eState = EState.FADE_OUT;
 			}
+			else if(m_eState == EState.HIDE && _EvHidingEnd != null)
+			{
+				// already hidden: done at once, as DialogInOut hides (the tutorials wait for it)
+				_EvHidingEnd();
+			}
 		}
 	}
 	
