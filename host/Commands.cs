@@ -42,6 +42,11 @@ public static class Commands
 			StandInDriver.Step();
 			break;
 		case "gui":
+			if (!StandInDriver.GuiTexts.Contains(arg))
+			{
+				StandInDriver.Print("no button " + arg + " on screen");
+				break;
+			}
 			StandInDriver.ClickGui(arg);
 			StandInDriver.Run(StandInDriver.FrameTime * 2);
 			break;
@@ -56,15 +61,19 @@ public static class Commands
 	private static float Float(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
 	//----------------------------
-	// The active object named NAME (or a path a/b/c), the last one made when several have the name.
-	public static GameObject Find(string name)
+	// The active object named NAME (or a path a/b/c): one that is on screen when there is, else the last one made.
+	public static GameObject Find(string name) { return Find(name, false); }
+	private static GameObject Find(string name, bool onScreen)
 	{
-		GameObject found = null;
+		GameObject found = null, seen = null;
 		foreach (GameObject go in UnityEngine.Object.FindObjectsOfType(typeof(GameObject)).Cast<GameObject>())
 		{
-			if (go.name == name || PathOf(go).EndsWith("/" + name) || PathOf(go) == name) found = go;
+			if (go.name != name && !PathOf(go).EndsWith("/" + name) && PathOf(go) != name) continue;
+			found = go;
+			Vector2 p = ScreenPoint(go, out bool inFront);
+			if (inFront && go.transform.lossyScale != Vector3.zero && p.x >= 0 && p.x <= Screen.width && p.y >= 0 && p.y <= Screen.height) seen = go;
 		}
-		return found;
+		return seen ? seen : onScreen ? null : found;
 	}
 	private static string PathOf(GameObject go)
 	{
@@ -73,8 +82,10 @@ public static class Commands
 		return path;
 	}
 
-	// The screen point of an object, through the camera that sees its layer (the one drawn last).
-	public static Vector2 ScreenPoint(GameObject go)
+	// The screen point of an object, through the camera that sees its layer (the one drawn last): its centre, or when
+	// that is off screen, the nearest point on screen that still hits its collider.
+	public static Vector2 ScreenPoint(GameObject go) { return ScreenPoint(go, out bool inFront); }
+	private static Vector2 ScreenPoint(GameObject go, out bool inFront)
 	{
 		Camera best = null;
 		foreach (Camera cam in Camera.allCameras)
@@ -82,6 +93,9 @@ public static class Commands
 		if (best == null) best = Camera.main;
 		Vector3 world = go.collider ? go.collider.bounds.center : go.transform.position;
 		Vector3 p = best.WorldToScreenPoint(world);
+		inFront = p.z > 0;
+		Vector3 q = new Vector3(Mathf.Clamp(p.x, 0, Screen.width), Mathf.Clamp(p.y, 0, Screen.height), 0);
+		if (go.collider && go.collider.Raycast(best.ScreenPointToRay(q), out RaycastHit _, Mathf.Infinity)) p = q;
 		return new Vector2(p.x, p.y);
 	}
 
@@ -94,9 +108,9 @@ public static class Commands
 			point = new Vector2(x, y);
 			return true;
 		}
-		GameObject go = Find(target);
+		GameObject go = Find(target, true);
 		point = go ? ScreenPoint(go) : Vector2.zero;
-		if (!go) StandInDriver.Print("nothing named " + target);
+		if (!go) StandInDriver.Print("nothing named " + target + " on screen");
 		return go;
 	}
 
@@ -116,8 +130,8 @@ public static class Commands
 		for (int i = 1; i < words.Length; i++)
 		{
 			string from = string.Join(" ", words.Take(i)), to = string.Join(" ", words.Skip(i));
-			if (!Find(from)) continue;
-			Vector2 a = ScreenPoint(Find(from));
+			if (!Find(from, true)) continue;
+			Vector2 a = ScreenPoint(Find(from, true));
 			if (!Target(to, out Vector2 b)) return;
 			StandInDriver.SetMouse(a, true);
 			StandInDriver.Run(StandInDriver.FrameTime * 2);
@@ -131,7 +145,7 @@ public static class Commands
 			StandInDriver.Run(StandInDriver.FrameTime * 2);
 			return;
 		}
-		StandInDriver.Print("nothing to drag in: " + arg);
+		StandInDriver.Print("nothing on screen to drag in: " + arg);
 	}
 
 	//----------------------------
@@ -139,19 +153,23 @@ public static class Commands
 	{
 		StandInDriver.Print("scene: " + StandInDriver.SceneName + "   screen " + Screen.width + "x" + Screen.height + " " + Screen.orientation);
 		foreach (TextMesh t in UnityEngine.Object.FindObjectsOfType(typeof(TextMesh)).Cast<TextMesh>())
-			if (!string.IsNullOrEmpty(t.text) && (!t.renderer || t.renderer.enabled) && OnScreen(t.gameObject)) StandInDriver.Print("  text " + t.name + ": " + t.text.Replace("\n", " / "));
+			if (!string.IsNullOrEmpty(t.text) && (!t.renderer || t.renderer.enabled && (!t.renderer.sharedMaterial || t.renderer.sharedMaterial.color.a > 0)) && Drawn(t.gameObject, t.transform.position))
+				StandInDriver.Print("  text " + t.name + ": " + t.text.Replace("\n", " / "));
 		foreach (GUITexture g in UnityEngine.Object.FindObjectsOfType(typeof(GUITexture)).Cast<GUITexture>())
 			if (g.enabled && g.texture) StandInDriver.Print("  image " + g.texture.name + " alpha " + g.color.a.ToString("0.00", CultureInfo.InvariantCulture));
+		StarProgress[] stars = UnityEngine.Object.FindObjectsOfType(typeof(StarProgress)).Cast<StarProgress>().ToArray();
+		if (stars.Length > 0) StandInDriver.Print("  stars lit " + stars.Count(st => st.renderer.sharedMaterial.GetColor("_TintColor") == st._ColorActive) + " of " + stars.Length);
 		foreach (string s in StandInDriver.GuiTexts) StandInDriver.Print("  gui: " + s);
 		foreach (string s in Scenes.Status()) StandInDriver.Print("  " + s);
 	}
 
-	// Seen by a camera that draws its layer, inside that camera's view.
-	private static bool OnScreen(GameObject go)
+	// Drawn at POINT: not scaled away, seen by a camera that draws its layer, inside that camera's view.
+	private static bool Drawn(GameObject go, Vector3 point)
 	{
+		if (go.transform.lossyScale == Vector3.zero) return false;
 		foreach (Camera cam in Camera.allCameras)
 		{
-			Vector3 v = cam.WorldToViewportPoint(go.transform.position);
+			Vector3 v = cam.WorldToViewportPoint(point);
 			if ((cam.cullingMask & (1 << go.layer)) != 0 && v.z > 0 && v.x >= 0 && v.x <= 1 && v.y >= 0 && v.y <= 1) return true;
 		}
 		return false;

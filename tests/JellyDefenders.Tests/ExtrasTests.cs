@@ -26,7 +26,7 @@ public class ExtrasTests : Game, IDisposable
 		List<string> shown = new List<string>();
 		for (float t = 0; t < 120 && !(Ended() && !Commands.Find("DialogNewAchievement")); t += 0.25f)
 		{
-			Do(Commands.Find("Coin(Clone)") ? "tap Coin(Clone)" : "wait 0.25");
+			Do(Commands.Find("Coin(Clone)") ? "tap Coin(Clone)" : "", "wait 0.25");
 			GameObject pages = Commands.Find("DialogNewAchievement/Pages");
 			for (int i = 0; pages && i < pages.transform.childCount; i++)
 			{

@@ -14,6 +14,7 @@ public class TowerTests : Game
 		SecurePrefs.SetString("LoadingStageName", name);
 		GUILoadingScreen2.instance.ActivateFadeIn();
 		Do("wait 6");
+		if (name == "Stage0.1") Do("orient LandscapeLeft");	// its nine tower icons fit only across a landscape screen
 		GameStatus.instance.CurrentMoney = money;
 	}
 	private static float Money { get { return GameStatus.instance.CurrentMoney; } }

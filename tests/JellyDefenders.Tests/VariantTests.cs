@@ -9,7 +9,7 @@ public class VariantTests : Game
 {
 	private static string Text(string name) { GameObject go = Commands.Find(name); return go ? go.GetComponent<TextMesh>().text : null; }
 	private static string Message() { return Text("DialogGeneral/Text"); }
-	private void Next(int times = 1) { for (int i = 0; i < times; i++) Do("tap DialogGeneral", "wait 0.5"); }
+	private void Next(int times = 1) { for (int i = 0; i < times; i++) { Until(() => GUICamera.instance._CODialogGeneral.IsActive, 1, 0.1f); Do("tap DialogGeneral", "wait 1"); } }
 	private void Collect() { for (int i = 0; i < 10 && Commands.Find("Coin(Clone)"); i++) Do("tap Coin(Clone)", "wait 1.5"); }
 	private static GUITowerButton Icon(string tower) { return GUICamera.instance._TowerIcons.GetComponentsInChildren<GUITowerButton>(true).First(b => b.AvailableTower.name == tower); }
 	private static TowerPlace Place(string name) { return GameObject.Find(name).GetComponent<TowerPlace>(); }
@@ -176,7 +176,7 @@ public class VariantTests : Game
 		Do("tap Reindeer11", "wait 0.5", "tap Reindeer11", "wait 1.5", "tap Reindeer11", "wait 0.5");
 		Assert.Equal(10, SecurePrefs.GetInt("SGOSecretPressed", 0));
 		Assert.Equal(1, SecurePrefs.GetInt("JD_S01", 0));
-		Do("drag IconTowerRedBlue TowerPlaceSnow", "wait 1");
+		Do("orient LandscapeLeft", "drag IconTowerRedBlue TowerPlaceSnow", "wait 1");
 		Assert.Equal(1, SecurePrefs.GetInt("SGOSecret12", 0));
 
 		Play("Stage0.2");
