@@ -9,6 +9,7 @@ public class TowerTests : Game
 	private void Stage(string name, float money)
 	{
 		Play(name);
+		if (name == "Stage0.1") Do("orient LandscapeLeft");	// its nine tower icons fit only across a landscape screen
 		GameStatus.instance.CurrentMoney = money;
 	}
 	private static float Money { get { return GameStatus.instance.CurrentMoney; } }
