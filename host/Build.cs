@@ -58,6 +58,28 @@ public static class Build
 		return cam;
 	}
 
+	// Presets for the aspects (height/width, the screens they stand for) that CamAspectTransform knows: a camera's ortho
+	// size, an object's place.
+	public static void AspectCamera(Camera cam, Func<float, float> size)
+	{
+		CamAspectTransform.Data D(float aspect) { return new CamAspectTransform.Data { changeOrtoSize = true, ortoSize = size(aspect) }; }
+		Add<CamAspectTransform>(cam.gameObject, a =>
+		{
+			a._Camera = cam;
+			a.Aspect_0_56 = D(9 / 16f); a.Aspect_0_62 = D(10 / 16f); a.Aspect_0_67 = D(2 / 3f); a.Aspect_0_75 = D(3 / 4f); a.Aspect_1_33 = D(4 / 3f);
+			a.Aspect_1_50 = D(3 / 2f); a.Aspect_1_60 = D(16 / 10f); a.Aspect_1_67 = D(5 / 3f); a.Aspect_1_71 = D(1024 / 600f); a.Aspect_1_78 = D(16 / 9f);
+		});
+	}
+	public static void AspectPlace(GameObject go, Func<float, Vector3> pos)
+	{
+		AspectTransform.Data D(float aspect) { return new AspectTransform.Data { changePosition = true, origPosition = pos(aspect) }; }
+		Add<AspectTransform>(go, a =>
+		{
+			a.Aspect_0_56 = D(9 / 16f); a.Aspect_0_62 = D(10 / 16f); a.Aspect_0_67 = D(2 / 3f); a.Aspect_0_75 = D(3 / 4f); a.Aspect_1_33 = D(4 / 3f);
+			a.Aspect_1_50 = D(3 / 2f); a.Aspect_1_60 = D(16 / 10f); a.Aspect_1_67 = D(5 / 3f); a.Aspect_1_71 = D(1024 / 600f); a.Aspect_1_78 = D(16 / 9f);
+		});
+	}
+
 	public static Texture Tex(string name) { return new Texture2D(4, 4) { name = name }; }
 	public static AudioClip Sound(string name, float length = 0.5f) { return AudioClip.Create(name, length); }
 	public static AudioSource Audio(GameObject go, string clip, float length = 0.5f)

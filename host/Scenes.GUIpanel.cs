@@ -50,6 +50,14 @@ public static partial class Scenes
 		GameObject icons = Build.Go("_TowerIcons", gui, new Vector3(0, -232, 10));
 		foreach (KeyValuePair<string, GameObject> tower in towers) TowerIcon(icons, tower.Key, tower.Value);
 		TowerMenus(gui, towers);
+		// the camera shows 320 wide in portrait, 480 high in landscape; the HUD keeps to the screen's edges
+		AspectFit(cam);
+		HudEdge(ff.gameObject, -1, 1);
+		HudEdge(play, -1, 1);
+		HudEdge(info, -1, 1);
+		HudEdge(pause, 1, 1);
+		HudEdge(power.gameObject, 1, -1);
+		HudEdge(icons, 1, -1);
 
 		// the dialogs, in front of the HUD, shown by DialogManager by name; the darkening behind the end dialog
 		GameObject darken = Build.Quad("_Darken", gui, new Vector3(0, 0, 8), new Vector2(320, 480));
@@ -108,6 +116,13 @@ public static partial class Scenes
 			g._Darken = dark;
 			g._ButtonNewEnemy = btnInfo;
 		});
+	}
+
+	// Moves GO with the screen's edge (RIGHT, UP: -1, 0 or 1) when the aspect (height/width) differs from 320x480's.
+	private static void HudEdge(GameObject go, int right, int up)
+	{
+		Vector3 p = go.transform.localPosition;
+		Build.AspectPlace(go, a => p + new Vector3(right * (a > 1 ? 0 : 240 / a - 160), up * (a > 1 ? 160 * a - 240 : 0), 0));
 	}
 
 	// A tappable HUD button: a blank quad with a collider, tagged "GUIButton".

@@ -223,16 +223,6 @@ public static partial class Scenes
 	// Keeps the 320-pixel-wide layout on screen whatever the aspect (height/width) of the screen.
 	private static void AspectFit(Camera cam)
 	{
-		Build.Add<CamAspectTransform>(cam.gameObject, a =>
-		{
-			a._Camera = cam;
-			a.Aspect_0_56 = Aspect(0.56f); a.Aspect_0_62 = Aspect(0.62f); a.Aspect_0_67 = Aspect(0.67f); a.Aspect_0_75 = Aspect(0.75f);
-			a.Aspect_1_33 = Aspect(1.33f); a.Aspect_1_50 = Aspect(1.5f); a.Aspect_1_60 = Aspect(1.6f); a.Aspect_1_67 = Aspect(1.67f);
-			a.Aspect_1_71 = Aspect(1.71f); a.Aspect_1_78 = Aspect(1.78f);
-		});
-	}
-	private static CamAspectTransform.Data Aspect(float aspect)
-	{
-		return new CamAspectTransform.Data { changeOrtoSize = true, ortoSize = aspect > 1 ? 160 * aspect : 240 };
+		Build.AspectCamera(cam, aspect => aspect > 1 ? 160 * aspect : 240);
 	}
 }

@@ -34,6 +34,7 @@ public static partial class Scenes
 		cam.transform.rotation = Quaternion.Euler(90, 0, 0);
 		Build.Add<CameraStageEnter>(cam.gameObject);
 		Build.Add<CameraData>(cam.gameObject, c => c._Camera = cam);
+		Build.AspectCamera(cam, StageView);
 		Build.Quad("Ground", null, new Vector3(0, -0.05f, 0), new Vector2(7, 10), true);
 
 		// managers
@@ -98,6 +99,7 @@ public static partial class Scenes
 		TextMesh left = Build.Text("WavesLeft", null, new Vector3(-2.8f, 0.5f, 4.6f));
 		left.transform.rotation = Quaternion.Euler(90, 0, 0);
 		WavesText(s, left);
+		Build.AspectPlace(left.gameObject, a => new Vector3(0.53f - StageView(a) / a, 0.5f, StageView(a) - 0.4f));	// in the top left corner
 
 		// the tower places: triggers a dragged tower is dropped on
 		GameObject places = Build.Go("TowerPlaces");
@@ -129,6 +131,9 @@ public static partial class Scenes
 		});
 		StageVariant(s);
 	}
+
+	// The stage camera's ortho size at an aspect (height/width): the field's 6.7 width in portrait, its 10 height in landscape.
+	private static float StageView(float aspect) { return Mathf.Max(5, 10 / 3f * aspect); }
 
 	// The pool of gems (the stage's lives) with the money floating in it and the end-of-stage effects.
 	private static GameObject GemsPool(StageData s)

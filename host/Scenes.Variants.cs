@@ -185,6 +185,7 @@ public static partial class Scenes
 		t._AnimOffsetCoinsHealthPool = new Vector3(0.8f, 0.5f, 0.6f);
 		t._AnimPause = Pointer("AnimPause", new Vector3(135, 2175, 9), true);		// under the HUD's pause button
 		t._AnimPause.layer = Build.LayerGUI;
+		HudEdge(t._AnimPause, 1, 1);
 		t._TowerRBToUnlock = HudTower(Prefabs.TowerRedBlue);
 		t._TowerRToUnlock = HudTower(Prefabs.TowerRed);
 		t._TowerBToUnlock = HudTower(Prefabs.TowerBlue);

@@ -82,6 +82,7 @@ public class GUIButtonPowerUp : MonoBehaviour
 							&& m_COActivePowerUp != null)
 		{
 			m_bButtonPressed = true;
+			if(m_fReturnTimer <= 0.0f) m_vInitBtnPos = m_COTransform.localPosition;	// its place at this aspect (AspectTransform)
 			m_vLastPosPressed = Input.mousePosition;
 			m_vLastMousePos = m_vLastPosPressed;
 		}

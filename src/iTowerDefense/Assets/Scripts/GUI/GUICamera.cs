@@ -33,7 +33,7 @@ public class GUICamera : MonoBehaviour
     public DialogFadeInOut _Darken;
     public GUIButtonNewMonster _ButtonNewEnemy;
 
-    public Vector3 RTWordToScreenPos { get { return m_vRTScreenWorldPos; } }
+    public Vector3 RTWordToScreenPos { get { return _GUICamera.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, 0)); } }
     public Vector3 LBWordToScreenPos { get { return m_vLBScreenWorldPos; } }
 
     public bool LockAllGUI
@@ -62,7 +62,6 @@ public class GUICamera : MonoBehaviour
     bool m_bLoadingStage;
     bool m_bDownloadStage;
     bool m_bLockAllGUI;
-    Vector3 m_vRTScreenWorldPos;
     Vector3 m_vLBScreenWorldPos;
     GameObject m_GOTextMoney;
     TowerIconManager m_COIconManager = new TowerIconManager();
@@ -77,7 +76,6 @@ public class GUICamera : MonoBehaviour
 
         _GODialogEndGame.active = false;
 
-        m_vRTScreenWorldPos = _GUICamera.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, 0));
         m_vLBScreenWorldPos = _GUICamera.ScreenToWorldPoint(new Vector3(0, 0, 0));
 
         if (!Level.instance)
