@@ -39,10 +39,10 @@ public static partial class Prefabs
 			Weapon("Slow L4", BulletShell("BulletSlow", EFxId.SLOW_HIT, true), 3.2f, 5, 1.0f, EFxId.SLOW_FIRE, w => Slows(w, 0.7f, 3.0f)));
 		// tesla: lightning that stuns blue jellies
 		Towers[TowerTesla] = () => Tower(TowerTesla, typeof(Tower), ETowerType.TOWER_BLUE, ESoundID.TOWER_SHOOT_BLUE_TESLA, new[] { 130, 100, 130, 170 },
-			Weapon("Tesla L1", BulletTesla(1.2f), 2.4f, 6, 0.7f, EFxId.TESLA_FIRE),
-			Weapon("Tesla L2", BulletTesla(1.3f), 2.6f, 8, 0.8f, EFxId.TESLA_FIRE),
-			Weapon("Tesla L3", BulletTesla(1.4f), 2.8f, 11, 0.9f, EFxId.TESLA_FIRE),
-			Weapon("Tesla L4", BulletTesla(1.5f), 3.0f, 14, 1.0f, EFxId.TESLA_FIRE));
+			Weapon("Tesla L1", BulletTesla(1.2f), 2.4f, 6, 1.4f, EFxId.TESLA_FIRE),
+			Weapon("Tesla L2", BulletTesla(1.3f), 2.6f, 8, 1.6f, EFxId.TESLA_FIRE),
+			Weapon("Tesla L3", BulletTesla(1.4f), 2.8f, 11, 1.8f, EFxId.TESLA_FIRE),
+			Weapon("Tesla L4", BulletTesla(1.5f), 3.0f, 14, 2.0f, EFxId.TESLA_FIRE));
 		// laser: a blue beam through every jelly in its line (its power is taken each logic step a jelly stays in it)
 		Towers[TowerLaser] = () => Tower(TowerLaser, typeof(TowerLaser), ETowerType.TOWER_BLUE, ESoundID.TOWER_SHOOT_BLUE_LASER, new[] { 140, 100, 140, 180 },
 			Weapon("Laser L1", BulletLaser(1.5f), 3.0f, 0.4f, 0.6f, EFxId.LASER_FIRE, w => w.BulletActiveTime = 0.6f),
@@ -51,16 +51,16 @@ public static partial class Prefabs
 			Weapon("Laser L4", BulletLaser(1.8f), 3.6f, 1.0f, 0.7f, EFxId.LASER_FIRE, w => w.BulletActiveTime = 0.6f));
 		// twin: a red trail beam, a red line beam from level 3
 		Towers[TowerTwin] = () => Tower(TowerTwin, typeof(TowerTwin), ETowerType.TOWER_RED, ESoundID.TOWER_SHOOT_TWIN, new[] { 150, 110, 150, 200 },
-			Weapon("Twin L1", BulletTwin(), 3.0f, 8, 0.8f, EFxId.TWIN_FIRE, w => w.BulletActiveTime = 0.4f),
-			Weapon("Twin L2", BulletTwin(), 3.2f, 12, 0.8f, EFxId.TWIN_FIRE, w => w.BulletActiveTime = 0.4f),
+			Weapon("Twin L1", BulletTwin(), 3.0f, 14, 0.8f, EFxId.TWIN_FIRE, w => w.BulletActiveTime = 0.4f),
+			Weapon("Twin L2", BulletTwin(), 3.2f, 20, 0.8f, EFxId.TWIN_FIRE, w => w.BulletActiveTime = 0.4f),
 			Weapon("Twin L3", BulletTwin1(), 3.4f, 0.6f, 0.8f, EFxId.TWIN_FIRE, w => w.BulletActiveTime = 0.6f),
 			Weapon("Twin L4", BulletTwin1(), 3.6f, 0.9f, 0.8f, EFxId.TWIN_FIRE, w => w.BulletActiveTime = 0.6f));
 		// general: doesn't shoot; the towers in its range get its range, firing speed, power and slow time multipliers
 		Towers[TowerGeneral] = () => Tower(TowerGeneral, typeof(TowerGeneral), ETowerType.TOWER_RED_BLUE, ESoundID.TOWER_SHOOT_RED_SLOW, new[] { 160, 120, 160, 200 },
-			Weapon("General L1", null, 3.4f, 1.15f, 1.15f, EFxId.NONE, w => Buffs(w, 1.15f)),
-			Weapon("General L2", null, 3.6f, 1.2f, 1.2f, EFxId.NONE, w => Buffs(w, 1.2f)),
-			Weapon("General L3", null, 3.8f, 1.25f, 1.25f, EFxId.NONE, w => Buffs(w, 1.25f)),
-			Weapon("General L4", null, 4.0f, 1.3f, 1.3f, EFxId.NONE, w => Buffs(w, 1.3f)));
+			Weapon("General L1", null, 3.4f, 1.5f, 1.5f, EFxId.NONE, w => Buffs(w, 1.15f)),
+			Weapon("General L2", null, 3.6f, 1.55f, 1.55f, EFxId.NONE, w => Buffs(w, 1.2f)),
+			Weapon("General L3", null, 3.8f, 1.6f, 1.6f, EFxId.NONE, w => Buffs(w, 1.25f)),
+			Weapon("General L4", null, 4.0f, 1.7f, 1.7f, EFxId.NONE, w => Buffs(w, 1.3f)));
 		// drop coins: after every destroyed wave spits coins worth its power (a share) of the money
 		Towers[TowerDropCoins] = () => Tower(TowerDropCoins, typeof(TowerDropCoins), ETowerType.TOWER_RED_BLUE, ESoundID.STAGE_COIN_DROP, new[] { 120, 90, 120, 160 },
 			Weapon("DropCoins L1", null, 2.0f, 0.05f, 1, EFxId.NONE),

@@ -27,6 +27,10 @@ public static class StageVariants
 			Wave(EMonsterType.MONSTER_BLUE, 4, 0, 2, 0.6f, 5), Wave(EMonsterType.MONSTER_BLUE, 5, 1, 2, 0.6f, 6),
 		};
 
+		// the Tesla and the Laser hit blue jellies only: the stages where they first come start with blue jellies
+		foreach (string name in new[] { "Stage3.2", "Stage4.2" })
+			foreach (StageWave w in all[name].Waves) w.Monster = w.Monster == EMonsterType.MONSTER_RED ? EMonsterType.MONSTER_BLUE : EMonsterType.MONSTER_RED;
+
 		// Jelly Peaks: one of its jellies carries the earthquake its tutorial tells about
 		all["Stage1.3"].Tutorial = typeof(TutorialStage13);
 		all["Stage1.3"].Waves[1].PowerUp = Prefabs.PUEarthquake;
@@ -44,6 +48,7 @@ public static class StageVariants
 		TowerStage(all["TowerStage_Laser"], typeof(TutorialLaser), EMonsterType.MONSTER_BLUE, Prefabs.TowerLaser);
 		TowerStage(all["TowerStage_Twin"], typeof(TutorialGeneral), EMonsterType.MONSTER_RED, Prefabs.TowerTwin);
 		TowerStage(all["TowerStage_General"], typeof(TutorialGeneral), null, Prefabs.TowerGeneral, Prefabs.TowerRed, Prefabs.TowerRedBlue, Prefabs.TowerBlue);
+		all["TowerStage_General"].Money = 600;		// the general, which doesn't shoot, and the towers it leads
 
 		// Fluffyville, the Christmas stage
 		all["Stage0.2"].Status = typeof(GameStatusChristmas);
@@ -91,7 +96,7 @@ public static class StageVariants
 		s.Money = 400;
 		s.Waves = new StageWave[5];
 		for (int i = 0; i < s.Waves.Length; i++)
-			s.Waves[i] = Wave(monster ?? (i % 2 == 0 ? EMonsterType.MONSTER_RED : EMonsterType.MONSTER_BLUE), 4 + i, i % 2, i == 0 ? 1 : 5, 0.8f, 12 + 3 * i);
+			s.Waves[i] = Wave(monster ?? (i % 2 == 0 ? EMonsterType.MONSTER_RED : EMonsterType.MONSTER_BLUE), 4 + i, i % 2, i == 0 ? 1 : 5, 0.8f, 12 + (monster != null ? 3 : 2) * i);	// of both colours: each tower hits half of them
 	}
 }
 
@@ -145,13 +150,18 @@ public static partial class Scenes
 		{ "Stage0.2", new[] { "Merry Christmas! Even the jellies came for the holidays.", "Tap the decorations: some of them hide surprises." } },
 	};
 
+	// A tower stage's messages name the towers it offers.
 	private static TutorialGeneral.TutorialData GeneralData(StageData s)
 	{
-		string tower = s.Towers[0].Substring("Tower ".Length);
+		string[] towers = Array.ConvertAll(s.Towers, t => t.Substring("Tower ".Length));
+		string last = towers[towers.Length - 1], others = string.Join(", ", towers, 0, towers.Length - 1);
+		List<string> things = new List<string> { "Build a " + (others != "" ? others + " or " : "") + last + " tower: the jellies wait for it.",
+			"Only " + (others != "" ? others + " and " : "") + last + " towers here. No selling, no upgrades: place them well!" };
+		if (towers[0] == "General") things.Insert(1, "The General doesn't shoot: the towers in its range shoot harder, faster and further.");
 		return new TutorialGeneral.TutorialData
 		{
 			_Name = s.Name,
-			_ThingsToDo = new[] { "Build a " + tower + " tower: the jellies wait for it.", "Only " + tower + " towers here. No selling, no upgrades: place them well!" },
+			_ThingsToDo = things.ToArray(),
 			_ToDoSuccess = "Here they come!",
 		};
 	}

@@ -71,14 +71,17 @@ public static class Stages
 		StageWave[] waves = new StageWave[numWaves];
 		for (int i = 0; i < numWaves; i++)
 		{
+			// the jellies grow more in number than in armour, and pay more: the towers a stage offers, built and
+			// upgraded with that money, can burst them
 			waves[i] = new StageWave
 			{
 				Monster = i % 2 == 0 ? Monster.EMonsterType.MONSTER_RED : Monster.EMonsterType.MONSTER_BLUE,
-				Count = 3 + i + k / 3,
+				Count = 3 + i + k / 4,
 				Path = i % 2,
 				Wait = i == 0 ? 1f : 6f,
-				Speed = 0.8f + 0.02f * k,
-				Armor = 10f + 3f * k,
+				Speed = 0.8f + 0.01f * k,
+				Armor = 12.5f + 0.5f * k,
+				Money = 100 + 10 * k,
 				Boss = i == numWaves - 1 && campaign && nr % 10 == 3,
 				PowerUp = i > 0 && i < numWaves - 1 && powerUps.Count > 0 ? powerUps[powerUps.Count - 1 - (i - 1) % powerUps.Count] : null,
 			};
@@ -93,7 +96,7 @@ public static class Stages
 		return new StageData
 		{
 			Name = name,
-			Money = 200 + 20 * k,
+			Money = 190 + 30 * k,
 			Towers = towers.ToArray(),
 			Research = research.ToArray(),
 			Paths = new[]

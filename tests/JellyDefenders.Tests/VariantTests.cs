@@ -12,6 +12,7 @@ public class VariantTests : Game
 	private void Next(int times = 1) { for (int i = 0; i < times; i++) Do("tap DialogGeneral", "wait 0.5"); }
 	private void Collect() { for (int i = 0; i < 10 && Commands.Find("Coin(Clone)"); i++) Do("tap Coin(Clone)", "wait 1.5"); }
 	private static GUITowerButton Icon(string tower) { return GUICamera.instance._TowerIcons.GetComponentsInChildren<GUITowerButton>(true).First(b => b.AvailableTower.name == tower); }
+	private static bool On(int place) { return UnityEngine.Object.FindObjectsOfType(typeof(Tower)).Cast<Tower>().Any(t => t.TowerPlaceName == "TowerPlace" + place); }
 	private static TowerPlace Place(string name) { return GameObject.Find(name).GetComponent<TowerPlace>(); }
 	private static Monster[] Monsters() { return UnityEngine.Object.FindObjectsOfType(typeof(Monster)).Cast<Monster>().Where(m => m.gameObject.active && m.DestArmor > 0).ToArray(); }
 
@@ -110,6 +111,23 @@ public class VariantTests : Game
 		Assert.Equal("You caught an earthquake!", Message());
 		Next();
 		Assert.Equal("Drag its icon to the left: the ground shakes and every jelly is hurt.", Message());
+		NoExceptions();
+	}
+
+	[Fact]
+	public void TheTeslaStageIsWonWithTeslas_TheCommandStageNamesTheTowersItOffers()
+	{
+		Play("TowerStage_Tesla");
+		foreach (int place in new[] { 3, 4, 7, 8, 1, 2 })
+			for (int i = 0; i < 40 && !On(place) && !GUICamera.instance.IsEndGameMenuVisible(); i++) { Collect(); Do("drag IconTowerTesla TowerPlace" + place, "wait 1"); }
+		Assert.True(Until(() => GUICamera.instance.IsEndGameMenuVisible(), 120));
+		Assert.True(GameStatus.instance.CurrentLife > 5);		// it was lost with its Teslas built
+
+		Play("TowerStage_General");
+		Do("drag IconTowerRed TowerPlace3", "wait 1");
+		Assert.Equal("The General doesn't shoot: the towers in its range shoot harder, faster and further.", Message());
+		Next();
+		Assert.Equal("Only General, Red, Red Blue and Blue towers here. No selling, no upgrades: place them well!", Message());
 		NoExceptions();
 	}
 
