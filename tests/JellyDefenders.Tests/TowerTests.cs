@@ -9,7 +9,7 @@ public class TowerTests : Game
 	private void Stage(string name, float money)
 	{
 		Play(name);
-		if (name == "Stage0.1") Do("orient LandscapeLeft");	// its nine tower icons fit only across a landscape screen
+		if (name == "Stage0.1") Do("orient LandscapeLeft", "wait 0.5");	// its nine tower icons fit only across a landscape screen
 		GameStatus.instance.CurrentMoney = money;
 	}
 	private static float Money { get { return GameStatus.instance.CurrentMoney; } }
@@ -149,7 +149,7 @@ public class TowerTests : Game
 	public void EveryTowerKindFiresItsOwnBulletsAtEveryLevel()
 	{
 		// the red-only kinds beside the red path, the blue-only ones beside the blue path, on the places the jellies reach first
-		string[][] groups = { new[] { "Twin", "Tesla", "Red", "Blue" }, new[] { "Slow", "Laser", "RedBlue" } };
+		string[][] groups = { new[] { "Twin", "Blue", "Red", "Tesla" }, new[] { "Slow", "Laser", "RedBlue" } };
 		for (int level = 0; level < 4; level++)
 		{
 			foreach (string[] kinds in groups)

@@ -194,7 +194,7 @@ public class VariantTests : Game
 		Do("tap Reindeer11", "wait 0.5", "tap Reindeer11", "wait 1.5", "tap Reindeer11", "wait 0.5");
 		Assert.Equal(10, SecurePrefs.GetInt("SGOSecretPressed", 0));
 		Assert.Equal(1, SecurePrefs.GetInt("JD_S01", 0));
-		Do("orient LandscapeLeft", "drag IconTowerRedBlue TowerPlaceSnow", "wait 1");
+		Do("orient LandscapeLeft", "wait 0.5", "drag IconTowerRedBlue TowerPlaceSnow", "wait 1");
 		Assert.Equal(1, SecurePrefs.GetInt("SGOSecret12", 0));
 
 		Play("Stage0.2");
