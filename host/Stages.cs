@@ -38,7 +38,7 @@ public static class Stages
 {
 	public static readonly Dictionary<string, StageData> All = new Dictionary<string, StageData>();
 
-	// The towers a stage offers: the first three from the start, the others from the stage that unlocks them.
+	// The towers a stage offers: the first three from the start, the others from the stage that unlocks them (six at most).
 	private static readonly (int from, string tower)[] s_Offer =
 	{
 		(0, Prefabs.TowerRed), (0, Prefabs.TowerRedBlue), (0, Prefabs.TowerBlue), (22, "Tower Slow"), (23, "Tower Drop Coins"),
@@ -93,6 +93,7 @@ public static class Stages
 			if (!campaign || nr >= from) towers.Add(tower);
 			else if (nr >= 22 && research.Count < 2) research.Add((tower, 15f, 100f + 50f * research.Count));	// the brain comes in 2.2
 		}
+		while (campaign && towers.Count > 6) towers.RemoveAt(3);	// six icons fit across the portrait screen: the first three and the newest
 		return new StageData
 		{
 			Name = name,
