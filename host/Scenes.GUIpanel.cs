@@ -60,7 +60,7 @@ public static partial class Scenes
 		HudEdge(icons, 1, -1);
 
 		// the dialogs, in front of the HUD, shown by DialogManager by name; the darkening behind the end dialog
-		GameObject darken = Build.Quad("_Darken", gui, new Vector3(0, 0, 8), new Vector2(320, 480));
+		GameObject darken = Build.Quad("_Darken", gui, new Vector3(0, 0, 8), new Vector2(720, 480));	// the whole screen in either orientation
 		DialogFadeInOut dark = Build.Add<DialogFadeInOut>(darken);
 		DialogPauseMenu dlgPause = PauseMenu(gui);
 		DialogEndGame dlgEnd = EndGameDialog(gui);
@@ -347,6 +347,7 @@ public static partial class Scenes
 		Build.Text("Label", next.gameObject, new Vector3(0, 0, -0.5f), "Next");
 		Collider reset = Build.Quad("ButtonReset", go, new Vector3(-65, -175, -0.5f), new Vector2(100, 40), false, true).collider;
 		Build.Text("Label", reset.gameObject, new Vector3(0, 0, -0.5f), "Retry");
+		foreach (Transform child in go.transform) child.gameObject.SetActiveRecursively(false);	// saved hidden: GUICamera deactivates only the root
 		return Build.Add<DialogEndGame>(go, d =>
 		{
 			d._Buttons = new[] { next, reset };
