@@ -130,8 +130,9 @@ public static class Commands
 		for (int i = 1; i < words.Length; i++)
 		{
 			string from = string.Join(" ", words.Take(i)), to = string.Join(" ", words.Skip(i));
-			if (!Find(from, true)) continue;
-			Vector2 a = ScreenPoint(Find(from, true));
+			GameObject go = Find(from, true);
+			if (!go) continue;
+			Vector2 a = ScreenPoint(go);
 			if (!Target(to, out Vector2 b)) return;
 			StandInDriver.SetMouse(a, true);
 			StandInDriver.Run(StandInDriver.FrameTime * 2);

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -55,6 +56,8 @@ public abstract class Game : IDisposable
 		for (float t = 0; t < seconds && !done(); t += step) Do("wait " + step.ToString(System.Globalization.CultureInfo.InvariantCulture));
 		return done();
 	}
+	// The tower built on the tower place PLACE, if any.
+	protected static Tower On(string place) { return UnityEngine.Object.FindObjectsOfType<Tower>().FirstOrDefault(t => t.TowerPlaceName == place); }
 	protected bool Logged(string part) { return Log.Exists(l => l.Contains(part)); }
 	protected void NoExceptions() { Assert.Empty(StandInDriver.Exceptions); }
 }

@@ -13,7 +13,6 @@ public class TowerTests : Game
 		GameStatus.instance.CurrentMoney = money;
 	}
 	private static float Money { get { return GameStatus.instance.CurrentMoney; } }
-	private static Tower On(string place) { return Object.FindObjectsOfType<Tower>().FirstOrDefault(t => t.TowerPlaceName == place); }
 	private void CollectCoins()
 	{
 		for (int i = 0; i < 30 && Commands.Find("Coin(Clone)"); i++) Do("tap Coin(Clone)", "wait 0.2");

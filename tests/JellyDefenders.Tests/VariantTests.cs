@@ -12,7 +12,6 @@ public class VariantTests : Game
 	private void Next(int times = 1) { for (int i = 0; i < times; i++) { Until(() => GUICamera.instance._CODialogGeneral.IsActive, 1, 0.1f); Do("tap DialogGeneral", "wait 1"); } }
 	private void Collect() { for (int i = 0; i < 10 && Commands.Find("Coin(Clone)"); i++) Do("tap Coin(Clone)", "wait 1.5"); }
 	private static GUITowerButton Icon(string tower) { return GUICamera.instance._TowerIcons.GetComponentsInChildren<GUITowerButton>(true).First(b => b.AvailableTower.name == tower); }
-	private static bool On(int place) { return UnityEngine.Object.FindObjectsOfType(typeof(Tower)).Cast<Tower>().Any(t => t.TowerPlaceName == "TowerPlace" + place); }
 	private static TowerPlace Place(string name) { return GameObject.Find(name).GetComponent<TowerPlace>(); }
 	private static Monster[] Monsters() { return UnityEngine.Object.FindObjectsOfType(typeof(Monster)).Cast<Monster>().Where(m => m.gameObject.active && m.DestArmor > 0).ToArray(); }
 
@@ -119,7 +118,7 @@ public class VariantTests : Game
 	{
 		Play("TowerStage_Tesla");
 		foreach (int place in new[] { 3, 4, 7, 8, 1, 2 })
-			for (int i = 0; i < 40 && !On(place) && !GUICamera.instance.IsEndGameMenuVisible(); i++) { Collect(); Do("drag IconTowerTesla TowerPlace" + place, "wait 1"); }
+			for (int i = 0; i < 40 && !On("TowerPlace" + place) && !GUICamera.instance.IsEndGameMenuVisible(); i++) { Collect(); Do("drag IconTowerTesla TowerPlace" + place, "wait 1"); }
 		Assert.True(Until(() => GUICamera.instance.IsEndGameMenuVisible(), 120));
 		Assert.True(GameStatus.instance.CurrentLife > 5);		// it was lost with its Teslas built
 
