@@ -235,7 +235,8 @@ public class StageTests : Game
 		Scenes.LoadFirst();
 		Do("wait 8", "tap 1.Start Game", "wait 3");
 		Assert.Equal(Level.EGameState.MODE_PAUSED, Level.instance.StageState);
-		StandInDriver.SendToAll("OnApplicationQuit", null);		// the app closed in the resume's fade: still saved
+		StandInDriver.SendToAll("OnApplicationPause", false);
+		StandInDriver.SendToAll("OnApplicationQuit", null);		// the app back from the background and closed in the resume's fade: still saved
 		Assert.Equal(1, SecurePrefs.GetInt("IsSaveGame", 0));
 		Assert.True(Until(() => Level.instance.StageState == Level.EGameState.MODE_NORMAL, 15));
 		Assert.Equal(before.Select(l => l.Replace("MODE_NORMAL", "")), Scenes.Status().Select(l => l.Replace("MODE_NORMAL", "")));
@@ -243,6 +244,9 @@ public class StageTests : Game
 		Assert.Equal(monsters.Length, after.Length);
 		for (int i = 0; i < after.Length; i++) Assert.True((after[i] - monsters[i]).magnitude < 0.3f);
 		Assert.Equal(coins, CoinsManager.instance._CoinsParent.transform.childCount);
+		float money = GameStatus.instance.DestMoney;
+		Do("tap Coin(Clone)", "wait 0.25");
+		Assert.True(GameStatus.instance.DestMoney > money);
 		Assert.Equal(0, SecurePrefs.GetInt("IsSaveGame", 1));
 		NoExceptions();
 	}

@@ -91,7 +91,7 @@ public class Level : MonoBehaviour
 	{
 		if (bPause)
 			SaveGame();
-		else
+		else if (m_eStageState != EGameState.MODE_PAUSED)
 			SecurePrefs.SetInt("IsSaveGame", 0);
 	}
 	//----------------------------

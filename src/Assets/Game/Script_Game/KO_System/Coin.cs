@@ -461,6 +461,12 @@ public class Coin : MonoBehaviour
 	{
 		m_PrivateData = JellyPrefs.LoadObject(strCoinName, typeof(PrivateData)) as PrivateData;
 		m_COTransform.position = m_PrivateData.m_vPosition;
+		if (m_PrivateData.m_eCoinState != ECoinState.STATE_FADE_IN)
+		{
+			m_fCoinScale = _MaxScale;
+			m_fScaleTimer = _ScaleTime;
+			m_COTransform.localScale = Vector3.one * m_fCoinScale;
+		}
 	}
 	#endregion
 }
