@@ -121,7 +121,7 @@ public class MusicManager : MonoBehaviour
 
     void UpdateFadeIn()
     {
-        m_fFadeInOutTimer += Time.fixedDeltaTime;
+        m_fFadeInOutTimer += Time.deltaTime;
         if (m_fFadeInOutTimer >= _TimeFadeIn)
         {
             m_fFadeInOutTimer = _TimeFadeIn;
@@ -133,16 +133,18 @@ public class MusicManager : MonoBehaviour
 
     void UpdateFadeOut()
     {
-        m_fFadeInOutTimer -= Time.fixedDeltaTime;
+        m_fFadeInOutTimer -= Time.deltaTime;
         if (m_fFadeInOutTimer <= 0.0f)
         {
             m_fFadeInOutTimer = 0.0f;
             enabled = false;
 
+            m_COAudioSource.Stop();
             m_eState = EState.STOP;
             if (m_CONextAudioClip != null)
             {
                 m_COAudioSource.clip = m_CONextAudioClip;
+                m_fCurrentVolume = m_eMusicType == EMusicType.AMBIENT ? _AmbientVolume : _Volume;
                 m_CONextAudioClip = null;
                 FadeIn();
             }
@@ -186,8 +188,10 @@ public class MusicManager : MonoBehaviour
     {
         if (m_eState == EState.PAUSE || m_eState == EState.STOP)
         {
+            m_COAudioSource.volume = m_fCurrentVolume;
             m_COAudioSource.Play();
             m_eState = EState.PLAY;
+            enabled = true;
         }
     }
 
@@ -196,12 +200,15 @@ public class MusicManager : MonoBehaviour
         m_COAudioSource.volume = m_fCurrentVolume;
         m_COAudioSource.Play();
         m_eState = EState.PLAY;
+        enabled = true;
     }
 
     public void Play(ulong delay)
     {
+        m_COAudioSource.volume = m_fCurrentVolume;
         m_COAudioSource.Play(delay);
         m_eState = EState.PLAY;
+        enabled = true;
     }
 
     public void FadeOut()
@@ -229,6 +236,7 @@ public class MusicManager : MonoBehaviour
             if (m_eState == EState.STOP)
             {
                 m_COAudioSource.clip = coNextMusic;
+                m_fCurrentVolume = m_eMusicType == EMusicType.AMBIENT ? _AmbientVolume : _Volume;
                 FadeIn();
             }
             else

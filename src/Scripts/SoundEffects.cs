@@ -87,6 +87,7 @@ public class SoundEffects : MonoBehaviour
 		{
 			m_fFadeInOutTimer = 0.0f;
 			enabled = false;
+			m_COAudioSource.Stop();
 			m_eState = EState.STOP;
 		}
 
@@ -107,6 +108,7 @@ public class SoundEffects : MonoBehaviour
 	{
 		if (m_eState == EState.PAUSE || m_eState == EState.STOP)
 		{
+			m_COAudioSource.volume = _Volume;
 			m_COAudioSource.Play();
 			m_eState = EState.PLAY;
 		}
@@ -119,6 +121,7 @@ public class SoundEffects : MonoBehaviour
 	}
 	public void Play(ulong delay) 
 	{
+		m_COAudioSource.volume = _Volume;
 		m_COAudioSource.Play(delay);
 		m_eState = EState.PLAY;
 	}

@@ -21,6 +21,7 @@ public class SfxData
 		{
 			if(m_vSounds[i].isPlaying == false)
 			{
+				m_vSounds[i].pitch = 1.0f;
 				m_vSounds[i].Play();
 				return;
 			}
