@@ -55,7 +55,7 @@ public class AnimationFrameClips : MonoBehaviour {
 		
 		for( int i = 0; i < _Clips.Length; ++i )
 		{
-			_Clips[i]._Loops	= Random.Range(_Clips[i]._MinLoops,_Clips[i]._MaxLoops);
+			_Clips[i]._Loops	= Random.Range(_Clips[i]._MinLoops,_Clips[i]._MaxLoops+1);
 		}
 	}
 	//------------------------
@@ -71,7 +71,7 @@ public class AnimationFrameClips : MonoBehaviour {
 			if( _ClipLoop < _Clips[_ClipIndex]._Loops)
 			{
 				_CurrentFrameIndex ++;
-				if( _CurrentFrameIndex >= _Clips[_ClipIndex]._Frames.Length-1 )
+				if( _CurrentFrameIndex % _Clips[_ClipIndex]._Frames.Length == _Clips[_ClipIndex]._Frames.Length-1 )
 				{
 					_ClipLoop ++;
 				}
@@ -80,7 +80,7 @@ public class AnimationFrameClips : MonoBehaviour {
 			else
 			{
 				_ClipLoop				= 0;
-				_Clips[_ClipIndex]._Loops= Random.Range(_Clips[_ClipIndex]._MinLoops,_Clips[_ClipIndex]._MaxLoops);
+				_Clips[_ClipIndex]._Loops= Random.Range(_Clips[_ClipIndex]._MinLoops,_Clips[_ClipIndex]._MaxLoops+1);
 				_ClipIndex				++;
 				_CurrentFrameIndex		= 0;
 				
@@ -98,7 +98,7 @@ public class AnimationFrameClips : MonoBehaviour {
 					case EAnimEndAction.LOOP:
 						_ClipIndex				= 0;
 						_CurrentFrameIndex		= 0;
-						_Clips[_ClipIndex]._Loops= Random.Range(_Clips[_ClipIndex]._MinLoops,_Clips[_ClipIndex]._MaxLoops);
+						_Clips[_ClipIndex]._Loops= Random.Range(_Clips[_ClipIndex]._MinLoops,_Clips[_ClipIndex]._MaxLoops+1);
 						break;
 					}
 				}
@@ -114,7 +114,7 @@ public class AnimationFrameClips : MonoBehaviour {
 	private void MoveTexture()
 	{
 		float u				= 	(_CurrentFrame % _FramesX) * _ScaleX;
-		float v				= 	(_CurrentFrame / _FramesY) * _ScaleY;
+		float v				= 	(_CurrentFrame / _FramesX) * _ScaleY;
 		
 		renderer.material.mainTextureOffset	= new Vector2 (u, v);
 	}

@@ -43,7 +43,7 @@ public class AnimationSpioch : MonoBehaviour {
 	{
 		
 		float u				= 	(_CurrentFrame % _FramesX) * _ScaleX;
-		float v				= 	(1 - _CurrentFrame / _FramesY) * _ScaleY;
+		float v				= 	(_FramesY - 1 - _CurrentFrame / _FramesX) * _ScaleY;
 		
 		renderer.material.mainTextureOffset	= new Vector2 (u, v);
 	}

@@ -64,7 +64,7 @@ public class AspectTransform : MonoBehaviour
 
         if (cData.changeRotation == true)
         {
-            transform.eulerAngles = cData.origRotation;
+            transform.localRotation = Quaternion.Euler(cData.origRotation);
         }        
     }
 

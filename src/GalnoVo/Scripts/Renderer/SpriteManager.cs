@@ -102,7 +102,7 @@ public class SpriteManager : MonoBehaviour {
             startGridPos.y += skala.y / 2;
         } else {
             if (Zaczepienie == eZaczepienie.PrawyGorny)
-                startGridPos.y -= skala.x;
+                startGridPos.x -= skala.x;
             else if (Zaczepienie == eZaczepienie.LewyDolny)
                 startGridPos.y += skala.y;
             else if (Zaczepienie == eZaczepienie.PrawyDolny) {
@@ -356,7 +356,7 @@ public class SpriteManager : MonoBehaviour {
         int poc = 0;
         int poc2 = 0;
 
-        for (int i = 0; i != SpritesNumber; i++)
+        for (int i = 0; i != SpritesNumber + 10; i++)
         {
             newTriangles[poc] = poc2;
             newTriangles[poc + 1] = poc2 + 1;
