@@ -154,6 +154,7 @@ public class JDAchievements : MonoBehaviour
 			m_vAchievements["JD_M03"] = true;
 			SecurePrefs.SetInt("JD_M03", 1);
 			JDGameCenter.UnlockAchievement("JD_M03");
+			if (EventAchievementAwarded != null) { EventAchievementAwarded("JD_M03"); }
 		}
 	}
 
@@ -320,7 +321,7 @@ public class JDAchievements : MonoBehaviour
 
 	private void EvAchievementsLoaded(Dictionary<string, GameCenterAchievement> vAchievements, List<string> vCachedAch)
 	{
-		foreach(KeyValuePair<string, bool> cursed in m_vAchievements)
+		foreach(KeyValuePair<string, bool> cursed in new Dictionary<string, bool>(m_vAchievements))
 		{
 			if (cursed.Value)
 			{
@@ -343,6 +344,7 @@ public class JDAchievements : MonoBehaviour
 					}
 				}
 				SecurePrefs.SetInt(cursed.Key, 1);
+				m_vAchievements[cursed.Key] = true;
 			}
 		}
 		JDGameCenter.EventAchievementLoaded -= EvAchievementsLoaded;

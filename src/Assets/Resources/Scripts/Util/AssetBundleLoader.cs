@@ -135,6 +135,8 @@ public class AssetBundleLoader
                     //save it
                     SaveAssetBundle(download, strName);
 
+                    m_vLoadedBundles.Add(strName, bundle);
+
                     if (EventBundleDidLoad != null)
                         EventBundleDidLoad(bundle, strName);
                 }
