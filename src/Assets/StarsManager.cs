@@ -148,6 +148,10 @@ public class StarsManager : MonoBehaviour
 				tNewMovingGem.m_eState = EState.MOVING_GEM_IN_POOL;
 				tNewMovingGem.m_nCurrGemActive = m_nCurrGemActive;
 				m_vMovingGems.Add(tNewMovingGem);
+				if (m_nCurrGemActive+1 >= m_nJustUnlockedStars)
+				{
+					EnableHealthpoolFx(false);
+				}
 			}
 			else
 			{
@@ -378,13 +382,13 @@ public class StarsManager : MonoBehaviour
 	{
 		if (_HealthPool)
 		{
-			GameObject goGems = _HealthPool.transform.FindChild("Gems").gameObject;
-			if (goGems)
+			Transform trGems = _HealthPool.transform.FindChild("Gems");
+			if (trGems)
 			{
-				_Gems = new GameObject[goGems.transform.childCount];
+				_Gems = new GameObject[trGems.childCount];
 				for (int a=0;a<_Gems.Length;++a)
 				{
-					_Gems[a] = goGems.transform.GetChild(a).gameObject;
+					_Gems[a] = trGems.GetChild(a).gameObject;
 				}
 			}
 		}

@@ -60,10 +60,14 @@ public class DownloadTests : Game
 		Do("wait 8", "tap 1.Start Game", "wait 8", "tap Stage0.1", "wait 1");
 		Assert.True(Commands.Find("StageDownload"));
 		Assert.False(Commands.Find("ButtonStartStage"));
-		Do("tap ButtonBack", "wait 5", "tap 10.News", "wait 1");
+		Directory.Move(m_strBundles, m_strBundles + "-gone");		// a first try fails, a second one shows its progress
+		Do("tap ButtonBack", "wait 5", "tap 10.News", "wait 1", "tap DialogDownload/YES", "wait 1", "tap DialogDownload/YES", "wait 1");
+		Directory.Move(m_strBundles + "-gone", m_strBundles);
+		Do("tap 10.News", "wait 1");
 		Assert.Equal("Download the new stages?", Text("StartText"));
 		Do("tap DialogDownload/YES", "wait 1");
 		Assert.Equal("All stages are downloaded.", Text("StartText"));
+		Assert.StartsWith("File 2/2", ((DialogDownload)UnityEngine.Object.FindObjectOfType(typeof(DialogDownload)))._DownloadTextMesh.text);
 		Do("tap DialogDownload/YES", "wait 1", "tap 10.News", "wait 1");
 		Assert.True(Commands.Find("DialogNews"));
 		Do("tap DialogNews", "wait 1");

@@ -55,6 +55,11 @@ public class TowerTests : Game
 		CollectCoins();
 		List<KeyValuePair<Coin, Vector3>> coins = CoinsMade();
 		Vector3 at = blue.transform.position;
+		Do("tap TowerPlace4", "wait 0.5");
+		GuiButtonSell.instance.Locked = true;				// as a tutorial step locks it while it shows
+		Do("hold GuiButtonSell 0.8");
+		Assert.True(blue);
+		GuiButtonSell.instance.Locked = false;
 		Do("tap TowerPlace4", "wait 0.5", "hold GuiButtonSell 0.8");
 		Assert.False(blue);
 		Assert.Equal(1, TowerManager.instance.NumTowers);

@@ -45,6 +45,7 @@ public class EndGameBackToMainMenu : MonoBehaviour
 	{
 		if(_MeshRenderer.enabled)
 		{
+			DialogConfirm.EventButtonPressed -= EvConfirmed;
 			DialogConfirm.EventButtonPressed += EvConfirmed;
 			AudioSource _Audio = gameObject.GetComponentInChildren<AudioSource>();
 			if(_Audio)

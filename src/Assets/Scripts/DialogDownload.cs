@@ -55,7 +55,7 @@ public class DialogDownload : TDialog
     void Update()
     {
 		if (Input.GetKeyUp(KeyCode.Escape) && IsActive)
-			ButtonPressed("Cancel");
+			ButtonPressed("NO");
 		
         if (m_bIsDownloading && m_bError == false && m_COWWW != null)
         {
@@ -73,6 +73,7 @@ public class DialogDownload : TDialog
 					if (!m_bAllDownloaded)
 					{
 	                    m_bIsDownloading = true;
+	                    m_bError = false;
 						
                         _BtnYes.renderer.enabled = false;
 						

@@ -130,7 +130,7 @@ public class DialogEndGame : TDialog
                 break;
         }
 
-        if (Input.GetMouseButtonDown(0) && _State != EState.NOTHING && _State != EState.UPDATE_GEMS)
+        if (Input.GetMouseButtonDown(0) && _State != EState.NOTHING && _State != EState.UPDATE_GEMS && _State != EState.UPDATE_PERFECT_ICON)
         {
             _TextHiScore.gameObject.SetActiveRecursively(true);
 

@@ -94,6 +94,8 @@ public class FadeInOutItem : MonoBehaviour {
         if (m_eState == EState.HIDE)
         {
             m_eState = EState.FADE_IN;
+            m_Color.a = 0;
+            m_COMaterial.SetColor("_Color", m_Color);
             m_COMeshReneder.enabled = true;
             this.enabled = true;
         }

@@ -22,6 +22,7 @@ public class TSingleton<T> : MonoBehaviour where T: class
 
      public void OnDestroy()
      {
-          ms_Singleton = null;
+          if (ms_Singleton == this as T)
+               ms_Singleton = null;
      }
 }	//end of class

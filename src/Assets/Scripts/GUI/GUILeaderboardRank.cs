@@ -43,7 +43,7 @@ public class GUILeaderboardRank : MonoBehaviour
 		}
 		else if(!_ShowOnlyIfAvailable)
 		{
-			_TextMesh.text = "N/A";
+			_TextMesh.text = _InitText + "N/A";
 		}
 	}
 }

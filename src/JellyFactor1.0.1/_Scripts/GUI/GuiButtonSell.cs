@@ -29,10 +29,10 @@ public class GuiButtonSell : MonoBehaviour
 		set
 		{
 			m_bLocked = value;
-			if(!value)
+			if(value)
 			{
-				m_COMeshObj.enabled = value;
-				m_COMeshSellPrice.enabled = value;
+				m_COMeshObj.enabled = false;
+				m_COMeshSellPrice.enabled = false;
 			}
 		}
 	}

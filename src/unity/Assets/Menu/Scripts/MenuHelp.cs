@@ -194,6 +194,11 @@ public class MenuHelp : MonoBehaviour
 		
 		if (m_bActive && Input.GetKeyUp(KeyCode.Escape))
 		{
+			for( int nCount = 0; nCount < HelpImages.Length; ++nCount )
+			{
+				if( nCount != m_nActiveImg )
+					HelpImages[nCount].SetActiveRecursively(false);
+			}
 			m_COCameraScrypt.HelpDialog_GoBack();
 			m_bActive = false;
 			enabled = false;
