@@ -63,6 +63,11 @@ public class StageTests : Game
 		Assert.Equal(10, GameStatus.instance.CurrentLife);
 		Assert.Equal(10, Level.instance.COMainGemsPool.NumGemsInThePool);
 		Assert.Equal(1, WaveManager.instance.NumActivated);
+
+		Play(Few(1), new StageWave { Count = 1, Boss = true });		// the boss eats a gem a second at the pool
+		Assert.True(Until(() => Monsters().Any(m => m.IsBoss && m.HasGems), 40));
+		Do("wait 1.5");
+		Assert.Equal(2, Monsters().Single(m => m.IsBoss).NumHoldingGems);
 		NoExceptions();
 	}
 
@@ -81,6 +86,13 @@ public class StageTests : Game
 		Assert.Equal(3, WaveManager.instance.NumActivated);
 		Assert.Equal(0, WaveManager.instance.NumWavesLeft);
 		Assert.Equal(4, MonsterManager.instance.NumMonsters);
+
+		Play(Few(2), Few(2));		// the first daddy walks in once more on an added enter path: the next wave comes then
+		WaveManager.instance.GetWave(0).AddWaveEnterPath = new[] { GameObject.Find("WavePathEnter") };
+		Assert.True(Until(() => MonsterManager.instance.NumMonsters == 2, 10));
+		Do("wait 0.5");
+		Assert.Equal(2, WaveManager.instance.NumActivated);
+		Do("wait 4");
 		NoExceptions();
 	}
 

@@ -545,7 +545,7 @@ public class Wave : MonoBehaviour
         coMonster.IsBoss = bIsBoss;
         if (bIsBoss)
         {
-            coMonster.ExtraArmor = 1f + WaveManager.instance.ExtraMonstersInWave;
+            coMonster.ExtraArmor = (1f + WaveManager.instance.ExtraMonstersInWave) * fBossArmorScale;
         }
 
         if (!bIsBoss && _ExtraWaves[m_PrivateData.m_nCurrtentAddWave].COMonsterOutAngle)
@@ -686,7 +686,6 @@ public class Wave : MonoBehaviour
 
     private void EvEndEmitingCurrentWave()
     {
-        m_PrivateData.m_bMonsterChildKilled = false;
         if (m_PrivateData.m_nCurrEnterpath + 1 < AddWaveEnterPath.Length)
         {
             EvGoToNextEmitPoint();
@@ -717,6 +716,7 @@ public class Wave : MonoBehaviour
                 {
                     EndHappyDaddy();
                 }
+                m_PrivateData.m_bMonsterChildKilled = false;
                 if (EventWaveEndedEmiting != null) EventWaveEndedEmiting(this);
 
             }
@@ -798,7 +798,7 @@ public class Wave : MonoBehaviour
     private void EvGoToNextEmitPoint()
     {
         m_PrivateData.m_nCurrEnterpath++;
-        if (m_PrivateData.m_nCurrtentAddWave < _ExtraWaves.Length)
+        if (m_PrivateData.m_nCurrtentAddWave + 1 < _ExtraWaves.Length)
         {
             InitNextWaveMonsters();
         }
@@ -808,7 +808,6 @@ public class Wave : MonoBehaviour
         }
 
         m_PortalEnterSpline = AddWaveEnterPath[m_PrivateData.m_nCurrEnterpath].GetComponent<RNS>();
-        m_PrivateData.m_nCurrEnterpath++;
         m_COBigDaddyAnim.onEntering();
         m_PrivateData.m_fTimer = TimeToReachPortal;
         m_PrivateData.m_fWaveSplinePos = 0;

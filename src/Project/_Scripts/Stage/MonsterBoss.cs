@@ -158,10 +158,10 @@ public class MonsterBoss : Monster
 					EnableTextureGems(true);
 				}
 				
+				m_PrivateData.m_fTimer = TimeBtwEating;
 				if ( COGemTaken.m_ePrevGameState == EMonsterState.MOVING )
 				{
 					m_PrivateData.m_eMonsterState = EMonsterState.TAKING_GEM;
-					m_PrivateData.m_fTimer = TimeBtwEating;
 					
 					m_COCurrGemsPool = pool;
 				}
