@@ -40,7 +40,7 @@ public class DeathSplashObject : MonoBehaviour {
 		if (Time.time >  _FadeoutTime)
 		{
 			_Speed += _Gravity * Time.deltaTime;
-			transform.Translate(_Speed);
+			transform.Translate(_Speed * Time.deltaTime);
 
 			transform.localScale += _FadeoutScale*Time.deltaTime;
 			Material material = _JellyChild.renderer.material;

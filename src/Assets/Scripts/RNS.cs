@@ -238,9 +238,8 @@ public class RNS : MonoBehaviour
                     p0 = GetPosition(1.0f);
                     Gizmos.DrawLine(p, p0);
                 }
-                Transform t0 = transform.GetChild(0);
-                Gizmos.DrawSphere(t0.position, 0.05f);
-                for (int i = 1; i < transform.childCount; ++i)
+                Transform t0;
+                for (int i = 0; i < transform.childCount; ++i)
                 {
                     t0 = transform.GetChild(i);
                     Gizmos.DrawSphere(t0.position, 0.05f);

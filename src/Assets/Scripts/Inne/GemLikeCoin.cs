@@ -166,6 +166,7 @@ public class GemLikeCoin : MonoBehaviour
                     m_PrivateData.m_vFIDestPos *= m_PrivateData.m_fCurrFallDist;
 
                     m_PrivateData.m_fFlyTimer = FlyTime;
+                    m_PrivateData.m_eCoinState = ECoinState.STATE_FADE_IN;
                 }
             }
         }

@@ -398,6 +398,7 @@ public class Gem : MonoBehaviour
 	//----------------------------------------------------------------------------------------
 	public void EvMonsterDrop()
 	{
+		Scale = m_fBasicScale;
 		if ((m_eGemState==EGemState.FLY_TO_MONSTER)||(m_eGemState==EGemState.FLY_TO_BOSS))
 		{
 			m_vFlyDestPos = m_COParentMonster.Position;
@@ -457,8 +458,9 @@ public class Gem : MonoBehaviour
 	public void EvBossKilled()
 	{
 		m_COTransform.position = m_COParentMonster.Position;
+		m_vFlyStartPos = m_COTransform.position;
 		m_eGemState = EGemState.FLY_SCALE_IN_TO_POSITION;
-		m_fTimer = m_fTimeFlyFromPool;
+		m_fTimer = m_fTimeScaleIn;
 
 		Vector3 v0 = new Vector3(1,0,0);
 		m_vFlyDestPos = m_COParentMonster.Position + Quaternion.Euler(0, UnityEngine.Random.Range(0.0f, 360.0f),0) * v0;

@@ -265,6 +265,7 @@ public class Monster : MonoBehaviour
 		if (_SkinnedMeshBody && coMonster._SkinnedMeshBody)
 		{
 			_SkinnedMeshBody.sharedMesh = coMonster._SkinnedMeshBody.sharedMesh;
+			Destroy(m_COMaterial);
 			_SkinnedMeshBody.sharedMaterial = coMonster._SkinnedMeshBody.sharedMaterial;
 			m_COMaterial = _SkinnedMeshBody.material;
 		}
@@ -828,7 +829,7 @@ public class Monster : MonoBehaviour
 				InitUV(GetSpriteId(ESprite.SLOW));
 			}
 		}
-		else
+		else if (m_PrivateData.m_eMonsterState != EMonsterState.HIT_BY_TESLA)
 		{
 			EnableTextureGems(true);
 		}
