@@ -30,6 +30,7 @@ public class VariantTests : Game
 		Do("wait 2");
 		Assert.Equal("Drag the Red Blue tower onto the blinking place.", Message());
 		Assert.Equal("Build here!", Text("TowerPlace3/TowerPlaceText(Clone)/Text"));
+		Assert.True(Commands.Find("AnimPlaceTower(Clone)"));
 		Assert.True(Icon(Prefabs.TowerRedBlue).gameObject.active && !Icon(Prefabs.TowerRedBlue).Locked);
 		Assert.False(Icon(Prefabs.TowerRed).gameObject.active);
 		Assert.True(Place("TowerPlace3").IsFree && !Place("TowerPlace4").IsFree);
@@ -169,6 +170,17 @@ public class VariantTests : Game
 		Assert.Equal(300, GameStatus.instance.CoinsPoints);
 		Assert.Equal(GameStatus.instance.TotalPoints, SecurePrefs.GetInt("Stage0.3HiScore", 0));
 		Assert.False(SecurePrefs.HasKey("Stage0.3GemHiScore"));
+
+		// all its messages read (the last at wave 21), then a third loss: the advice before the retry closes, the stage restarts
+		StageData plain = Stages.All["Stage1.1"];
+		Play("Stage0.3", new StageData { Name = "Stage0.3", Status = typeof(GameStatusEndless), Tutorial = typeof(TutorialStageEndless), Towers = new string[0],
+			Paths = plain.Paths, Places = plain.Places, Waves = Enumerable.Range(0, 21).Select(i => new StageWave { Count = 2, Wait = 0.1f, Speed = 0.1f }).ToArray() });
+		Next(2);
+		foreach (string wave in new[] { "Wave 11!", "Wave 21!" }) { Assert.True(Until(() => Message() != null && Message().StartsWith(wave), 90)); Next(); }
+		GameStatus.instance.NumLost = 2;
+		Assert.True(Until(() => GUICamera.instance.IsEndGameMenuVisible(), 120));
+		Do("wait 1", "tap ButtonReset", "wait 1", "tap DialogGeneral", "wait 1");
+		Assert.Equal(Level.EGameState.MODE_NORMAL, Level.instance.StageState);
 		NoExceptions();
 	}
 

@@ -111,7 +111,7 @@ public class TutorialFirstStage2 : TTutorial
     // Update is called once per frame
     public override void Update()
     {
-        if( ( m_eCurrentState == EState.WAIT_FOR_RB1 || m_eCurrentState == EState.BUILD_BLUE_TOWER ) )
+        if( ( m_eCurrentState == EState.WAIT_FOR_RB1 || m_eCurrentState == EState.BUILD_BLUE_TOWER ) && _TowerPlaceFor1RB.IsFree )
         {
             UpdateBlik( _TowerPlaceFor1RB );
         }
@@ -773,6 +773,7 @@ public class TutorialFirstStage2 : TTutorial
         if( _AnimPlaceTower )
         {
             m_GOAnimPlaceTower = Instantiate( _AnimPlaceTower ) as GameObject;
+            m_GOAnimPlaceTower.active = true;
             m_GOAnimPlaceTower.transform.parent = transform;
             m_GOAnimPlaceTower.transform.localPosition = _AnimPlaceTower.transform.position;          
         }
@@ -836,6 +837,9 @@ public class TutorialFirstStage2 : TTutorial
 
     private void EvGameEnded()
     {
+        m_nInitTutPage = 0;
+        m_eCurrentState = EState.ELE_7_THE_END;
+
         GameStatus.instance.SetTimeBeforeDrawEndGameDialog( 900000000.0f );
         GUICamera.instance.ShowDialogGeneral( true, _TutorialData[7]._ThingsToDo[ m_nInitTutPage ], DialogGeneral.EMessageType.MESSAGE );
     }

@@ -47,8 +47,8 @@ public class TutorialGeneral : TTutorial
 	{
 		for(int i=0; i<_TutorialData.Length; i++)
 		{
-			_TutorialData[0].m_fTimer = 0;
-			_TutorialData[0].m_bDone = false;
+			_TutorialData[i].m_fTimer = 0;
+			_TutorialData[i].m_bDone = false;
 		}
 		m_nInitTutPage = 0;
 		m_bWaitForTowerDrop = true;

@@ -66,7 +66,7 @@ public class TutorialStageEndless : TTutorial
 			m_nInitTutPage++;
 			GUICamera.instance.ShowDialogGeneral(true, _TutorialData[m_nInitTutPage]._Message, DialogGeneral.EMessageType.MESSAGE);
 		}
-		else
+		else if(m_nInitTutPage < _TutorialData.Length)
 		{
 			WaveManager.instance.WaitEmitingMonsters(_TutorialData[m_nInitTutPage]._WaveIndex, false);
 			m_nInitTutPage++;
