@@ -155,7 +155,7 @@ public static class Build
 		s_QuadXZ = new Mesh { name = "QuadXZ" };
 		s_QuadXZ.vertices = new[] { new Vector3(-0.5f, 0, -0.5f), new Vector3(0.5f, 0, -0.5f), new Vector3(0.5f, 0, 0.5f), new Vector3(-0.5f, 0, 0.5f) };
 		s_QuadXZ.uv = new[] { new Vector2(0, 0), new Vector2(1, 0), new Vector2(1, 1), new Vector2(0, 1) };
-		s_QuadXZ.triangles = new[] { 0, 1, 2, 0, 2, 3 };
+		s_QuadXZ.triangles = new[] { 0, 2, 1, 0, 3, 2 };
 		s_QuadXZ.RecalculateBounds();
 		return s_QuadXZ;
 	}

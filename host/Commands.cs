@@ -22,7 +22,12 @@ public static class Commands
 		case "hold":
 			{
 				int at = arg.LastIndexOf(' ');
-				Press(arg.Substring(0, at), Float(arg.Substring(at + 1)));
+				if (at < 0 || !float.TryParse(arg.Substring(at + 1), NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds))
+				{
+					StandInDriver.Print("hold " + arg + ": no seconds given");
+					break;
+				}
+				Press(arg.Substring(0, at), seconds);
 				break;
 			}
 		case "drag": Drag(arg); break;

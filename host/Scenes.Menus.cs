@@ -122,7 +122,7 @@ public static partial class Scenes
 
 		MainMenuCameraScript menu = Build.Add<MainMenuCameraScript>(cam.gameObject, m =>
 		{
-			m.PathToMain = MenuPath("PathToMain", new Vector3(0, 600, -100), main);
+			m.PathToMain = MenuPath("PathToMain", new Vector3(0, 600, 0), main);
 			m.PathToAbout = MenuPath("PathToAbout", main, about);
 			m.PathToHelp = MenuPath("PathToHelp", main, help);
 			m.PathToOptions = MenuPath("PathToOptions", main, options);
