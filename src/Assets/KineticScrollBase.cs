@@ -80,9 +80,9 @@ public class KineticScrollBase : MonoBehaviour
         m_PrevState = State.Steady;
         
         m_ScreenScanRect.xMin = ScreenScanRect.x * Screen.width;
-        m_ScreenScanRect.xMax = ScreenScanRect.width * Screen.width;
+        m_ScreenScanRect.xMax = ScreenScanRect.xMax * Screen.width;
         m_ScreenScanRect.yMin = ScreenScanRect.y * Screen.height;
-        m_ScreenScanRect.yMax = ScreenScanRect.height * Screen.height;
+        m_ScreenScanRect.yMax = ScreenScanRect.yMax * Screen.height;
         
         m_bUseScreenRect = (ScreenScanRect.xMin > 0) || (ScreenScanRect.yMin > 0) || (ScreenScanRect.xMax < 1 ) || (ScreenScanRect.yMax < 1); 
     }

@@ -16,6 +16,11 @@ public class BootTests : Game
 		Assert.Equal(2, SecurePrefs.GetInt("Stage1.0State", -1));
 		Assert.Equal(0, SecurePrefs.GetInt("Stage1.1State", -1));
 		Assert.Equal("TitleScreen", SecurePrefs.GetString("LoadingStageName", ""));
+		StandInDriver.Reset();
+		Scenes.LoadFirst();
+		((TitileScreen)Object.FindObjectOfType(typeof(TitileScreen))).TitleImages = new Texture[0];	// a title with no images goes straight on
+		Do("wait 3");
+		Assert.Equal("MainMenu3D", StandInDriver.SceneName);
 		NoExceptions();
 	}
 

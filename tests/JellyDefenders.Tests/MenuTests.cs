@@ -71,7 +71,9 @@ public class MenuTests : Game
 		int lit = Object.FindObjectsOfType(typeof(StarProgress)).Cast<StarProgress>().Count(s => s.renderer.material.GetColor("_TintColor") == s._ColorActive);
 		Assert.Equal(25, lit);   // 20 saved before, and the 5 new gems flown from the pool
 		Assert.Equal(0, SecurePrefs.GetInt("JustUnlockedGems", -1));
-		Do("tap ButtonBack", "wait 4");
+		Do("tap ButtonBack", "wait 1", "key Escape", "wait 1");
+		Assert.NotEqual("Progress", StandInDriver.SceneName);	// Escape while the screen fades does not start the fade over
+		Do("wait 2");
 		Assert.Equal("MainMenu3D", StandInDriver.SceneName);
 		NoExceptions();
 	}

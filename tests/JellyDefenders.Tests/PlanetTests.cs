@@ -33,6 +33,10 @@ public class PlanetTests : Game
 		Assert.Equal(1, SecurePrefs.GetInt("PlanetAnimStartGame", 0));
 		Assert.Equal("Start here!", Text("TextStartHere/Text"));
 		Assert.True(Commands.Find("Stage1.0/ico02_available/TextStartHere"));
+		InitSaveGame.StaticClearSave();
+		Console.UnlockAllStages();		// a tester's Delete Save and Unlock All: the landing plays again, the stages stay open
+		Do("tap ButtonBack", "wait 5", "tap 1.Start Game", "wait 14");
+		Assert.Equal(2, SecurePrefs.GetInt("Stage1.1State", -1));
 		NoExceptions();
 	}
 
@@ -103,6 +107,10 @@ public class PlanetTests : Game
 		Assert.True(Quaternion.Angle(released, rest) > 10);		// the flick turns it on, then it comes to rest
 		Do("wait 1");
 		Assert.Equal(rest, Commands.Find("Planet").transform.rotation);
+		Do("drag Planet 160 440");		// the finger slides off the planet before it lets go: the flick still turns it
+		released = Commands.Find("Planet").transform.rotation;
+		Do("wait 0.5");
+		Assert.True(Quaternion.Angle(released, Commands.Find("Planet").transform.rotation) > 5);
 		Do("tap ButtonNextStage", "wait 1");
 		Assert.Equal("Mountain\nSettlement", Text("StageName"));
 		Do("tap ButtonPrevStage", "wait 1");

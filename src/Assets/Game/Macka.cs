@@ -86,8 +86,8 @@ public class Macka : MonoBehaviour {
 	{
 		Vector3 nextQuadVect = new Vector3(0.0f, m_fQuadHeight, 0.0f );
 		Vector3 quadLeftVec = Vector3.left * _KonarSzerokosc;
-		Vector3 startingLeft = transform.position + quadLeftVec;
-		Vector3 startingRight = transform.position - quadLeftVec;
+		Vector3 startingLeft = quadLeftVec;
+		Vector3 startingRight = -quadLeftVec;
 		
 		InitGalaz( 0, startingLeft, startingRight, nextQuadVect, quadLeftVec, 0, 0.2f );
 	}
@@ -153,5 +153,6 @@ public class Macka : MonoBehaviour {
 		}
 
 		m_COMesh.vertices = m_tVertices;	
+		m_COMesh.RecalculateBounds();
 	}
 }

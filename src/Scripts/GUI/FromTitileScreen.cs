@@ -27,7 +27,7 @@ public class FromTitileScreen : MonoBehaviour
 		_GUITextureBgrnd.color = m_vColor;
 	}
 
-	void OnGUI()
+	void Update()
 	{
 		UpdateFadeOut();
 		

@@ -6,7 +6,7 @@ public class GUIBtnProgressBack : MonoBehaviour
 
     void Update()
     {
-        if(Input.GetKeyUp(KeyCode.Escape))
+        if(Input.GetKeyUp(KeyCode.Escape) && GUILoadingScreen2.instance.ScreenState == GUILoadingScreen2.EScreenState.HIDE)
         {
             EvPressed();
         }

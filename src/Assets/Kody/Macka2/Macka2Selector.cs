@@ -341,6 +341,7 @@ public class Macka2Selector : MonoBehaviour
 		}
 		
 		m_COMesh.vertices = m_tVertices;
+		m_COMesh.RecalculateBounds();
 	
 	}
 	
@@ -350,7 +351,7 @@ public class Macka2Selector : MonoBehaviour
 		int nVeterticesActiveIndex = nIndex;
 		
 		Vector3 v2 = m_vStartPos + m_vLineWidth;
-		Vector3 v1 = m_vStartPos + m_vLineWidth;
+		Vector3 v1 = m_vStartPos - m_vLineWidth;
 		
 		m_tVertices[nVeterticesActiveIndex + 0] = v1;
 		m_tVertices[nVeterticesActiveIndex + 1] = v2;

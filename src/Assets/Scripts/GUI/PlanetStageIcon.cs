@@ -156,6 +156,8 @@ public class PlanetStageIcon : MonoBehaviour {
 		{	
 			_UnlockStages[i].SetActiveRecursively(true);
 			PlanetStageIcon stageIcon = _UnlockStages[i].GetComponentInChildren<PlanetStageIcon>();
+			if( stageIcon.StageStatus != EStageStatus.STAGE_STATE_NOT_AVAILABLE && stageIcon.StageStatus != EStageStatus.STAGE_STATE_HIDE )
+				continue;
 			stageIcon.SetNotAvailable();
 			coManager.AddIconJustUnlocked(stageIcon);
 			

@@ -29,7 +29,8 @@ public class TitileScreen : MonoBehaviour
 		m_fTimer	= TimeFadeIn;
 		SecurePrefs.SetString("LoadingStageName",string.Empty);
 		
-		_GUITexture.texture	= TitleImages[m_nActiveImg];
+		if(TitleImages.Length > 0 )
+			_GUITexture.texture	= TitleImages[m_nActiveImg];
 		
 		_GUITexture.pixelInset	= new Rect(0,(Screen.height-Screen.width)/2,Screen.width,Screen.width);
 		
@@ -38,7 +39,7 @@ public class TitileScreen : MonoBehaviour
 		_GUITexture.color		= m_vColor;
 	}
 	//----------------------------
-	void OnGUI()
+	void Update()
 	{
 		if (Input.GetKeyUp(KeyCode.Escape))
 		{

@@ -152,7 +152,7 @@ public class DragRotateC : MonoBehaviour
 	{ 		
 		if (Input.touchCount > 0)
 		{
-			return(true);
+			return(Input.GetTouch(0).phase == TouchPhase.Began);
 		}
 		else
 		{

@@ -307,5 +307,6 @@ public class MackaSelector : MonoBehaviour
 		}
 		
 		m_COMesh.vertices = m_tVertices;
+		m_COMesh.RecalculateBounds();
 	}
 }
