@@ -223,6 +223,11 @@ public class StageTests : Game
 		Play();
 		Do("drag IconTowerRedBlue TowerPlace3", "wait 12");
 		Assert.True(Until(() => Monsters().Any(m => m.HasGems), 20));
+		Tower tower = On("TowerPlace3");
+		tower.UpgradeTower(true);							// level 1, as the upgrade-all power-up does; a kill; the next level bought
+		tower.EvKillMonster(null);
+		tower.BuyUpgrade();
+		GameStatus.instance.CurrentMoney += 110;			// its price back: the money shown stays still
 		string[] before = Scenes.Status().ToArray();
 		Vector3[] monsters = Monsters().Select(m => m.Position).OrderBy(p => p.z).ToArray();
 		int coins = CoinsManager.instance._CoinsParent.transform.childCount;
@@ -239,6 +244,8 @@ public class StageTests : Game
 		StandInDriver.SendToAll("OnApplicationQuit", null);		// the app back from the background and closed in the resume's fade: still saved
 		Assert.Equal(1, SecurePrefs.GetInt("IsSaveGame", 0));
 		Assert.True(Until(() => Level.instance.StageState == Level.EGameState.MODE_NORMAL, 15));
+		tower = On("TowerPlace3");
+		Assert.Equal(new[] { 1, 180, 29 }, new[] { tower.TowerUpgrade, tower.TotalCost, tower.MonstersKillToUpgrade });	// as saved, mid-upgrade
 		Assert.Equal(before.Select(l => l.Replace("MODE_NORMAL", "")), Scenes.Status().Select(l => l.Replace("MODE_NORMAL", "")));
 		Vector3[] after = Monsters().Select(m => m.Position).OrderBy(p => p.z).ToArray();
 		Assert.Equal(monsters.Length, after.Length);
@@ -248,6 +255,8 @@ public class StageTests : Game
 		Do("tap Coin(Clone)", "wait 0.25");
 		Assert.True(GameStatus.instance.DestMoney > money);
 		Assert.Equal(0, SecurePrefs.GetInt("IsSaveGame", 1));
+		Assert.True(Until(() => tower.TowerUpgrade == 2, 3));
+		Assert.Equal(100 + 80 + 110, tower.TotalCost);
 		NoExceptions();
 	}
 }

@@ -226,7 +226,7 @@ public class Tower : MonoBehaviour
     public bool EnableShoot {
         set { 
             if ( m_COTowerRange != null ) {                 
-                m_COTowerRange.enabled = false;
+                m_COTowerRange.enabled = value;
             }
         }
     }
@@ -498,7 +498,8 @@ public class Tower : MonoBehaviour
             m_SkmUnderConstraction = m_GOUnderConstraction.GetComponentInChildren<SkinnedMeshRenderer>();
             m_COMaterialBorn = m_SkmUnderConstraction.material;
 
-            m_AnimUnderConstraction["idle"].speed = 0.0f;
+            if (m_AnimUnderConstraction)
+                m_AnimUnderConstraction["idle"].speed = 0.0f;
 
             if (m_AnimUnderConstraction == null)
             {
@@ -669,6 +670,9 @@ public class Tower : MonoBehaviour
             m_PrivateData.m_nTowerUpgrade++;
 
             //destroy wiezyczki
+            for (int i = 0; i < m_COTowerAnim._FiringBar.Length; ++i) {
+                m_COTowerAnim._FiringBar[i].OnDestroy();
+            }
             Destroy(m_GOTower);
 
             m_GOTower = Instantiate(Tower_Vectors[m_PrivateData.m_nTowerUpgrade], m_COTransform.position, Tower_Vectors[m_PrivateData.m_nTowerUpgrade].transform.rotation) as GameObject;
@@ -946,8 +950,13 @@ public class Tower : MonoBehaviour
             //initializacja
             m_COTransform.position = m_PrivateData.m_vPosition;
             if (m_PrivateData.m_nTowerUpgrade > 0) {
+                //odtworzenie zapisanego poziomu; koszt, zabicia i stan zostaja z zapisu
+                m_PrivateData = new PrivateData();
+                m_PrivateData.m_nTowerUpgrade = coPrivateData.m_nTowerUpgrade;
+                m_PrivateData.m_eTowerState = ETowerState.TOWER_ACTIVE;
                 m_PrivateData.m_nTowerUpgrade--;
                 UpgradeTower(false);
+                m_PrivateData = coPrivateData;
             }
 
             m_GOClosestTowerPlace = GameObject.Find(m_PrivateData.m_strClosestPlaceName);
@@ -1093,6 +1102,7 @@ public class Tower : MonoBehaviour
             m_COCurrentWeapon.WeaponRange /= coGeneral.COCurrentWeapon._GeneralScaleRange;
 			m_COCurrentWeapon.WeaponFiringSpeed /= coGeneral.COCurrentWeapon.WeaponFiringSpeed;
 			m_COCurrentWeapon.WeaponMaxPower /= coGeneral.COCurrentWeapon.WeaponMaxPower;
+            m_COCurrentWeapon.SlowTime /= coGeneral.COCurrentWeapon.SlowTime;
 						
 			m_COTowerRange.Srednica = m_COCurrentWeapon.WeaponRange;
 			m_COTowerRange.FadeInOut();
