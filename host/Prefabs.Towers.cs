@@ -21,8 +21,8 @@ public static partial class Prefabs
 			Weapon("Red L4", BulletLob("BulletRedLob", EFxId.RED_LV4_HIT), 3.4f, 20, 0.9f, EFxId.RED_FIRE, w => { w.BulletSpeed = 0.4f; w.BulletActiveTime = 0.3f; w.BulletScaleRadius = 2; }));
 		// red and blue: a spark, then a red and a blue shot together, then twin beams
 		Towers[TowerRedBlue] = () => Tower(TowerRedBlue, typeof(Tower), ETowerType.TOWER_RED_BLUE, ESoundID.TOWER_SHOOT_RED_BLUE, new[] { 100, 80, 110, 150 },
-			Weapon("RedBlue L1", Bullet<TowerBulletSingle>("BulletSingle"), 2.6f, 4, 1.2f, EFxId.RB_FIRE),
-			Weapon("RedBlue L2", Bullet<TowerBulletSingle>("BulletSingle"), 2.8f, 6, 1.2f, EFxId.RB_LV2_FIRE),
+			Weapon("RedBlue L1", Bullet<TowerBulletSingle>("BulletSingle", b => b._FxID = EFxId.RB_FIRE), 2.6f, 4, 1.2f, EFxId.RB_FIRE),
+			Weapon("RedBlue L2", Bullet<TowerBulletSingle>("BulletSingle", b => b._FxID = EFxId.RB_FIRE), 2.8f, 6, 1.2f, EFxId.RB_LV2_FIRE),
 			Weapon("RedBlue L3", Bullet<TowerBulletDual>("BulletDual"), 3.0f, 12, 1.0f, EFxId.RB_LV3_FIRE),
 			Weapon("RedBlue L4", BulletRB(), 3.2f, 16, 1.0f, EFxId.RB_LV4_FIRE, w => w.BulletActiveTime = 0.3f));
 		// blue: very fast hits, a sniper shot from level 3

@@ -76,6 +76,9 @@ public class TowerTests : Game
 		Assert.Equal(Tower.ETowerType.TOWER_RED, On("TowerPlace3").TowerType);
 		Do("wait 2.5", "tap TowerPlace3", "wait 0.5", "hold GuiButtonSell 0.8", "drag IconTowerBlue TowerPlace3");
 		Assert.Equal(Tower.ETowerType.TOWER_BLUE, On("TowerPlace3").TowerType);
+		Object.Destroy(GUICamera.instance.GetTowerPrefab(Prefabs.TowerRed).GetComponent<Tower>()._ObjUnderConstraction.transform.GetChild(0).animation);
+		Do("wait 0.1", "drag IconTowerRed TowerPlace2", "wait 0.5");	// a building with no animation: the tower is up at once
+		Assert.True(On("TowerPlace2").IsActive);
 		NoExceptions();
 	}
 
@@ -158,11 +161,19 @@ public class TowerTests : Game
 				Do("wait 2.5");
 				Tower[] towers = Enumerable.Range(1, kinds.Length).Select(i => On("TowerPlace" + i)).ToArray();
 				foreach (Tower t in towers) for (int l = 0; l < level; l++) t.UpgradeTower(true);	// as the upgrade-all power-up does
+				foreach (Tower t in towers) if (t.COCurrentWeapon.Bullet.GetComponent<TowerBulletSniper>()) t.COCurrentWeapon.BulletSpeed = 2;
+				foreach (TowerBulletLob lob in towers.Select(t => t.COCurrentWeapon.Bullet.GetComponent<TowerBulletLob>()).Where(b => b)) lob.FxFly = null;	// no flying effect
 				HashSet<Tower> fired = new HashSet<Tower>();
+				TowerBulletSniper shot = null;
+				float shotAt = 0;
 				for (int f = 0; f < 35 * 30; f++)
 				{
 					StandInDriver.Step();
 					foreach (Tower t in towers) if (t.TotalMonstersKilled > 0 || t.GetComponentInChildren<TowerBulletBase>()) fired.Add(t);
+					TowerBulletSniper now = (TowerBulletSniper)Object.FindObjectOfType(typeof(TowerBulletSniper));
+					if (shot && shot == now) Assert.Equal(2 / 30f, shotAt - shot._Position, 3);	// the weapon's speed
+					shot = now;
+					shotAt = shot ? shot._Position : 0;
 				}
 				Assert.Equal(kinds.Length, fired.Count);
 				Assert.All(towers, t => Assert.Equal(level, t.TowerUpgrade));
@@ -182,6 +193,8 @@ public class TowerTests : Game
 		Assert.DoesNotContain(GUICamera.instance.GetActiveTowers(), b => b.name == "IconTowerDropCoins");	// one at a time
 		Do("wait 15");										// the first wave is destroyed
 		Assert.True(MadeAt(coins, On("TowerPlace2").transform.position) >= 10);
+		Do("tap TowerPlace3", "wait 0.5", "hold GuiButtonSell 0.8", "drag IconTowerSlow TowerPlace3", "tap TowerPlace4", "wait 0.5", "hold GuiButtonSell 0.8");
+		Assert.Equal(1.5f, On("TowerPlace3").COCurrentWeapon.SlowTime, 3);	// the sold general's slow time is taken back
 		NoExceptions();
 	}
 

@@ -97,6 +97,11 @@ public class TowerBulletTesla : TowerBulletBase
         if (monster && monster.EvHitByTesla(tower.COCurrentWeapon.WeaponMaxPower))
             tower.EvKillMonster(monster);
 
+        if (!monster)
+        {
+            EvDestroy();
+            return 0.0f;
+        }
         return InitBullet(weapon, monster.Position, tower);
     }
 

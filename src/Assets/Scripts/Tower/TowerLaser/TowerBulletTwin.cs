@@ -104,7 +104,7 @@ public class TowerBulletTwin : TowerBulletBase
     {
         if (ObjectTrail)
         {
-            m_GOLaser = Instantiate(ObjectTrail, m_COTransform.position, ObjectTrail.transform.rotation) as GameObject;
+            m_GOTrail = m_GOLaser = Instantiate(ObjectTrail, m_COTransform.position, ObjectTrail.transform.rotation) as GameObject;
             m_GOLaser.transform.parent = m_COTransform;
         }
         else
@@ -219,7 +219,8 @@ public class TowerBulletTwin : TowerBulletBase
         m_vTmpVec.y = HelperClass.instance.TOW_DEF_MIN_Y;
         m_GOEndTrail.transform.position = m_vTmpVec;
         
-        m_fBulletPower = m_fBulletPower / m_fBulletActiveTime;
+        if (m_fBulletActiveTime > 0)
+            m_fBulletPower = m_fBulletPower / m_fBulletActiveTime;
 
         if(TimeExplosionScale > 0)
             m_fDeltaScale = (m_fBulletScaleRadius - m_fCurrentScale) / TimeExplosionScale;
@@ -309,7 +310,8 @@ public class TowerBulletTwin : TowerBulletBase
     
     void OnDrawGizmos()
     {
-        Gizmos.DrawLine(m_GOStartTrail.transform.position, m_GOEndTrail.transform.position);
+        if (m_GOStartTrail)
+            Gizmos.DrawLine(m_GOStartTrail.transform.position, m_GOEndTrail.transform.position);
     }
 
     #region DelegateEvents

@@ -110,7 +110,8 @@ public class TowerBulletLob : TowerBulletBase
             m_vTmpVec = m_COTransform.position + m_vTmpVec;
             HelperClass.instance.CalcPosY(ref m_vTmpVec);
             m_GOMesh.transform.position = m_vTmpVec;
-            m_GOFxFly.transform.position = m_vTmpVec;
+            if (m_GOFxFly)
+                m_GOFxFly.transform.position = m_vTmpVec;
         }
         else
         {

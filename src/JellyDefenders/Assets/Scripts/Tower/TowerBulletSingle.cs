@@ -45,7 +45,7 @@ public class TowerBulletSingle : TowerBulletBase
             for (int i = 0; i < m_nNumFromTo; i++)
             {
                 m_vStartPos += m_vDir;
-                FxManager.instance.EmitFx(FxManager.EFxId.RB_FIRE, m_vStartPos);
+                FxManager.instance.EmitFx(_FxID, m_vStartPos);
             }
             if (m_COTargetMonster.EvHitByBullet(m_fBulletPower) == true && m_COParentTower)
             {

@@ -25,7 +25,6 @@ public class TowerBulletSniper : TowerBulletBase
 		uvs = mesh.uv;
 		colors = mesh.colors;
 		_Position = 1.0f;
-		m_vSpeed = 4.0f;
 	}
 
 	public override void LogicUpdate()
@@ -104,7 +103,8 @@ public class TowerBulletSniper : TowerBulletBase
 	    if (m_vColliders.Count > 0)
 	    {
             Monster monster = m_vColliders[0].m_COObj;
-            monster.EvHitByBullet(GetPower(monster));
+            if (monster.EvHitByBullet(GetPower(monster)))
+                m_COParentTower.EvKillMonster(monster);
 	    }
 	}
 

@@ -28,7 +28,6 @@ public class FXTowerSell : MonoBehaviour
 	{
 		m_COTransform = transform;
 
-		m_COMesh = new Mesh();
 		m_fDeltaScale = MaxScale / ActiveTime;
 		m_vBaseScale = m_COTransform.localScale;
 		m_COFastGUI = GetComponentInChildren<FastGUITextureC>();
@@ -66,6 +65,10 @@ public class FXTowerSell : MonoBehaviour
 		{
 			Destroy(gameObject);
 		}
+	}
+	void OnDestroy()
+	{
+		Destroy(m_COMesh);
 	}
 	#endregion
 	
