@@ -329,7 +329,7 @@ public static partial class Scenes
 		{
 			e._FadeInOnAwake = false;
 			e._FadeInCurve = AnimationCurve.Linear(0, 0, 1, 1);
-			e._FadeOutCurve = AnimationCurve.Linear(0, 1, 1, 0);
+			e._FadeOutCurve = AnimationCurve.Linear(0, 0, 1, 1);		// read at the share of the fade still left
 		});
 		GameObject points = Build.Go("Points", go, new Vector3(0, -30, -0.5f));
 		TextMesh namePoints = Build.Text("NamePoints", points, new Vector3(-60, 0, 0));

@@ -302,7 +302,7 @@ public class BulletsSpriteManager : MonoBehaviour
     private void createTriangles()
     {
         int i = 0, j = 0;
-        for (int f = 0; f != SpritesNumber; ++f)
+        for (int f = 0; f != SpritesNumber + 10; ++f)
         {
             newTriangles[i++] = j;
             newTriangles[i++] = j + 1;

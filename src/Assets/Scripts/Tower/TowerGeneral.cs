@@ -114,6 +114,8 @@ public class TowerGeneral : Tower
 
             m_PrivateData.m_nTowerUpgrade++;
 
+            for (int i = 0; i < m_COTowerAnim._FiringBar.Length; i++)
+                m_COTowerAnim._FiringBar[i].OnDestroy();
             Destroy(m_GOTower);
             m_GOTower = Instantiate(Tower_Vectors[m_PrivateData.m_nTowerUpgrade], m_COTransform.position, Tower_Vectors[m_PrivateData.m_nTowerUpgrade].transform.rotation) as GameObject;
             m_GOTower.transform.parent = m_COTransform;
