@@ -28,6 +28,7 @@ public class FXTowerSell : MonoBehaviour
 	{
 		m_COTransform = transform;
 
+		m_COMesh = new Mesh();
 		m_fDeltaScale = MaxScale / ActiveTime;
 		m_vBaseScale = m_COTransform.localScale;
 		m_COFastGUI = GetComponentInChildren<FastGUITextureC>();
@@ -36,6 +37,7 @@ public class FXTowerSell : MonoBehaviour
 
 		m_COTransform.position -= new Vector3(fTmpOffset, 0.0f, 0.0f);
 
+		Destroy(m_COMesh);
 		m_COMesh = GetComponentInChildren<MeshFilter>().mesh;
 
 		m_fTimer = ActiveTime;
