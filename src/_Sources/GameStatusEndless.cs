@@ -38,7 +38,7 @@ public class GameStatusEndless : GameStatus
 		}
 		else
 		{
-			if ((bool)m_COJellyBot)
+			if (m_COJellyBot)
 			{
 				m_COJellyBot.PrevSpeed = LogicManager.speedUp;
 				m_COJellyBot.SetNextLevelName();

@@ -31,7 +31,7 @@ public class GameStatusTutorial : GameStatus
 		}
 		else
 		{
-			if ((bool)m_COJellyBot)
+			if (m_COJellyBot)
 			{
 				m_COJellyBot.PrevSpeed = LogicManager.speedUp;
 				m_COJellyBot.SetNextLevelName();

@@ -270,7 +270,7 @@ public class BigDaddyAnimation : MonoBehaviour
 		}
 		else
 		{
-			Debug.LogError(gameObject.name + " - numer animacji przekroczyl index. Wybrano animacje nr " + ((int)animIndex).ToString() + " ,a jest animacji " + animation.GetClipCount()); 
+			Debug.LogError(gameObject.name + " - numer animacji przekroczyl index. Wybrano animacje nr " + animIndex.ToString() + " ,a jest animacji " + animation.GetClipCount()); 
 		}
 	}
 	public void EnableAnimation(bool bEnable)

@@ -114,13 +114,13 @@ public class Gem : MonoBehaviour
 		Scale			= m_COTransform.localScale.x;
 		m_fBasicScale 	= m_fScale;
 
-		m_COGemLikeCoin = (GemLikeCoin)GetComponent<GemLikeCoin>();
+		m_COGemLikeCoin = GetComponent<GemLikeCoin>();
 		m_COGemLikeCoin.EventFlyLikeGemEnded += new Action(EvFlyLikeGemEnded);
 	}
 	
 	void Start()
 	{
-		m_COMeshRenderer = (MeshRenderer) GetComponent<MeshRenderer>();
+		m_COMeshRenderer = GetComponent<MeshRenderer>();
 		LogicManager.EventLogicUpdate += new LogicManager.delegateVoid(LogicUpdate);
 	}
 

@@ -11,7 +11,7 @@ public class Tower : MonoBehaviour
 	///////////////////////config
 
 	//upgrity wiezyczek (4 poziom jest ostaniem poziomem)
-	protected const int m_nMaxTowerUpgrade = (int)3;
+	protected const int m_nMaxTowerUpgrade = 3;
 
 	//wspolczynnik skali dodawany kazdego nastepnego upgradu
 	public float ExtraUpgradeScale = 0.1f;
@@ -26,12 +26,12 @@ public class Tower : MonoBehaviour
     public SoundManager.ESoundID _SfxUpgrade = SoundManager.ESoundID.TOWER_UPGRADE;
     public ETowerType m_eTowerType = ETowerType.TOWER_RED;
 
-    public int[] TowerCost = new int[(int)m_nMaxTowerUpgrade + 1];
-    protected int[] m_tMonstersKillToupgrade = new int[(int)m_nMaxTowerUpgrade + 1] { 15, 30, 50, 99 };
+    public int[] TowerCost = new int[m_nMaxTowerUpgrade + 1];
+    protected int[] m_tMonstersKillToupgrade = new int[m_nMaxTowerUpgrade + 1] { 15, 30, 50, 99 };
 
-    public GameObject[] Tower_Weapon = new GameObject[(int)m_nMaxTowerUpgrade + 1];
+    public GameObject[] Tower_Weapon = new GameObject[m_nMaxTowerUpgrade + 1];
     public FxManager.EFxId _FxUnderConstraction = FxManager.EFxId.FX_UNDERCONSTRACTION_RED;
-	public GameObject[] Tower_Vectors	= new GameObject[(int)(m_nMaxTowerUpgrade + 1)];
+	public GameObject[] Tower_Vectors	= new GameObject[m_nMaxTowerUpgrade + 1];
 	public GameObject	_ObjUnderConstraction;
 	public GameObject	_Order;
 
@@ -120,7 +120,7 @@ public class Tower : MonoBehaviour
         get {
             float fPercent = 0.0f;
             if ( m_PrivateData.m_nTowerUpgrade <= m_nMaxTowerUpgrade) {
-                fPercent = (float)m_PrivateData.m_nMonstersKillToUpgrade / (float)m_tMonstersKillToupgrade[m_PrivateData.m_nTowerUpgrade]; 
+                fPercent = (float)m_PrivateData.m_nMonstersKillToUpgrade / m_tMonstersKillToupgrade[m_PrivateData.m_nTowerUpgrade]; 
             }
             return fPercent;
         }
@@ -282,7 +282,7 @@ public class Tower : MonoBehaviour
 
     public virtual void Awake()
 	{
-        if (TowerCost.Length <= (int)m_nMaxTowerUpgrade || Tower_Weapon.Length <= (int)m_nMaxTowerUpgrade)
+        if (TowerCost.Length <= m_nMaxTowerUpgrade || Tower_Weapon.Length <= m_nMaxTowerUpgrade)
 		{
 			Debug.LogError( "Nie sa uzupenione pola dotyczace Upgrade w Tower" );
 		}
@@ -1147,7 +1147,7 @@ public class Tower : MonoBehaviour
             if (_FiringBar) {
                 m_nTotalFrames = _NumRows * _NumColumns - 1;
                 m_vOffset = new Vector2();
-                m_vDeltaOffset = new Vector2(1.0f / (float)_NumColumns, 1.0f / (float)_NumRows);
+                m_vDeltaOffset = new Vector2(1.0f / _NumColumns, 1.0f / _NumRows);
 
                 m_COMaterial = _FiringBar.renderer.material;
                 if (_ReadyTexture != null) {
