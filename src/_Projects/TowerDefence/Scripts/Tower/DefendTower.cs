@@ -1196,10 +1196,9 @@ public class Tower : MonoBehaviour
             m_COMaterial.SetTextureOffset("_MainTex", m_vOffset);
         }
 
-        public void UpdateOffset(float percent)
+        public void UpdateOffset(float fPercent)
         {
             if ( _FiringBar ) {
-                float fPercent = percent;
                 if (fPercent >= 1.0f && m_bLoading) {
                     m_bLoading = false;
                     if (_ReadyTexture != null) {
