@@ -14,7 +14,7 @@ public class GameStatusEndless : GameStatus
 		JDAchievements.instance.EvFinishedStage();
 		
 		TowersPoints  = Mathf.RoundToInt(TowerManager.instance.GetAllTowersValue() * POINTS_PERCENT_TOWERS);
-		CoinsPoints   = (int) (m_PrivateData.m_fCurrentMoney * 1.0f);
+		CoinsPoints   = (int) (m_PrivateData.m_fCurrentMoney * POINTS_FOR_COINS);
 		
 		m_PrivateData.m_nCurrentLife = Level.instance.initLife;
 
