@@ -136,12 +136,12 @@ public class TowerBulletLob : TowerBulletBase
 
         if (m_GOTrail)
         {
-            Vector3 lole = new Vector3(m_COTransform.position.x, (HelperClass.instance.TOW_DEF_MIN_Y + HelperClass.instance.TOW_DEF_MAX_Y), m_COTransform.position.z);
-            m_GOEndTrail.transform.position = lole;
-            lole.x = m_vStartPos.x;
-            lole.y = HelperClass.instance.TOW_DEF_MIN_Y + HelperClass.instance.TOW_DEF_MAX_Y;
-            lole.z = m_vStartPos.z;
-            m_GOStartTrail.transform.position = lole;
+            Vector3 vTrailPos = new Vector3(m_COTransform.position.x, (HelperClass.instance.TOW_DEF_MIN_Y + HelperClass.instance.TOW_DEF_MAX_Y), m_COTransform.position.z);
+            m_GOEndTrail.transform.position = vTrailPos;
+            vTrailPos.x = m_vStartPos.x;
+            vTrailPos.y = HelperClass.instance.TOW_DEF_MIN_Y + HelperClass.instance.TOW_DEF_MAX_Y;
+            vTrailPos.z = m_vStartPos.z;
+            m_GOStartTrail.transform.position = vTrailPos;
         }
 
     }
@@ -166,11 +166,11 @@ public class TowerBulletLob : TowerBulletBase
     {
         if (m_GOTrail)
         {
-            Vector3 lole = new Vector3(m_COTransform.position.x, HelperClass.instance.TOW_DEF_MIN_Y + HelperClass.instance.TOW_DEF_MAX_Y, m_COTransform.position.z);
+            Vector3 vTrailPos = new Vector3(m_COTransform.position.x, HelperClass.instance.TOW_DEF_MIN_Y + HelperClass.instance.TOW_DEF_MAX_Y, m_COTransform.position.z);
             m_GOEndTrail.transform.position = m_COTransform.position;
-            lole.x = m_vStartPos.x;
-            lole.y = HelperClass.instance.TOW_DEF_MIN_Y + HelperClass.instance.TOW_DEF_MAX_Y;
-            lole.z = m_vStartPos.z;
+            vTrailPos.x = m_vStartPos.x;
+            vTrailPos.y = HelperClass.instance.TOW_DEF_MIN_Y + HelperClass.instance.TOW_DEF_MAX_Y;
+            vTrailPos.z = m_vStartPos.z;
             m_GOStartTrail.transform.position = m_vStartPos;
         }
     }
@@ -284,7 +284,7 @@ public class TowerBulletLob : TowerBulletBase
        
         if (ObjectTrail)
         {
-            Vector3 aaa;
+            Vector3 vTrailVec;
             m_GOTrail = Instantiate(ObjectTrail) as GameObject;
             m_GOTrail.transform.parent = transform;
             m_GOStartTrail = m_GOTrail.transform.FindChild("Laser_Start").gameObject;
@@ -293,16 +293,16 @@ public class TowerBulletLob : TowerBulletBase
             {
                 Debug.Log("Nie znalazl konca lub poczatku");
             }
-            aaa = new Vector3();
-            aaa.x = -1.0f;
-            Quaternion aab;
-            aab = new Quaternion();
-            aab.SetFromToRotation(aaa, m_vDir);
-            m_GOStartTrail.transform.rotation = aab;
-            aaa = m_vStartPos;
-            aaa.y = HelperClass.instance.TOW_DEF_MAX_Y;
-            m_GOStartTrail.transform.position = aaa;
-            m_GOEndTrail.transform.position = aaa;
+            vTrailVec = new Vector3();
+            vTrailVec.x = -1.0f;
+            Quaternion qTrailRotation;
+            qTrailRotation = new Quaternion();
+            qTrailRotation.SetFromToRotation(vTrailVec, m_vDir);
+            m_GOStartTrail.transform.rotation = qTrailRotation;
+            vTrailVec = m_vStartPos;
+            vTrailVec.y = HelperClass.instance.TOW_DEF_MAX_Y;
+            m_GOStartTrail.transform.position = vTrailVec;
+            m_GOEndTrail.transform.position = vTrailVec;
         }
 
         return distance;
