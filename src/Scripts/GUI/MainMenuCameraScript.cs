@@ -75,15 +75,15 @@ public class MainMenuCameraScript : MonoBehaviour
 		SecurePrefs.SetInt("Stage0.0_testgroundState", 2);
 
 		//PATCH wycinamy czci dialogu
-		int tempApp = SecurePrefs.GetInt("NumOpenedMainMenu", 0);
-		if(tempApp == 0)
+		int nNumOpenedMainMenu = SecurePrefs.GetInt("NumOpenedMainMenu", 0);
+		if(nNumOpenedMainMenu == 0)
 		{
 			SecurePrefs.SetInt("NumOpenedMainMenu", 1);
 			_BtnHiScore.SetActiveRecursively(false);
 			_BtnAchievements.SetActiveRecursively(false);
 			_BtnMoreGames.SetActiveRecursively(false);
 		}
-		else if(tempApp == 1)
+		else if(nNumOpenedMainMenu == 1)
 		{
 			if(SecurePrefs.GetInt("UnlockBtnHiScore", 0) == 1)
 			{
@@ -97,7 +97,7 @@ public class MainMenuCameraScript : MonoBehaviour
 				_BtnMoreGames.SetActiveRecursively(false);
 			}
 		}
-		else if(tempApp == 2)
+		else if(nNumOpenedMainMenu == 2)
 		{
 			if(SecurePrefs.GetInt("UnlockBtnMoreGames", 0) == 1)
 			{
