@@ -14,7 +14,7 @@ public class TowerBulletSniper : TowerBulletBase
 	private Color[] colors;
    
 	//Animation vars
-	private float m_vSpeed = 0.8f;
+	private float m_fSpeed = 0.8f;
 
     private List<MonsterManager.CMonsterDistPair> m_vColliders = new List<MonsterManager.CMonsterDistPair>();
 
@@ -56,7 +56,7 @@ public class TowerBulletSniper : TowerBulletBase
 			shift2 += selStep;
 		}
 		
-	    _Position -= m_vSpeed*LogicManager.deltaTime;
+	    _Position -= m_fSpeed*LogicManager.deltaTime;
 
 		mesh.uv = uvs;
 		mesh.colors = colors;
@@ -81,7 +81,7 @@ public class TowerBulletSniper : TowerBulletBase
         m_vDir.Normalize();
 
         m_fBulletPower = weapon.WeaponMaxPower;
-        m_vSpeed = weapon.BulletSpeed;
+        m_fSpeed = weapon.BulletSpeed;
 
         Vector3 v1 = new Vector3(-1.0f, 0.0f, 0.0f);
         Quaternion q;
