@@ -14,7 +14,7 @@ public class GameStatusEndless : GameStatus
 		JDAchievements.instance.EvFinishedStage();
 		
 		TowersPoints  = Mathf.RoundToInt(TowerManager.instance.GetAllTowersValue() * POINTS_PERCENT_TOWERS);
-		CoinsPoints   = (int) (m_PrivateData.m_fCurrentMoney * 1.0f);
+		CoinsPoints   = (int) (m_PrivateData.m_fCurrentMoney * POINTS_FOR_COINS);
 		
 		m_PrivateData.m_nCurrentLife = Level.instance.initLife;
 
@@ -38,7 +38,7 @@ public class GameStatusEndless : GameStatus
 		}
 		else
 		{
-			if ((bool)m_COJellyBot)
+			if (m_COJellyBot)
 			{
 				m_COJellyBot.PrevSpeed = LogicManager.speedUp;
 				m_COJellyBot.SetNextLevelName();
