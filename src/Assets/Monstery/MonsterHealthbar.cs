@@ -31,14 +31,14 @@ public class MonsterHealthbar : MonoBehaviour
 
 	public void SetHealthUV(float fPercent)
 	{
-		int num = (int)((float)(this._NumFrames - 1) * fPercent);
-		if (this.m_nLastFrame != num)
+		int nFrame = (int)((float)(this._NumFrames - 1) * fPercent);
+		if (this.m_nLastFrame != nFrame)
 		{
-			this.m_nLastFrame = num;
-			this.m_UV[0].y = (float)num * this.m_fDeltaY;
-			this.m_UV[1].y = (float)num * this.m_fDeltaY;
-			this.m_UV[2].y = (float)(num + 1) * this.m_fDeltaY;
-			this.m_UV[3].y = (float)(num + 1) * this.m_fDeltaY;
+			this.m_nLastFrame = nFrame;
+			this.m_UV[0].y = (float)nFrame * this.m_fDeltaY;
+			this.m_UV[1].y = (float)nFrame * this.m_fDeltaY;
+			this.m_UV[2].y = (float)(nFrame + 1) * this.m_fDeltaY;
+			this.m_UV[3].y = (float)(nFrame + 1) * this.m_fDeltaY;
 			this.m_COMeshFilter.mesh.uv = this.m_UV;
 		}
 	}

@@ -25,10 +25,10 @@ public class InitSaveGame : MonoBehaviour
 		 SecurePrefs.SetInt("LaunchFirstTime", 1);
 		 SecurePrefs.SetInt("IsSaveGame", 0);// Turn On
         
-		Dictionary<int, string>.Enumerator cursed = StagesNames.GetStageFileNamesEnumerator();
-		while (cursed.MoveNext())
+		Dictionary<int, string>.Enumerator stageFile = StagesNames.GetStageFileNamesEnumerator();
+		while (stageFile.MoveNext())
 		{
-			 SecurePrefs.SetInt(cursed.Current.Value.ToString() + "State", 
+			 SecurePrefs.SetInt(stageFile.Current.Value.ToString() + "State", 
 				                (int)StageState.STAGE_STATE_VOID);
 		}
 		//Make first NOT locked straight forward

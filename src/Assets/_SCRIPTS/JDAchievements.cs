@@ -321,30 +321,30 @@ public class JDAchievements : MonoBehaviour
 
 	private void EvAchievementsLoaded(Dictionary<string, GameCenterAchievement> vAchievements, List<string> vCachedAch)
 	{
-		foreach(KeyValuePair<string, bool> cursed in new Dictionary<string, bool>(m_vAchievements))
+		foreach(KeyValuePair<string, bool> achievement in new Dictionary<string, bool>(m_vAchievements))
 		{
-			if (cursed.Value)
+			if (achievement.Value)
 			{
-				if (!vAchievements.ContainsKey(cursed.Key))
+				if (!vAchievements.ContainsKey(achievement.Key))
 				{
-					if (!vCachedAch.Contains(cursed.Key))
+					if (!vCachedAch.Contains(achievement.Key))
 					{
-						JDGameCenter.UnlockAchievement(cursed.Key);
+						JDGameCenter.UnlockAchievement(achievement.Key);
 						continue;
 					}
 				}
 			}
-			if (!cursed.Value)
+			if (!achievement.Value)
 			{
-				if (!vAchievements.ContainsKey(cursed.Key))
+				if (!vAchievements.ContainsKey(achievement.Key))
 				{
-					if (!vCachedAch.Contains(cursed.Key))
+					if (!vCachedAch.Contains(achievement.Key))
 					{
 						continue;
 					}
 				}
-				SecurePrefs.SetInt(cursed.Key, 1);
-				m_vAchievements[cursed.Key] = true;
+				SecurePrefs.SetInt(achievement.Key, 1);
+				m_vAchievements[achievement.Key] = true;
 			}
 		}
 		JDGameCenter.EventAchievementLoaded -= EvAchievementsLoaded;
