@@ -71,7 +71,7 @@ public static class iPhoneInputUtil
 			{
 				coTouch.position = tTouches[i].position;
 				coTouch.deltaPosition = tTouches[i].deltaPosition;
-				coTouch.phase = (iPhoneTouchPhase)(int)tTouches[i].phase;
+				coTouch.phase = (iPhoneTouchPhase)tTouches[i].phase;
 				return;
 			}
 		}

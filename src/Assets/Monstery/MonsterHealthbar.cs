@@ -16,7 +16,7 @@ public class MonsterHealthbar : MonoBehaviour
 
 	private void Awake()
 	{
-		this.m_fDeltaY = 1f / (float)this._NumFrames;
+		this.m_fDeltaY = 1f / this._NumFrames;
 		this.m_COMeshFilter = base.GetComponent<MeshFilter>();
 		this.m_UV[0].x = 0f;
 		this.m_UV[0].y = 0f;
@@ -31,14 +31,14 @@ public class MonsterHealthbar : MonoBehaviour
 
 	public void SetHealthUV(float fPercent)
 	{
-		int nFrame = (int)((float)(this._NumFrames - 1) * fPercent);
+		int nFrame = (int)((this._NumFrames - 1) * fPercent);
 		if (this.m_nLastFrame != nFrame)
 		{
 			this.m_nLastFrame = nFrame;
-			this.m_UV[0].y = (float)nFrame * this.m_fDeltaY;
-			this.m_UV[1].y = (float)nFrame * this.m_fDeltaY;
-			this.m_UV[2].y = (float)(nFrame + 1) * this.m_fDeltaY;
-			this.m_UV[3].y = (float)(nFrame + 1) * this.m_fDeltaY;
+			this.m_UV[0].y = nFrame * this.m_fDeltaY;
+			this.m_UV[1].y = nFrame * this.m_fDeltaY;
+			this.m_UV[2].y = (nFrame + 1) * this.m_fDeltaY;
+			this.m_UV[3].y = (nFrame + 1) * this.m_fDeltaY;
 			this.m_COMeshFilter.mesh.uv = this.m_UV;
 		}
 	}

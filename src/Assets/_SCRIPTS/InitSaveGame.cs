@@ -28,7 +28,7 @@ public class InitSaveGame : MonoBehaviour
 		Dictionary<int, string>.Enumerator stageFile = StagesNames.GetStageFileNamesEnumerator();
 		while (stageFile.MoveNext())
 		{
-			 SecurePrefs.SetInt(stageFile.Current.Value.ToString() + "State", 
+			 SecurePrefs.SetInt(stageFile.Current.Value + "State", 
 				                (int)StageState.STAGE_STATE_VOID);
 		}
 		//Make first NOT locked straight forward

@@ -275,7 +275,7 @@ public class Macka2Selector : MonoBehaviour
 	
 	private void InitUV(int startIndex)
 	{
-		float deltaUV = (float)1.0f / _KonarLiczbaQuadow;
+		float deltaUV = 1.0f / _KonarLiczbaQuadow;
 		
 		int index = startIndex;
 		
@@ -395,7 +395,7 @@ public class Macka2Selector : MonoBehaviour
 		{
 			nIndex = nStartIndex + i * 2;
 			
-			fT += (float)1.0f/_KonarLiczbaQuadow;
+			fT += 1.0f/_KonarLiczbaQuadow;
 			
 			middle = (p1 + p2) * 0.5f + nextVect;
 			

@@ -254,7 +254,7 @@ public class MackaSelector : MonoBehaviour
 	
 	private void InitUV(int startIndex)
 	{
-		float deltaUV = (float)4.0f / _KonarLiczbaQuadow;
+		float deltaUV = 4.0f / _KonarLiczbaQuadow;
 		
 		int index = startIndex;
 		
@@ -290,7 +290,7 @@ public class MackaSelector : MonoBehaviour
 		{
 			nIndex = nStartIndex + i * 2;
 			
-			fT += (float)1.0f/_KonarLiczbaQuadow;
+			fT += 1.0f/_KonarLiczbaQuadow;
 			
 			middle = (p1 + p2) * 0.5f + nextVect;
 			
