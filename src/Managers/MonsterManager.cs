@@ -448,7 +448,7 @@ public class MonsterManager : MonoBehaviour {
     {
         Vector2 vp1 = new Vector2(P1.x, P1.z);
         Vector2 vp2 = new Vector2(P2.x, P2.z);
-        Vector3 c = (Vector3)new Vector2(Center.x, Center.z);
+        Vector2 c = new Vector2(Center.x, Center.z);
         return IntersectCircleSegment(c, fRadius, vp1, vp2);
     }
 

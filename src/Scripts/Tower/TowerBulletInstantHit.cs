@@ -22,7 +22,7 @@ public class TowerBulletInstantHit : TowerBulletBase
 			{
 				FxManager.instance.EmitFx( _FxID, m_COTargetMonster.Position );
 				//jednostka monstera zostaje trafiona
-				if( m_COTargetMonster.EvHitByBullet( m_fBulletPower ) && (bool)m_COParentTower )
+				if( m_COTargetMonster.EvHitByBullet( m_fBulletPower ) && m_COParentTower )
 				{
 					m_COParentTower.EvKillMonster( m_COTargetMonster );
 				}
