@@ -129,11 +129,11 @@ public class MonsterCrasher : MonoBehaviour
 			float num = 0f;
 			for (int i = 0; i < this.m_vMonstersInCloud.Count; i++)
 			{
-				Monster mCOObj = this.m_vMonstersInCloud[i].m_COObj;
-				if (mCOObj.DestArmor > 0f)
+				Monster coMonster = this.m_vMonstersInCloud[i].m_COObj;
+				if (coMonster.DestArmor > 0f)
 				{
-					num = mCOObj.DestArmor;
-					if (mCOObj.Hit(this._Health))
+					num = coMonster.DestArmor;
+					if (coMonster.Hit(this._Health))
 					{
 						JDAchievements.instance.EvBukaKilledMonster();
 					}

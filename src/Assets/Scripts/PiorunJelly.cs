@@ -218,27 +218,27 @@ public class PiorunJelly : MonoBehaviour
 
 	private void addSection(Vector3 position, Vector3 slope, float radius, float unit_pos)
 	{
-		Vector3 zero = default(Vector3);
-		Vector2 zero2 = default(Vector2);
-		Quaternion identity = new Quaternion();
+		Vector3 vertex = default(Vector3);
+		Vector2 uv = default(Vector2);
+		Quaternion rotation = new Quaternion();
 		if (this.Resolution > 1)
 		{
-			identity.SetFromToRotation(Vector3.up, slope);
+			rotation.SetFromToRotation(Vector3.up, slope);
 			for (int i = 0; i != this.Resolution + 1; i++)
 			{
 				float num = i;
 				num /= (float)this.Resolution;
-				zero.x = Mathf.Cos(num * 3.14159274f * 2f) * radius * this.Grubosc;
-				zero.y = 0f;
-				zero.z = Mathf.Sin(num * 3.14159274f * 2f) * radius * this.Grubosc;
-				zero = identity * zero;
-				zero += position;
-				this.vertices[this.vertices_no] = zero;
+				vertex.x = Mathf.Cos(num * 3.14159274f * 2f) * radius * this.Grubosc;
+				vertex.y = 0f;
+				vertex.z = Mathf.Sin(num * 3.14159274f * 2f) * radius * this.Grubosc;
+				vertex = rotation * vertex;
+				vertex += position;
+				this.vertices[this.vertices_no] = vertex;
 				if (this.updateUV)
 				{
-					zero2.x = num * 1f;
-					zero2.y = unit_pos;
-					this.UVs[this.vertices_no] = zero2;
+					uv.x = num * 1f;
+					uv.y = unit_pos;
+					this.UVs[this.vertices_no] = uv;
 				}
 				this.vertices_no++;
 			}
@@ -246,28 +246,28 @@ public class PiorunJelly : MonoBehaviour
 		else
 		{
 			slope.y = 0f;
-			zero.x = -slope.z * radius * this.Grubosc;
-			zero.y = 0f;
-			zero.z = slope.x * radius * this.Grubosc;
-			zero += position;
-			this.vertices[this.vertices_no] = zero;
+			vertex.x = -slope.z * radius * this.Grubosc;
+			vertex.y = 0f;
+			vertex.z = slope.x * radius * this.Grubosc;
+			vertex += position;
+			this.vertices[this.vertices_no] = vertex;
 			if (this.updateUV)
 			{
-				zero2.x = 0f;
-				zero2.y = unit_pos;
-				this.UVs[this.vertices_no] = zero2;
+				uv.x = 0f;
+				uv.y = unit_pos;
+				this.UVs[this.vertices_no] = uv;
 			}
 			this.vertices_no++;
-			zero.x = slope.z * radius * this.Grubosc;
-			zero.y = 0f;
-			zero.z = -slope.x * radius * this.Grubosc;
-			zero += position;
-			this.vertices[this.vertices_no] = zero;
+			vertex.x = slope.z * radius * this.Grubosc;
+			vertex.y = 0f;
+			vertex.z = -slope.x * radius * this.Grubosc;
+			vertex += position;
+			this.vertices[this.vertices_no] = vertex;
 			if (this.updateUV)
 			{
-				zero2.x = 1f;
-				zero2.y = unit_pos;
-				this.UVs[this.vertices_no] = zero2;
+				uv.x = 1f;
+				uv.y = unit_pos;
+				this.UVs[this.vertices_no] = uv;
 			}
 			this.vertices_no++;
 		}
