@@ -228,9 +228,9 @@ public class PiorunJelly : MonoBehaviour
 			{
 				float num = i;
 				num /= (float)this.Resolution;
-				vertex.x = Mathf.Cos(num * 3.14159274f * 2f) * radius * this.Grubosc;
+				vertex.x = Mathf.Cos(num * Mathf.PI * 2f) * radius * this.Grubosc;
 				vertex.y = 0f;
-				vertex.z = Mathf.Sin(num * 3.14159274f * 2f) * radius * this.Grubosc;
+				vertex.z = Mathf.Sin(num * Mathf.PI * 2f) * radius * this.Grubosc;
 				vertex = rotation * vertex;
 				vertex += position;
 				this.vertices[this.vertices_no] = vertex;
