@@ -32,9 +32,9 @@ public class GameStatus : MonoBehaviour
 
 		public float m_fCoinValue;
 
-		public int[] m_tNumTowers = new int[3];
+		public int[] m_tNumTowers = new int[m_nMaxTypeTowers];
 
-		public int[] m_tNumMonsters = new int[3];
+		public int[] m_tNumMonsters = new int[m_nMaxTypeMonsters];
 	}
 
 	public delegate void delegateEvVoid();
@@ -430,11 +430,11 @@ public class GameStatus : MonoBehaviour
 		TowersPoints = 0;
 		m_PrivateData.m_nMonstersKilled = 0;
 		m_PrivateData.m_nCollectedCoins = 0;
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < m_nMaxTypeMonsters; i++)
 		{
 			m_PrivateData.m_tNumMonsters[i] = 0;
 		}
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < m_nMaxTypeTowers; i++)
 		{
 			m_PrivateData.m_tNumTowers[i] = 0;
 		}
@@ -486,8 +486,8 @@ public class GameStatus : MonoBehaviour
 
 	public void EvWaveDestroid(Wave coWave)
 	{
-		GemsPoints += 10 * m_PrivateData.m_nCurrentLife;
-		MonstersPoints += Mathf.RoundToInt(100f * coWave.PercentKilled);
+		GemsPoints += POINTS_FOR_ALL_GEMS * m_PrivateData.m_nCurrentLife;
+		MonstersPoints += Mathf.RoundToInt(POINTS_FOR_KILLED_ALL_WAVE_MONSTERS * coWave.PercentKilled);
 		if (GameStatus.EventWaveDestroid != null)
 		{
 			GameStatus.EventWaveDestroid(coWave);
@@ -518,7 +518,7 @@ public class GameStatus : MonoBehaviour
 
 	public void EvForcedToEmitt(Wave coWave)
 	{
-		m_PrivateData.m_nPointsTime += (int)(coWave.EnteringTimeToReachEndPath * 10f);
+		m_PrivateData.m_nPointsTime += (int)(coWave.EnteringTimeToReachEndPath * POINTS_FOR_EXTRA_TIME);
 	}
 
 	public void EvMonsterReachEndPath(Monster monster)
@@ -527,7 +527,7 @@ public class GameStatus : MonoBehaviour
 		{
 			m_PrivateData.m_nCurrentLife -= monster.NumHoldingGems;
 		}
-		if ((int)monster.MonsterType < 3)
+		if ((int)monster.MonsterType < m_nMaxTypeMonsters)
 		{
 			m_PrivateData.m_tNumMonsters[(int)monster.MonsterType]--;
 			if (m_PrivateData.m_tNumMonsters[(int)monster.MonsterType] == 0)
@@ -567,7 +567,7 @@ public class GameStatus : MonoBehaviour
 			component.SetMonsterCarring(monster);
 			CoinsManager.instance.AddPowerUp(gameObject);
 		}
-		if ((int)monster.MonsterType < 3)
+		if ((int)monster.MonsterType < m_nMaxTypeMonsters)
 		{
 			m_PrivateData.m_tNumMonsters[(int)monster.MonsterType]--;
 			if (m_PrivateData.m_tNumMonsters[(int)monster.MonsterType] == 0)
@@ -588,7 +588,7 @@ public class GameStatus : MonoBehaviour
 
 	public void EvCreateMonster(Monster monster)
 	{
-		if ((int)monster.MonsterType < 3)
+		if ((int)monster.MonsterType < m_nMaxTypeMonsters)
 		{
 			if (m_PrivateData.m_tNumMonsters[(int)monster.MonsterType] == 0)
 			{
@@ -613,7 +613,7 @@ public class GameStatus : MonoBehaviour
 	public void EvBuyTower(Tower tower)
 	{
 		m_PrivateData.m_fCurrentMoney -= tower.TowerValue;
-		if ((int)tower.TowerType < 3)
+		if ((int)tower.TowerType < m_nMaxTypeTowers)
 		{
 			m_PrivateData.m_tNumTowers[(int)tower.TowerType]++;
 		}
@@ -652,7 +652,7 @@ public class GameStatus : MonoBehaviour
 		{
 			m_PrivateData.m_fCoinValue -= CoinsManager.instance.CreateCoins(tower.transform.position, Vector3.forward, m_PrivateData.m_fCoinValue);
 		}
-		if ((int)tower.TowerType < 3)
+		if ((int)tower.TowerType < m_nMaxTypeTowers)
 		{
 			m_PrivateData.m_tNumTowers[(int)tower.TowerType]--;
 		}
@@ -751,7 +751,7 @@ public class GameStatus : MonoBehaviour
 			Level.instance.StageState = Level.EGameState.END_GAME;
 			if (m_PrivateData.m_nCurrentLife > 0)
 			{
-				m_PrivateData.m_fTimeToDrawEndMenu = 4f;
+				m_PrivateData.m_fTimeToDrawEndMenu = TIME_BEFORE_DRAW_END_MENU;
 				m_nNumLost = 0;
 			}
 			else
@@ -785,7 +785,7 @@ public class GameStatus : MonoBehaviour
 			if (!m_bEasyModeEnabled)
 			{
 				TowersPoints = Mathf.RoundToInt(TowerManager.instance.GetAllTowersValue() * POINTS_PERCENT_TOWERS);
-				CoinsPoints = (int)(m_PrivateData.m_fCurrentMoney * 1f);
+				CoinsPoints = (int)(m_PrivateData.m_fCurrentMoney * POINTS_FOR_COINS);
 				m_fLifePercent = (float)m_PrivateData.m_nCurrentLife / (float)Level.instance.initLife;
 				int num = Mathf.Clamp(m_nNumFinishedGame, 0, 3) + 1;
 				TowersPoints = Mathf.RoundToInt((float)TowersPoints * m_fLifePercent * (float)num);

@@ -9,7 +9,7 @@ public class GameStatusBonusStage : GameStatus
 		SecurePrefs.SetInt("JustUnlockedGems", 0);
 		JDAchievements.instance.EvFinishedStage();
 		TowersPoints = Mathf.RoundToInt(TowerManager.instance.GetAllTowersValue() * POINTS_PERCENT_TOWERS);
-		CoinsPoints = (int)(m_PrivateData.m_fCurrentMoney * 1f);
+		CoinsPoints = (int)(m_PrivateData.m_fCurrentMoney * POINTS_FOR_COINS);
 		m_fLifePercent = (float)m_PrivateData.m_nCurrentLife / (float)Level.instance.initLife;
 		int num = Mathf.Clamp(m_nNumFinishedGame, 0, 3) + 1;
 		TowersPoints = Mathf.RoundToInt((float)TowersPoints * m_fLifePercent * (float)num);
