@@ -35,11 +35,11 @@ public class GUILeaderboardRank : MonoBehaviour
 		}
 	}
 
-	public void SetGameCenterScore(string nScore)
+	public void SetGameCenterScore(string strScore)
 	{
-		if(!string.IsNullOrEmpty(nScore))
+		if(!string.IsNullOrEmpty(strScore))
 		{
-			_TextMesh.text = _InitText + nScore;
+			_TextMesh.text = _InitText + strScore;
 		}
 		else if(!_ShowOnlyIfAvailable)
 		{

@@ -219,14 +219,14 @@ public class GameStatus : MonoBehaviour
 		}
 		set
 		{
-			int @int = SecurePrefs.GetInt(Level.instance.StageName + "HiScore", 0);
-			SecurePrefs.SetInt(Level.instance.StageName + "PrevHiScore", @int);
-			if (@int < value)
+			int nOldHiScore = SecurePrefs.GetInt(Level.instance.StageName + "HiScore", 0);
+			SecurePrefs.SetInt(Level.instance.StageName + "PrevHiScore", nOldHiScore);
+			if (nOldHiScore < value)
 			{
 				SecurePrefs.SetInt(Level.instance.StageName + "HiScore", value);
-				int num = SecurePrefs.GetInt("id.JD.Rank.GlobalScores", 0) + (value - @int);
-				SecurePrefs.SetInt("id.JD.Rank.GlobalScores", num);
-				JDGameCenter.SubmitHighscore(num, "id.JD.Rank.Global");
+				int nGlobalScore = SecurePrefs.GetInt("id.JD.Rank.GlobalScores", 0) + (value - nOldHiScore);
+				SecurePrefs.SetInt("id.JD.Rank.GlobalScores", nGlobalScore);
+				JDGameCenter.SubmitHighscore(nGlobalScore, "id.JD.Rank.Global");
 				if (!Level.instance.IsBonusStage)
 				{
 					JDGameCenter.SubmitHighscore(value, "id.JD." + Level.instance.StageName);
@@ -243,12 +243,12 @@ public class GameStatus : MonoBehaviour
 		}
 		set
 		{
-			int @int = SecurePrefs.GetInt(Level.instance.StageName + "GemHiScore", 0);
-			if (@int < value)
+			int nOldGemHiScore = SecurePrefs.GetInt(Level.instance.StageName + "GemHiScore", 0);
+			if (nOldGemHiScore < value)
 			{
 				SecurePrefs.SetInt(Level.instance.StageName + "GemHiScore", value);
-				SecurePrefs.SetInt("TotalGemHiScore", SecurePrefs.GetInt("TotalGemHiScore", 0) + (value - @int));
-				SecurePrefs.SetInt("JustUnlockedGems", value - @int);
+				SecurePrefs.SetInt("TotalGemHiScore", SecurePrefs.GetInt("TotalGemHiScore", 0) + (value - nOldGemHiScore));
+				SecurePrefs.SetInt("JustUnlockedGems", value - nOldGemHiScore);
 			}
 			else
 			{
@@ -462,9 +462,9 @@ public class GameStatus : MonoBehaviour
 		m_PrivateData.m_fCurrentMoney += fValue;
 	}
 
-	public void SetTimeBeforeDrawEndGameDialog(float m_fTime)
+	public void SetTimeBeforeDrawEndGameDialog(float fTime)
 	{
-		m_PrivateData.m_fTimeToDrawEndMenu = m_fTime;
+		m_PrivateData.m_fTimeToDrawEndMenu = fTime;
 	}
 
 	public void EnableBot(bool bEnabled, bool bPlayPerfect, bool bSellTowers)
@@ -547,25 +547,25 @@ public class GameStatus : MonoBehaviour
 
 	public void EvKillMonster(Monster monster)
 	{
-		float num = monster.SplinePos - 0.05f;
-		if (num < 0f)
+		float fSplinePosBehind = monster.SplinePos - 0.05f;
+		if (fSplinePosBehind < 0f)
 		{
-			num = 0f;
+			fSplinePosBehind = 0f;
 		}
-		float num2 = monster.SplinePos + 0.05f;
-		Vector3 vector = monster.Spline.GetPosition(num2) - monster.Spline.GetPosition(num);
+		float fSplinePosAhead = monster.SplinePos + 0.05f;
+		Vector3 vMoveDir = monster.Spline.GetPosition(fSplinePosAhead) - monster.Spline.GetPosition(fSplinePosBehind);
 		m_PrivateData.m_fCoinValue += monster.MonsterDestroyMoney;
 		if (m_PrivateData.m_fCoinValue >= CoinsManager.instance._CoinValue)
 		{
-			m_PrivateData.m_fCoinValue -= CoinsManager.instance.CreateCoins(monster.Position, vector, m_PrivateData.m_fCoinValue);
+			m_PrivateData.m_fCoinValue -= CoinsManager.instance.CreateCoins(monster.Position, vMoveDir, m_PrivateData.m_fCoinValue);
 		}
 		if ((bool)monster.GOPowerUp)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate(monster.GOPowerUp, monster.Position, monster.GOPowerUp.transform.localRotation) as GameObject;
-			PowerUpStage component = gameObject.GetComponent<PowerUpStage>();
-			component.SetSplineDir(vector * -1f);
-			component.SetMonsterCarring(monster);
-			CoinsManager.instance.AddPowerUp(gameObject);
+			GameObject goPowerUp = UnityEngine.Object.Instantiate(monster.GOPowerUp, monster.Position, monster.GOPowerUp.transform.localRotation) as GameObject;
+			PowerUpStage coPowerUp = goPowerUp.GetComponent<PowerUpStage>();
+			coPowerUp.SetSplineDir(vMoveDir * -1f);
+			coPowerUp.SetMonsterCarring(monster);
+			CoinsManager.instance.AddPowerUp(goPowerUp);
 		}
 		if ((int)monster.MonsterType < m_nMaxTypeMonsters)
 		{
@@ -638,15 +638,15 @@ public class GameStatus : MonoBehaviour
 
 	public void EvSellTower(Tower tower)
 	{
-		int num = (int)((float)tower.TotalCost * PercentTowerSell);
-		int num2 = num % 10;
-		if (num2 >= 5)
+		int nSellValue = (int)((float)tower.TotalCost * PercentTowerSell);
+		int nLastDigit = nSellValue % 10;
+		if (nLastDigit >= 5)
 		{
-			m_PrivateData.m_fCoinValue += (float)(num + 10 - num2);
+			m_PrivateData.m_fCoinValue += (float)(nSellValue + 10 - nLastDigit);
 		}
 		else
 		{
-			m_PrivateData.m_fCoinValue += (float)(num - num2);
+			m_PrivateData.m_fCoinValue += (float)(nSellValue - nLastDigit);
 		}
 		if (m_PrivateData.m_fCoinValue >= CoinsManager.instance._CoinValue)
 		{
@@ -787,12 +787,12 @@ public class GameStatus : MonoBehaviour
 				TowersPoints = Mathf.RoundToInt(TowerManager.instance.GetAllTowersValue() * POINTS_PERCENT_TOWERS);
 				CoinsPoints = (int)(m_PrivateData.m_fCurrentMoney * POINTS_FOR_COINS);
 				m_fLifePercent = (float)m_PrivateData.m_nCurrentLife / (float)Level.instance.initLife;
-				int num = Mathf.Clamp(m_nNumFinishedGame, 0, 3) + 1;
-				TowersPoints = Mathf.RoundToInt((float)TowersPoints * m_fLifePercent * (float)num);
-				CoinsPoints = Mathf.RoundToInt((float)CoinsPoints * m_fLifePercent * (float)num);
-				GemsPoints = Mathf.RoundToInt((float)GemsPoints * m_fLifePercent * (float)num);
-				MonstersPoints = Mathf.RoundToInt((float)MonstersPoints * m_fLifePercent * (float)num);
-				TimePoints = Mathf.RoundToInt((float)TimePoints * m_fLifePercent * (float)num);
+				int nPointsScale = Mathf.Clamp(m_nNumFinishedGame, 0, 3) + 1;
+				TowersPoints = Mathf.RoundToInt((float)TowersPoints * m_fLifePercent * (float)nPointsScale);
+				CoinsPoints = Mathf.RoundToInt((float)CoinsPoints * m_fLifePercent * (float)nPointsScale);
+				GemsPoints = Mathf.RoundToInt((float)GemsPoints * m_fLifePercent * (float)nPointsScale);
+				MonstersPoints = Mathf.RoundToInt((float)MonstersPoints * m_fLifePercent * (float)nPointsScale);
+				TimePoints = Mathf.RoundToInt((float)TimePoints * m_fLifePercent * (float)nPointsScale);
 			}
 			else
 			{
@@ -808,12 +808,12 @@ public class GameStatus : MonoBehaviour
 		{
 			SoundManager.instance.PlaySound(SoundManager.ESoundID.STAGE_LOST);
 		}
-		int num2 = SecurePrefs.GetInt("id.JD.Monster.KilledScores", 0) + m_PrivateData.m_nMonstersKilled;
-		SecurePrefs.SetInt("id.JD.Monster.KilledScores", num2);
-		JDGameCenter.SubmitHighscore(num2, "id.JD.Monster.Killed");
-		int num3 = SecurePrefs.GetInt("id.JD.Collected.CoinsScores", 0) + m_PrivateData.m_nCollectedCoins;
-		SecurePrefs.SetInt("id.JD.Collected.CoinsScores", num3);
-		JDGameCenter.SubmitHighscore(num3, "id.JD.Collected.Coins");
+		int nTotalMonstersKilled = SecurePrefs.GetInt("id.JD.Monster.KilledScores", 0) + m_PrivateData.m_nMonstersKilled;
+		SecurePrefs.SetInt("id.JD.Monster.KilledScores", nTotalMonstersKilled);
+		JDGameCenter.SubmitHighscore(nTotalMonstersKilled, "id.JD.Monster.Killed");
+		int nTotalCollectedCoins = SecurePrefs.GetInt("id.JD.Collected.CoinsScores", 0) + m_PrivateData.m_nCollectedCoins;
+		SecurePrefs.SetInt("id.JD.Collected.CoinsScores", nTotalCollectedCoins);
+		JDGameCenter.SubmitHighscore(nTotalCollectedCoins, "id.JD.Collected.Coins");
 		PowerUpManager.singleton.StopPowerEarthquake();
 		if ((bool)m_COJellyBot && m_PrivateData.m_nCurrentLife <= 0 && m_COJellyBot.TotalNumTries < Console.m_nMaxNumTries)
 		{

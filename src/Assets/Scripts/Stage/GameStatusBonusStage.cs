@@ -11,12 +11,12 @@ public class GameStatusBonusStage : GameStatus
 		TowersPoints = Mathf.RoundToInt(TowerManager.instance.GetAllTowersValue() * POINTS_PERCENT_TOWERS);
 		CoinsPoints = (int)(m_PrivateData.m_fCurrentMoney * POINTS_FOR_COINS);
 		m_fLifePercent = (float)m_PrivateData.m_nCurrentLife / (float)Level.instance.initLife;
-		int num = Mathf.Clamp(m_nNumFinishedGame, 0, 3) + 1;
-		TowersPoints = Mathf.RoundToInt((float)TowersPoints * m_fLifePercent * (float)num);
-		CoinsPoints = Mathf.RoundToInt((float)CoinsPoints * m_fLifePercent * (float)num);
+		int nPointsScale = Mathf.Clamp(m_nNumFinishedGame, 0, 3) + 1;
+		TowersPoints = Mathf.RoundToInt((float)TowersPoints * m_fLifePercent * (float)nPointsScale);
+		CoinsPoints = Mathf.RoundToInt((float)CoinsPoints * m_fLifePercent * (float)nPointsScale);
 		GemsPoints = 0;
-		MonstersPoints = Mathf.RoundToInt((float)MonstersPoints * m_fLifePercent * (float)num);
-		TimePoints = Mathf.RoundToInt((float)TimePoints * m_fLifePercent * (float)num);
+		MonstersPoints = Mathf.RoundToInt((float)MonstersPoints * m_fLifePercent * (float)nPointsScale);
+		TimePoints = Mathf.RoundToInt((float)TimePoints * m_fLifePercent * (float)nPointsScale);
 		HiScore = TotalPoints;
 		PowerUpManager.singleton.StopPowerEarthquake();
 		if ((bool)m_COJellyBot && m_PrivateData.m_nCurrentLife <= 0 && m_COJellyBot.TotalNumTries < Console.m_nMaxNumTries)

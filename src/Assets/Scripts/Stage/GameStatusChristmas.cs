@@ -19,12 +19,12 @@ public class GameStatusChristmas : GameStatus
 				TowersPoints = Mathf.RoundToInt(TowerManager.instance.GetAllTowersValue() * POINTS_PERCENT_TOWERS);
 				CoinsPoints = (int)(m_PrivateData.m_fCurrentMoney * POINTS_FOR_COINS);
 				m_fLifePercent = (float)m_PrivateData.m_nCurrentLife / (float)Level.instance.initLife;
-				int num = Mathf.Clamp(m_nNumFinishedGame, 0, 3) + 1;
-				TowersPoints = Mathf.RoundToInt((float)TowersPoints * m_fLifePercent * (float)num);
-				CoinsPoints = Mathf.RoundToInt((float)CoinsPoints * m_fLifePercent * (float)num);
-				GemsPoints = Mathf.RoundToInt((float)GemsPoints * m_fLifePercent * (float)num);
-				MonstersPoints = Mathf.RoundToInt((float)MonstersPoints * m_fLifePercent * (float)num);
-				TimePoints = Mathf.RoundToInt((float)TimePoints * m_fLifePercent * (float)num);
+				int nPointsScale = Mathf.Clamp(m_nNumFinishedGame, 0, 3) + 1;
+				TowersPoints = Mathf.RoundToInt((float)TowersPoints * m_fLifePercent * (float)nPointsScale);
+				CoinsPoints = Mathf.RoundToInt((float)CoinsPoints * m_fLifePercent * (float)nPointsScale);
+				GemsPoints = Mathf.RoundToInt((float)GemsPoints * m_fLifePercent * (float)nPointsScale);
+				MonstersPoints = Mathf.RoundToInt((float)MonstersPoints * m_fLifePercent * (float)nPointsScale);
+				TimePoints = Mathf.RoundToInt((float)TimePoints * m_fLifePercent * (float)nPointsScale);
 			}
 			else
 			{
@@ -40,12 +40,12 @@ public class GameStatusChristmas : GameStatus
 		{
 			SoundManager.instance.PlaySound(SoundManager.ESoundID.STAGE_LOST);
 		}
-		int num2 = SecurePrefs.GetInt("id.JD.Monster.KilledScores", 0) + m_PrivateData.m_nMonstersKilled;
-		SecurePrefs.SetInt("id.JD.Monster.KilledScores", num2);
-		JDGameCenter.SubmitHighscore(num2, "id.JD.Monster.Killed");
-		int num3 = SecurePrefs.GetInt("id.JD.Collected.CoinsScores", 0) + m_PrivateData.m_nCollectedCoins;
-		SecurePrefs.SetInt("id.JD.Collected.CoinsScores", num3);
-		JDGameCenter.SubmitHighscore(num3, "id.JD.Collected.Coins");
+		int nTotalMonstersKilled = SecurePrefs.GetInt("id.JD.Monster.KilledScores", 0) + m_PrivateData.m_nMonstersKilled;
+		SecurePrefs.SetInt("id.JD.Monster.KilledScores", nTotalMonstersKilled);
+		JDGameCenter.SubmitHighscore(nTotalMonstersKilled, "id.JD.Monster.Killed");
+		int nTotalCollectedCoins = SecurePrefs.GetInt("id.JD.Collected.CoinsScores", 0) + m_PrivateData.m_nCollectedCoins;
+		SecurePrefs.SetInt("id.JD.Collected.CoinsScores", nTotalCollectedCoins);
+		JDGameCenter.SubmitHighscore(nTotalCollectedCoins, "id.JD.Collected.Coins");
 		PowerUpManager.singleton.StopPowerEarthquake();
 		if ((bool)m_COJellyBot && m_PrivateData.m_nCurrentLife <= 0 && m_COJellyBot.TotalNumTries < Console.m_nMaxNumTries)
 		{
