@@ -440,7 +440,7 @@ public class GameStatus : MonoBehaviour
 		}
 		Screen.autorotateToLandscapeLeft = true;
 		Screen.autorotateToLandscapeRight = true;
-		if ((bool)Console.instance)
+		if (Console.instance)
 		{
 			if (Console.instance._CasualMode)
 			{
@@ -455,7 +455,7 @@ public class GameStatus : MonoBehaviour
 
 	public void AddMoney(float fValue)
 	{
-		if ((bool)Console.instance && Console.instance._CasualMode)
+		if (Console.instance && Console.instance._CasualMode)
 		{
 			fValue *= 2f;
 		}
@@ -478,7 +478,7 @@ public class GameStatus : MonoBehaviour
 			m_COJellyBot._PlayPerfect = bPlayPerfect;
 			m_COJellyBot._SellTowers = bSellTowers;
 		}
-		else if ((bool)m_COJellyBot)
+		else if (m_COJellyBot)
 		{
 			UnityEngine.Object.Destroy(m_COJellyBot);
 		}
@@ -559,7 +559,7 @@ public class GameStatus : MonoBehaviour
 		{
 			m_PrivateData.m_fCoinValue -= CoinsManager.instance.CreateCoins(monster.Position, vMoveDir, m_PrivateData.m_fCoinValue);
 		}
-		if ((bool)monster.GOPowerUp)
+		if (monster.GOPowerUp)
 		{
 			GameObject goPowerUp = UnityEngine.Object.Instantiate(monster.GOPowerUp, monster.Position, monster.GOPowerUp.transform.localRotation) as GameObject;
 			PowerUpStage coPowerUp = goPowerUp.GetComponent<PowerUpStage>();
@@ -638,15 +638,15 @@ public class GameStatus : MonoBehaviour
 
 	public void EvSellTower(Tower tower)
 	{
-		int nSellValue = (int)((float)tower.TotalCost * PercentTowerSell);
+		int nSellValue = (int)(tower.TotalCost * PercentTowerSell);
 		int nLastDigit = nSellValue % 10;
 		if (nLastDigit >= 5)
 		{
-			m_PrivateData.m_fCoinValue += (float)(nSellValue + 10 - nLastDigit);
+			m_PrivateData.m_fCoinValue += nSellValue + 10 - nLastDigit;
 		}
 		else
 		{
-			m_PrivateData.m_fCoinValue += (float)(nSellValue - nLastDigit);
+			m_PrivateData.m_fCoinValue += nSellValue - nLastDigit;
 		}
 		if (m_PrivateData.m_fCoinValue >= CoinsManager.instance._CoinValue)
 		{
@@ -788,11 +788,11 @@ public class GameStatus : MonoBehaviour
 				CoinsPoints = (int)(m_PrivateData.m_fCurrentMoney * POINTS_FOR_COINS);
 				m_fLifePercent = (float)m_PrivateData.m_nCurrentLife / (float)Level.instance.initLife;
 				int nPointsScale = Mathf.Clamp(m_nNumFinishedGame, 0, 3) + 1;
-				TowersPoints = Mathf.RoundToInt((float)TowersPoints * m_fLifePercent * (float)nPointsScale);
-				CoinsPoints = Mathf.RoundToInt((float)CoinsPoints * m_fLifePercent * (float)nPointsScale);
-				GemsPoints = Mathf.RoundToInt((float)GemsPoints * m_fLifePercent * (float)nPointsScale);
-				MonstersPoints = Mathf.RoundToInt((float)MonstersPoints * m_fLifePercent * (float)nPointsScale);
-				TimePoints = Mathf.RoundToInt((float)TimePoints * m_fLifePercent * (float)nPointsScale);
+				TowersPoints = Mathf.RoundToInt(TowersPoints * m_fLifePercent * nPointsScale);
+				CoinsPoints = Mathf.RoundToInt(CoinsPoints * m_fLifePercent * nPointsScale);
+				GemsPoints = Mathf.RoundToInt(GemsPoints * m_fLifePercent * nPointsScale);
+				MonstersPoints = Mathf.RoundToInt(MonstersPoints * m_fLifePercent * nPointsScale);
+				TimePoints = Mathf.RoundToInt(TimePoints * m_fLifePercent * nPointsScale);
 			}
 			else
 			{
@@ -815,12 +815,12 @@ public class GameStatus : MonoBehaviour
 		SecurePrefs.SetInt("id.JD.Collected.CoinsScores", nTotalCollectedCoins);
 		JDGameCenter.SubmitHighscore(nTotalCollectedCoins, "id.JD.Collected.Coins");
 		PowerUpManager.singleton.StopPowerEarthquake();
-		if ((bool)m_COJellyBot && m_PrivateData.m_nCurrentLife <= 0 && m_COJellyBot.TotalNumTries < Console.m_nMaxNumTries)
+		if (m_COJellyBot && m_PrivateData.m_nCurrentLife <= 0 && m_COJellyBot.TotalNumTries < Console.m_nMaxNumTries)
 		{
 			m_COJellyBot.EvEndGame();
 			return;
 		}
-		if ((bool)m_COJellyBot)
+		if (m_COJellyBot)
 		{
 			m_COJellyBot.PrevSpeed = LogicManager.speedUp;
 			m_COJellyBot.SetNextLevelName();

@@ -12,19 +12,19 @@ public class GameStatusBonusStage : GameStatus
 		CoinsPoints = (int)(m_PrivateData.m_fCurrentMoney * POINTS_FOR_COINS);
 		m_fLifePercent = (float)m_PrivateData.m_nCurrentLife / (float)Level.instance.initLife;
 		int nPointsScale = Mathf.Clamp(m_nNumFinishedGame, 0, 3) + 1;
-		TowersPoints = Mathf.RoundToInt((float)TowersPoints * m_fLifePercent * (float)nPointsScale);
-		CoinsPoints = Mathf.RoundToInt((float)CoinsPoints * m_fLifePercent * (float)nPointsScale);
+		TowersPoints = Mathf.RoundToInt(TowersPoints * m_fLifePercent * nPointsScale);
+		CoinsPoints = Mathf.RoundToInt(CoinsPoints * m_fLifePercent * nPointsScale);
 		GemsPoints = 0;
-		MonstersPoints = Mathf.RoundToInt((float)MonstersPoints * m_fLifePercent * (float)nPointsScale);
-		TimePoints = Mathf.RoundToInt((float)TimePoints * m_fLifePercent * (float)nPointsScale);
+		MonstersPoints = Mathf.RoundToInt(MonstersPoints * m_fLifePercent * nPointsScale);
+		TimePoints = Mathf.RoundToInt(TimePoints * m_fLifePercent * nPointsScale);
 		HiScore = TotalPoints;
 		PowerUpManager.singleton.StopPowerEarthquake();
-		if ((bool)m_COJellyBot && m_PrivateData.m_nCurrentLife <= 0 && m_COJellyBot.TotalNumTries < Console.m_nMaxNumTries)
+		if (m_COJellyBot && m_PrivateData.m_nCurrentLife <= 0 && m_COJellyBot.TotalNumTries < Console.m_nMaxNumTries)
 		{
 			m_COJellyBot.EvEndGame();
 			return;
 		}
-		if ((bool)m_COJellyBot)
+		if (m_COJellyBot)
 		{
 			m_COJellyBot.PrevSpeed = LogicManager.speedUp;
 			m_COJellyBot.SetNextLevelName();

@@ -492,7 +492,7 @@ public class StageSelector : MonoBehaviour {
 		
 		_IconManager.InitIconsForIntro();
 				
-		((AnimationState)m_COTransform.parent.gameObject.animation[ "EnterPlanet"]).enabled = false;
+		m_COTransform.parent.gameObject.animation[ "EnterPlanet"].enabled = false;
 		
 		StartCoroutine( EnableIntroStory() );
 	}
@@ -523,7 +523,7 @@ public class StageSelector : MonoBehaviour {
 	{
 		if( _SpaceShipKiwi.active == true )
 		{
-			((AnimationState)m_COTransform.parent.gameObject.animation[ "EnterPlanet"]).enabled = true;
+			m_COTransform.parent.gameObject.animation[ "EnterPlanet"].enabled = true;
 			_SpaceShipKiwi.GetComponent<MoveMaterialOffset>().enabled = true;
 			_SfxChalwaKiwi.Play();
 		}
