@@ -32,9 +32,9 @@ public class GameStatus : MonoBehaviour
 
 		public float m_fCoinValue;
 
-		public int[] m_tNumTowers = new int[3];
+		public int[] m_tNumTowers = new int[m_nMaxTypeTowers];
 
-		public int[] m_tNumMonsters = new int[3];
+		public int[] m_tNumMonsters = new int[m_nMaxTypeMonsters];
 	}
 
 	public delegate void delegateEvVoid();
@@ -219,14 +219,14 @@ public class GameStatus : MonoBehaviour
 		}
 		set
 		{
-			int @int = SecurePrefs.GetInt(Level.instance.StageName + "HiScore", 0);
-			SecurePrefs.SetInt(Level.instance.StageName + "PrevHiScore", @int);
-			if (@int < value)
+			int nOldHiScore = SecurePrefs.GetInt(Level.instance.StageName + "HiScore", 0);
+			SecurePrefs.SetInt(Level.instance.StageName + "PrevHiScore", nOldHiScore);
+			if (nOldHiScore < value)
 			{
 				SecurePrefs.SetInt(Level.instance.StageName + "HiScore", value);
-				int num = SecurePrefs.GetInt("id.JD.Rank.GlobalScores", 0) + (value - @int);
-				SecurePrefs.SetInt("id.JD.Rank.GlobalScores", num);
-				JDGameCenter.SubmitHighscore(num, "id.JD.Rank.Global");
+				int nGlobalScore = SecurePrefs.GetInt("id.JD.Rank.GlobalScores", 0) + (value - nOldHiScore);
+				SecurePrefs.SetInt("id.JD.Rank.GlobalScores", nGlobalScore);
+				JDGameCenter.SubmitHighscore(nGlobalScore, "id.JD.Rank.Global");
 				if (!Level.instance.IsBonusStage)
 				{
 					JDGameCenter.SubmitHighscore(value, "id.JD." + Level.instance.StageName);
@@ -243,12 +243,12 @@ public class GameStatus : MonoBehaviour
 		}
 		set
 		{
-			int @int = SecurePrefs.GetInt(Level.instance.StageName + "GemHiScore", 0);
-			if (@int < value)
+			int nOldGemHiScore = SecurePrefs.GetInt(Level.instance.StageName + "GemHiScore", 0);
+			if (nOldGemHiScore < value)
 			{
 				SecurePrefs.SetInt(Level.instance.StageName + "GemHiScore", value);
-				SecurePrefs.SetInt("TotalGemHiScore", SecurePrefs.GetInt("TotalGemHiScore", 0) + (value - @int));
-				SecurePrefs.SetInt("JustUnlockedGems", value - @int);
+				SecurePrefs.SetInt("TotalGemHiScore", SecurePrefs.GetInt("TotalGemHiScore", 0) + (value - nOldGemHiScore));
+				SecurePrefs.SetInt("JustUnlockedGems", value - nOldGemHiScore);
 			}
 			else
 			{
@@ -430,17 +430,17 @@ public class GameStatus : MonoBehaviour
 		TowersPoints = 0;
 		m_PrivateData.m_nMonstersKilled = 0;
 		m_PrivateData.m_nCollectedCoins = 0;
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < m_nMaxTypeMonsters; i++)
 		{
 			m_PrivateData.m_tNumMonsters[i] = 0;
 		}
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < m_nMaxTypeTowers; i++)
 		{
 			m_PrivateData.m_tNumTowers[i] = 0;
 		}
 		Screen.autorotateToLandscapeLeft = true;
 		Screen.autorotateToLandscapeRight = true;
-		if ((bool)Console.instance)
+		if (Console.instance)
 		{
 			if (Console.instance._CasualMode)
 			{
@@ -455,16 +455,16 @@ public class GameStatus : MonoBehaviour
 
 	public void AddMoney(float fValue)
 	{
-		if ((bool)Console.instance && Console.instance._CasualMode)
+		if (Console.instance && Console.instance._CasualMode)
 		{
 			fValue *= 2f;
 		}
 		m_PrivateData.m_fCurrentMoney += fValue;
 	}
 
-	public void SetTimeBeforeDrawEndGameDialog(float m_fTime)
+	public void SetTimeBeforeDrawEndGameDialog(float fTime)
 	{
-		m_PrivateData.m_fTimeToDrawEndMenu = m_fTime;
+		m_PrivateData.m_fTimeToDrawEndMenu = fTime;
 	}
 
 	public void EnableBot(bool bEnabled, bool bPlayPerfect, bool bSellTowers)
@@ -478,7 +478,7 @@ public class GameStatus : MonoBehaviour
 			m_COJellyBot._PlayPerfect = bPlayPerfect;
 			m_COJellyBot._SellTowers = bSellTowers;
 		}
-		else if ((bool)m_COJellyBot)
+		else if (m_COJellyBot)
 		{
 			UnityEngine.Object.Destroy(m_COJellyBot);
 		}
@@ -486,8 +486,8 @@ public class GameStatus : MonoBehaviour
 
 	public void EvWaveDestroid(Wave coWave)
 	{
-		GemsPoints += 10 * m_PrivateData.m_nCurrentLife;
-		MonstersPoints += Mathf.RoundToInt(100f * coWave.PercentKilled);
+		GemsPoints += POINTS_FOR_ALL_GEMS * m_PrivateData.m_nCurrentLife;
+		MonstersPoints += Mathf.RoundToInt(POINTS_FOR_KILLED_ALL_WAVE_MONSTERS * coWave.PercentKilled);
 		if (GameStatus.EventWaveDestroid != null)
 		{
 			GameStatus.EventWaveDestroid(coWave);
@@ -518,7 +518,7 @@ public class GameStatus : MonoBehaviour
 
 	public void EvForcedToEmitt(Wave coWave)
 	{
-		m_PrivateData.m_nPointsTime += (int)(coWave.EnteringTimeToReachEndPath * 10f);
+		m_PrivateData.m_nPointsTime += (int)(coWave.EnteringTimeToReachEndPath * POINTS_FOR_EXTRA_TIME);
 	}
 
 	public void EvMonsterReachEndPath(Monster monster)
@@ -527,7 +527,7 @@ public class GameStatus : MonoBehaviour
 		{
 			m_PrivateData.m_nCurrentLife -= monster.NumHoldingGems;
 		}
-		if ((int)monster.MonsterType < 3)
+		if ((int)monster.MonsterType < m_nMaxTypeMonsters)
 		{
 			m_PrivateData.m_tNumMonsters[(int)monster.MonsterType]--;
 			if (m_PrivateData.m_tNumMonsters[(int)monster.MonsterType] == 0)
@@ -547,27 +547,27 @@ public class GameStatus : MonoBehaviour
 
 	public void EvKillMonster(Monster monster)
 	{
-		float num = monster.SplinePos - 0.05f;
-		if (num < 0f)
+		float fSplinePosBehind = monster.SplinePos - 0.05f;
+		if (fSplinePosBehind < 0f)
 		{
-			num = 0f;
+			fSplinePosBehind = 0f;
 		}
-		float num2 = monster.SplinePos + 0.05f;
-		Vector3 vector = monster.Spline.GetPosition(num2) - monster.Spline.GetPosition(num);
+		float fSplinePosAhead = monster.SplinePos + 0.05f;
+		Vector3 vMoveDir = monster.Spline.GetPosition(fSplinePosAhead) - monster.Spline.GetPosition(fSplinePosBehind);
 		m_PrivateData.m_fCoinValue += monster.MonsterDestroyMoney;
 		if (m_PrivateData.m_fCoinValue >= CoinsManager.instance._CoinValue)
 		{
-			m_PrivateData.m_fCoinValue -= CoinsManager.instance.CreateCoins(monster.Position, vector, m_PrivateData.m_fCoinValue);
+			m_PrivateData.m_fCoinValue -= CoinsManager.instance.CreateCoins(monster.Position, vMoveDir, m_PrivateData.m_fCoinValue);
 		}
-		if ((bool)monster.GOPowerUp)
+		if (monster.GOPowerUp)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate(monster.GOPowerUp, monster.Position, monster.GOPowerUp.transform.localRotation) as GameObject;
-			PowerUpStage component = gameObject.GetComponent<PowerUpStage>();
-			component.SetSplineDir(vector * -1f);
-			component.SetMonsterCarring(monster);
-			CoinsManager.instance.AddPowerUp(gameObject);
+			GameObject goPowerUp = UnityEngine.Object.Instantiate(monster.GOPowerUp, monster.Position, monster.GOPowerUp.transform.localRotation) as GameObject;
+			PowerUpStage coPowerUp = goPowerUp.GetComponent<PowerUpStage>();
+			coPowerUp.SetSplineDir(vMoveDir * -1f);
+			coPowerUp.SetMonsterCarring(monster);
+			CoinsManager.instance.AddPowerUp(goPowerUp);
 		}
-		if ((int)monster.MonsterType < 3)
+		if ((int)monster.MonsterType < m_nMaxTypeMonsters)
 		{
 			m_PrivateData.m_tNumMonsters[(int)monster.MonsterType]--;
 			if (m_PrivateData.m_tNumMonsters[(int)monster.MonsterType] == 0)
@@ -588,7 +588,7 @@ public class GameStatus : MonoBehaviour
 
 	public void EvCreateMonster(Monster monster)
 	{
-		if ((int)monster.MonsterType < 3)
+		if ((int)monster.MonsterType < m_nMaxTypeMonsters)
 		{
 			if (m_PrivateData.m_tNumMonsters[(int)monster.MonsterType] == 0)
 			{
@@ -613,7 +613,7 @@ public class GameStatus : MonoBehaviour
 	public void EvBuyTower(Tower tower)
 	{
 		m_PrivateData.m_fCurrentMoney -= tower.TowerValue;
-		if ((int)tower.TowerType < 3)
+		if ((int)tower.TowerType < m_nMaxTypeTowers)
 		{
 			m_PrivateData.m_tNumTowers[(int)tower.TowerType]++;
 		}
@@ -638,21 +638,21 @@ public class GameStatus : MonoBehaviour
 
 	public void EvSellTower(Tower tower)
 	{
-		int num = (int)((float)tower.TotalCost * PercentTowerSell);
-		int num2 = num % 10;
-		if (num2 >= 5)
+		int nSellValue = (int)(tower.TotalCost * PercentTowerSell);
+		int nLastDigit = nSellValue % 10;
+		if (nLastDigit >= 5)
 		{
-			m_PrivateData.m_fCoinValue += (float)(num + 10 - num2);
+			m_PrivateData.m_fCoinValue += nSellValue + 10 - nLastDigit;
 		}
 		else
 		{
-			m_PrivateData.m_fCoinValue += (float)(num - num2);
+			m_PrivateData.m_fCoinValue += nSellValue - nLastDigit;
 		}
 		if (m_PrivateData.m_fCoinValue >= CoinsManager.instance._CoinValue)
 		{
 			m_PrivateData.m_fCoinValue -= CoinsManager.instance.CreateCoins(tower.transform.position, Vector3.forward, m_PrivateData.m_fCoinValue);
 		}
-		if ((int)tower.TowerType < 3)
+		if ((int)tower.TowerType < m_nMaxTypeTowers)
 		{
 			m_PrivateData.m_tNumTowers[(int)tower.TowerType]--;
 		}
@@ -751,7 +751,7 @@ public class GameStatus : MonoBehaviour
 			Level.instance.StageState = Level.EGameState.END_GAME;
 			if (m_PrivateData.m_nCurrentLife > 0)
 			{
-				m_PrivateData.m_fTimeToDrawEndMenu = 4f;
+				m_PrivateData.m_fTimeToDrawEndMenu = TIME_BEFORE_DRAW_END_MENU;
 				m_nNumLost = 0;
 			}
 			else
@@ -785,14 +785,14 @@ public class GameStatus : MonoBehaviour
 			if (!m_bEasyModeEnabled)
 			{
 				TowersPoints = Mathf.RoundToInt(TowerManager.instance.GetAllTowersValue() * POINTS_PERCENT_TOWERS);
-				CoinsPoints = (int)(m_PrivateData.m_fCurrentMoney * 1f);
+				CoinsPoints = (int)(m_PrivateData.m_fCurrentMoney * POINTS_FOR_COINS);
 				m_fLifePercent = (float)m_PrivateData.m_nCurrentLife / (float)Level.instance.initLife;
-				int num = Mathf.Clamp(m_nNumFinishedGame, 0, 3) + 1;
-				TowersPoints = Mathf.RoundToInt((float)TowersPoints * m_fLifePercent * (float)num);
-				CoinsPoints = Mathf.RoundToInt((float)CoinsPoints * m_fLifePercent * (float)num);
-				GemsPoints = Mathf.RoundToInt((float)GemsPoints * m_fLifePercent * (float)num);
-				MonstersPoints = Mathf.RoundToInt((float)MonstersPoints * m_fLifePercent * (float)num);
-				TimePoints = Mathf.RoundToInt((float)TimePoints * m_fLifePercent * (float)num);
+				int nPointsScale = Mathf.Clamp(m_nNumFinishedGame, 0, 3) + 1;
+				TowersPoints = Mathf.RoundToInt(TowersPoints * m_fLifePercent * nPointsScale);
+				CoinsPoints = Mathf.RoundToInt(CoinsPoints * m_fLifePercent * nPointsScale);
+				GemsPoints = Mathf.RoundToInt(GemsPoints * m_fLifePercent * nPointsScale);
+				MonstersPoints = Mathf.RoundToInt(MonstersPoints * m_fLifePercent * nPointsScale);
+				TimePoints = Mathf.RoundToInt(TimePoints * m_fLifePercent * nPointsScale);
 			}
 			else
 			{
@@ -808,19 +808,19 @@ public class GameStatus : MonoBehaviour
 		{
 			SoundManager.instance.PlaySound(SoundManager.ESoundID.STAGE_LOST);
 		}
-		int num2 = SecurePrefs.GetInt("id.JD.Monster.KilledScores", 0) + m_PrivateData.m_nMonstersKilled;
-		SecurePrefs.SetInt("id.JD.Monster.KilledScores", num2);
-		JDGameCenter.SubmitHighscore(num2, "id.JD.Monster.Killed");
-		int num3 = SecurePrefs.GetInt("id.JD.Collected.CoinsScores", 0) + m_PrivateData.m_nCollectedCoins;
-		SecurePrefs.SetInt("id.JD.Collected.CoinsScores", num3);
-		JDGameCenter.SubmitHighscore(num3, "id.JD.Collected.Coins");
+		int nTotalMonstersKilled = SecurePrefs.GetInt("id.JD.Monster.KilledScores", 0) + m_PrivateData.m_nMonstersKilled;
+		SecurePrefs.SetInt("id.JD.Monster.KilledScores", nTotalMonstersKilled);
+		JDGameCenter.SubmitHighscore(nTotalMonstersKilled, "id.JD.Monster.Killed");
+		int nTotalCollectedCoins = SecurePrefs.GetInt("id.JD.Collected.CoinsScores", 0) + m_PrivateData.m_nCollectedCoins;
+		SecurePrefs.SetInt("id.JD.Collected.CoinsScores", nTotalCollectedCoins);
+		JDGameCenter.SubmitHighscore(nTotalCollectedCoins, "id.JD.Collected.Coins");
 		PowerUpManager.singleton.StopPowerEarthquake();
-		if ((bool)m_COJellyBot && m_PrivateData.m_nCurrentLife <= 0 && m_COJellyBot.TotalNumTries < Console.m_nMaxNumTries)
+		if (m_COJellyBot && m_PrivateData.m_nCurrentLife <= 0 && m_COJellyBot.TotalNumTries < Console.m_nMaxNumTries)
 		{
 			m_COJellyBot.EvEndGame();
 			return;
 		}
-		if ((bool)m_COJellyBot)
+		if (m_COJellyBot)
 		{
 			m_COJellyBot.PrevSpeed = LogicManager.speedUp;
 			m_COJellyBot.SetNextLevelName();
